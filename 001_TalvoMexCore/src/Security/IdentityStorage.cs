@@ -1,0 +1,16 @@
+using TalvoMex.Core.Security.Contract;
+using TalvoMex.Core.Security.Contract.Dto;
+
+using TalvoMex.Core.CommonBusiness;
+using Calnetro.Core.Core.Dto;
+using TalvoMex.Core.RealmObjects;
+
+namespace TalvoMex.Core.Security
+{
+    /// <summary>
+    /// IdentityStorage declares no members.
+    /// </summary>
+    public class IdentityStorage
+    {
+    }
+}

@@ -1,0 +1,37 @@
+using Android.Views;
+using TalvoMex.Core.Course.Contract.Dto;
+using MvvmCross.Binding.Droid.BindingContext;
+using TalvoMex.Droid.Controls;
+using Android.Widget;
+
+namespace TalvoMex.Droid.Views.Forms.ViewHolders
+{
+    /// <summary>
+    /// Holds a multiline text question's control, built once per recycled row and then refreshed in
+    /// place.
+    /// </summary>
+    public class MultilineTextViewHolder : BaseViewHolder<QuestionDto>
+    {
+        private bool _isReview;
+
+        public MultilineTextViewHolder(View itemView, IMvxAndroidBindingContext context, bool isReview = false) : base(itemView, context)
+        {
+            _isReview = isReview;
+            _llContainer = itemView.FindViewById<LinearLayout>(Resource.Id.llControlContainer);
+        }
+
+        /// <summary>
+        /// Only the first bind adds the control; later binds update it so rows never duplicate.
+        /// </summary>
+        public override void ConfigureViewHolder(QuestionDto question)
+        {
+            if (_control != null)
+            {
+                _control.Update(question);
+                return;
+            }
+            _control = new MultilineTextControl(base.ItemView.Context, question, _isReview);
+            _llContainer.AddView(_control);
+        }
+    }
+}

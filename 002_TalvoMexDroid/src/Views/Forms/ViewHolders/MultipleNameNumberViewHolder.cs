@@ -1,0 +1,37 @@
+using Android.Views;
+using TalvoMex.Core.Course.Contract.Dto;
+using MvvmCross.Binding.Droid.BindingContext;
+using TalvoMex.Droid.Controls;
+using Android.Widget;
+
+namespace TalvoMex.Droid.Views.Forms.ViewHolders
+{
+    /// <summary>
+    /// Holds a multiple name-and-number question's control, built once per recycled row and
+    /// refreshed in place.
+    /// </summary>
+    public class MultipleNameNumberViewHolder : BaseViewHolder<QuestionDto>
+    {
+        private bool _isReview;
+
+        public MultipleNameNumberViewHolder(View itemView, IMvxAndroidBindingContext context, bool isReview = false) : base(itemView, context)
+        {
+            _isReview = isReview;
+            _llContainer = itemView.FindViewById<LinearLayout>(Resource.Id.llControlContainer);
+        }
+
+        /// <summary>
+        /// Reused holders update the existing control instead of adding another to the container.
+        /// </summary>
+        public override void ConfigureViewHolder(QuestionDto question)
+        {
+            if (_control != null)
+            {
+                _control.Update(question);
+                return;
+            }
+            _control = new MultipleNameNumberControl(base.ItemView.Context, question, _isReview);
+            _llContainer.AddView(_control);
+        }
+    }
+}

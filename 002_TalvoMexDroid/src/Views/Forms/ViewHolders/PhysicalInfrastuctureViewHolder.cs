@@ -1,0 +1,37 @@
+using Android.Views;
+using TalvoMex.Core.Course.Contract.Dto;
+using MvvmCross.Binding.Droid.BindingContext;
+using TalvoMex.Droid.Controls;
+using Android.Widget;
+
+namespace TalvoMex.Droid.Views.Forms.ViewHolders
+{
+    /// <summary>
+    /// Holds a PhysicalInfrastucture question's control, built once per recycled row and refreshed
+    /// in place.
+    /// </summary>
+    internal class PhysicalInfrastuctureViewHolder : BaseViewHolder<QuestionDto>
+    {
+        private bool _isReview;
+
+        public PhysicalInfrastuctureViewHolder(View itemView, IMvxAndroidBindingContext context, bool isReview = false) : base(itemView, context)
+        {
+            _isReview = isReview;
+            _llContainer = itemView.FindViewById<LinearLayout>(Resource.Id.llControlContainer);
+        }
+
+        /// <summary>
+        /// Only the first bind adds the control; later binds hand the new question to it.
+        /// </summary>
+        public override void ConfigureViewHolder(QuestionDto obj)
+        {
+            if (_control != null)
+            {
+                _control.Update(obj);
+                return;
+            }
+            _control = new PhysicalInfrastuctureControl(base.ItemView.Context, obj, _isReview);
+            _llContainer.AddView(_control);
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using Android.Views;
+using TalvoMex.Core.Course.Contract.Dto;
+using MvvmCross.Binding.Droid.BindingContext;
+using TalvoMex.Core.Model.Forms;
+using TalvoMex.Droid.Controls;
+using Android.Widget;
+
+namespace TalvoMex.Droid.Views.Forms.ViewHolders
+{
+    /// <summary>
+    /// Holds an RHSScore question's control, built once per recycled row and then refreshed in
+    /// place.
+    /// </summary>
+    internal class RHSScoreViewHolder : BaseViewHolder<QuestionDto>
+    {
+        private bool _isReview;
+       
+        public RHSScoreViewHolder(View itemView, IMvxAndroidBindingContext context, bool isReview = false) : base(itemView, context)
+        {
+            _isReview = isReview;
+            _llContainer = itemView.FindViewById<LinearLayout>(Resource.Id.llControlContainer);
+        }
+
+        /// <summary>
+        /// The first bind creates and adds the control; later binds update it so rows never
+        /// duplicate.
+        /// </summary>
+        public override void ConfigureViewHolder(QuestionDto question)
+        {
+            if (_control != null)
+            {
+                _control.Update(question);
+                return;
+            }
+            _control = new RHSScoreControl(base.ItemView.Context, question, _isReview);
+            _llContainer.AddView(_control);
+        }
+    }
+}
