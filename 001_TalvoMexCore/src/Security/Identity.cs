@@ -1,4 +1,3 @@
-using TalvoMex.Core.Foundation;
 using TalvoMex.Core.Security.Contract.Dto;
 using TalvoMex.Core.Security.Contract;
 using TalvoMex.Core.CommonBusiness;

@@ -3,7 +3,6 @@ using TalvoMex.Core.Security.Contract.Dto;
 
 using TalvoMex.Core.CommonBusiness;
 using Calnetro.Core.Core.Dto;
-using TalvoMex.Core.RealmObjects;
 
 namespace TalvoMex.Core.Security
 {

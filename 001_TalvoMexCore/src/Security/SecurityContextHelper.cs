@@ -1,5 +1,4 @@
 using Calnetro.Core.Core;
-using Calnetro.Core.Encryption;
 namespace TalvoMex.Core.Security
 {
 	/// <summary>

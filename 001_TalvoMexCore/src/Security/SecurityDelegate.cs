@@ -10,7 +10,6 @@ namespace TalvoMex.Core.Security
     using System.Threading.Tasks;
     using Calnetro.Core.Core;
     using Calnetro.Core.Core.Dto;
-    using Calnetro.Core.Encryption;
     using Calnetro.Core.Network;
 
     /// <summary>

@@ -6,10 +6,6 @@ namespace TalvoMex.Core.Security
     using Calnetro.Core.Core.Dto;
     using Calnetro.Core.CommonBusiness.Contract.Dto;
     using Calnetro.Core.CommonBusiness.Contract;
-    using Calnetro.Core.Helper.Files;
-    using Calnetro.Core.Helper;
-    using Calnetro.Core.Entity.Contract;
-    using Calnetro.Core.Files.Contract.Dto;
 
     /// <summary>
     /// Has an empty body and no base class, so ISecurityService must declare no members for this to

@@ -2,7 +2,6 @@ using TalvoMex.Core.Activity.Contract;
 using TalvoMex.Core.Activity.Contract.Dto;
 using TalvoMex.Core.Activity.Realm;
 using TalvoMex.Core.Security.Contract;
-using TalvoMex.Core.Users.Contracts.Dto;
 using TalvoMex.Core.ViewModels.Common;
 using MvvmCross.Platform.Core;
 using Realms;

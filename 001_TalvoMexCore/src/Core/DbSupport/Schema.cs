@@ -1,7 +1,6 @@
 using Calnetro.Core.Core;
 using Calnetro.Core.Core.Cross.Db;
 using Calnetro.Core.Core.DbSupport;
-using Calnetro.Core.Core.Resources;
 
 namespace TalvoMex.Core.Core.DbSupport
 {

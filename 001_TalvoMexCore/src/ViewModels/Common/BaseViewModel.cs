@@ -26,7 +26,6 @@ using System.Windows.Input;
 using TalvoMex.Core.Helpers;
 using TalvoMex.Core.Home.Contract.Dto;
 using TalvoMex.Core.Tenant.Contract.Dto;
-using TalvoMex.Resources;
 using MvvmCross.Plugins.File;
 using Newtonsoft.Json;
 using Plugin.Connectivity.Abstractions;
@@ -35,7 +34,6 @@ using Plugin.Geolocator.Abstractions;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
 using Calnetro.Core.Core.Resolver;
-using Calnetro.Core.Session.Implementation;
 
 namespace TalvoMex.Core.ViewModels.Common
 {

@@ -635,7 +635,7 @@ namespace TalvoMex.Core.ViewModels.Forms
                     {
                         Messenger.Publish(new FormSubmittedMessage(this));
 
-                        ShowViewModel<ReviewAssessmentViewModel>(new { id = response.Id2.ToString(), showDone = true });
+                        ShowViewModel<RHS.RHSReviewAssessmentViewModel>(new { id = response.Id2.ToString(), showDone = true });
                     },
                                 "", TextSource.GetText("msgOk"));
                 }

@@ -251,7 +251,7 @@ namespace TalvoMex.Core.ViewModels.Forms
 
         public void DoReviewAssessmentCommand(AssessmentCompleteDto selectedAssessment)
         {
-            this.ShowViewModel<ReviewAssessmentViewModel>(new
+            this.ShowViewModel<RHS.RHSReviewAssessmentViewModel>(new
             {
                 completeId = selectedAssessment.Id.ToString()
             });

@@ -10,7 +10,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using System.Linq;
-using TalvoMex.Core.Resources.Core;
 using TalvoMex.Core.Course.Contract;
 using Calnetro.Core.CommonBusiness;
 using Calnetro.Core.Messages;

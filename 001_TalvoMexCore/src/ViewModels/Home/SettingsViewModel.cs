@@ -1,8 +1,6 @@
 using MvvmCross.Core.ViewModels;
 using System.Windows.Input;
-using Calnetro.Core.FileHandling;
 using TalvoMex.Core.ViewModels.Common;
-using TalvoMex.Core.Resource;
 using Calnetro.Core.Core;
 using Calnetro.Core.CommonBusiness;
 

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Calnetro.Core.CommonBusiness;
 using Calnetro.Core.Messages;
 
-using TalvoMex.Core.Resources.Core;
 using TalvoMex.Core.Security.Contract;
 using TalvoMex.Core.ViewModels.Common;
 using TalvoMex.Core.Security.Contract.Dto;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Input;
 using TalvoMex.Core.Course.Contract.Dto;
 using TalvoMex.Core.Activity.Contract.Dto;
-using TalvoMex.Core.Framework.Conventions;
 using MvvmCross.Plugins.Messenger;
 using MvvmCross.Core.ViewModels;
 using Acr.UserDialogs;
@@ -19,11 +18,9 @@ using TalvoMex.Core.Location;
 using TalvoMex.Core.Helpers;
 using Calnetro.Core.ExceptionHandling;
 using Calnetro.Core.CommonBusiness;
-using TalvoMex.Core.Contracts;
 using System.Threading.Tasks;
 using TalvoMex.Core.Forms.Contract;
 using TalvoMex.Core.Activity.Service;
-using TalvoMex.Core.Interaction;
 
 namespace TalvoMex.Core.ViewModels.RHS
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Calnetro.Core.CommonBusiness.Dto;
-using TalvoMex.Core.Forms.Search.Contract.Dto;
 using TalvoMex.Core.Forms.Contract.Dto;
 
 namespace TalvoMex.Core.Tenant.Contract.Dto

@@ -153,9 +153,9 @@ namespace TalvoMex.Droid.Views.Forms.Fragments
             _rvAssessmentQuestions.Adapter = _adapterAssessment;
         }
 
-        public TalvoMex.Core.ViewModels.Forms.ReviewAssessmentViewModel VM
+        public TalvoMex.Core.ViewModels.RHS.RHSReviewAssessmentViewModel VM
         {
-            get { return (TalvoMex.Core.ViewModels.Forms.ReviewAssessmentViewModel)this.ViewModel; }
+            get { return (TalvoMex.Core.ViewModels.RHS.RHSReviewAssessmentViewModel)this.ViewModel; }
         }
 
         public void StartRecordingClick(QuestionDto question)

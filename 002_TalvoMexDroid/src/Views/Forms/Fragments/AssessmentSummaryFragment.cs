@@ -81,6 +81,6 @@ namespace TalvoMex.Droid.Views.Forms.Fragments
             }
         }
 
-        public TalvoMex.Core.ViewModels.Forms.ReviewAssessmentViewModel VM => (TalvoMex.Core.ViewModels.Forms.ReviewAssessmentViewModel)this.ViewModel;
+        public TalvoMex.Core.ViewModels.RHS.RHSReviewAssessmentViewModel VM => (TalvoMex.Core.ViewModels.RHS.RHSReviewAssessmentViewModel)this.ViewModel;
     }
 }
