@@ -255,6 +255,14 @@ namespace TalvoMex.Droid
             public static int txtVerifyYourSelf = 2131361914;
             public static int viewBack = 2131361915;
             public static int viewNext = 2131361916;
+            public static int btnDeleteForm = 2131361917;
+            public static int txtCategoryName = 2131361918;
+            public static int txtCompletedPercentage = 2131361919;
+            public static int txtFormTitle = 2131361920;
+            public static int txtIncompleteCount = 2131361921;
+            public static int txtSubmittedDate = 2131361922;
+            public static int txtSyncState = 2131361923;
+            public static int txtUnsentCount = 2131361924;
 
             static Id()
             {
@@ -294,6 +302,11 @@ namespace TalvoMex.Droid
             public static int SettingsView = 2130968599;
             public static int spinner_item_simple_1 = 2130968600;
             public static int VerifyOtpView = 2130968601;
+            public static int item_category = 2130968602;
+            public static int item_form = 2130968603;
+            public static int item_incomplete_form = 2130968604;
+            public static int item_rhs_submitted_form = 2130968605;
+            public static int item_submitted_form = 2130968606;
 
             static Layout()
             {

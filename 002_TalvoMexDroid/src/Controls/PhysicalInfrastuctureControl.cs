@@ -7,7 +7,6 @@ using Android.Widget;
 using TalvoMex.Core.Messages;
 using TalvoMex.Droid.Utilities;
 using Calnetro.Core.Core;
-using Calnetro.Core.Utilities;
 
 namespace TalvoMex.Droid.Controls
 {

@@ -10,11 +10,9 @@ using MvvmCross.Localization;
 using MvvmCross.Plugins.Messenger;
 using TalvoMex.Core;
 using TalvoMex.Core.Course.Contract.Dto;
-using TalvoMex.Core.Exceptions;
 using TalvoMex.Core.Messages;
 using TalvoMex.Droid.Utilities;
 using Calnetro.Core.Core;
-using Calnetro.Core.Core.Utilities;
 
 namespace TalvoMex.Droid.Controls
 {

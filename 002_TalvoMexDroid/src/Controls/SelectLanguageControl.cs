@@ -12,7 +12,6 @@ using Android.Views;
 using Android.Widget;
 using TalvoMex.Core.Home.Contract.Dto;
 using TalvoMex.Droid.Utilities;
-using Calnetro.Core.Droid.Controls;
 using FFImageLoading;
 using FFImageLoading.Views;
 namespace TalvoMex.Droid.Controls

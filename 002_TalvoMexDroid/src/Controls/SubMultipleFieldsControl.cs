@@ -21,8 +21,6 @@ using Android.Widget;
 using MvvmCross.Plugins.Messenger;
 using Calnetro.Core.Core;
 using Calnetro.Core;
-using Calnetro.Core.Droid.Controls;
-using Calnetro.Core.Droid.Interfaces;
 namespace TalvoMex.Droid.Controls
 {
     /// <summary>

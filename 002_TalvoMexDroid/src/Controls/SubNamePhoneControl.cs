@@ -22,7 +22,6 @@ using Java.Util;
 using MvvmCross.Binding.BindingContext;
 using Calnetro.Core.Core;
 using Calnetro.Core;
-using Calnetro.Core.Droid.Controls;
 namespace TalvoMex.Droid.Controls
 {
     /// <summary>

@@ -1,12 +1,14 @@
 // Stand-in for Android.Content (Context, ContextWrapper, Intent, BroadcastReceiver, dialog click args),
-// Android.Content.PM and Android.Content.Res. Resources read colors and strings from the app's
-// Resources/values/*.xml when present (ids are named through ResourceIdManager).
+// Android.Content.PM (PackageManager answers from the app's AndroidManifest.xml: package name and the
+// application's meta-data) and Android.Content.Res (Resources read colors and strings from the app's
+// Resources/values/*.xml when present; ids are named through ResourceIdManager).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Android.App;
+using Android.Content.PM;
 using Android.Content.Res;
 using Android.Graphics;
 using Android.Graphics.Drawables;
@@ -33,6 +35,11 @@ namespace Android.Content
             Directory.CreateDirectory(path);
             return new Java.IO.File(path);
         }
+
+        /// <summary>The package attribute of {AppContext.BaseDirectory}/AndroidManifest.xml.</summary>
+        public virtual string PackageName => PackageManager.Manifest()?.Root?.Attribute("package")?.Value;
+
+        public virtual PackageManager PackageManager => PackageManager.Shared;
 
         public virtual Java.Lang.Object GetSystemService(string name) =>
             name == LayoutInflaterService ? LayoutInflater.From(this) : null;
@@ -119,6 +126,51 @@ namespace Android.Content
 
 namespace Android.Content.PM
 {
+    [Flags]
+    public enum PackageInfoFlags
+    {
+        MetaData = 128,
+    }
+
+    /// <summary>Answers from the app's AndroidManifest.xml (in the app folder).</summary>
+    public class PackageManager : Java.Lang.Object
+    {
+        internal static readonly PackageManager Shared = new PackageManager();
+
+        /// <summary>Meta-data values that replace the manifest's, as a build variant's manifest would (host and tests).</summary>
+        public static readonly System.Collections.Generic.Dictionary<string, string> MetaDataOverrides = new System.Collections.Generic.Dictionary<string, string>();
+
+        internal static XDocument Manifest()
+        {
+            var path = System.IO.Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml");
+            return File.Exists(path) ? XDocument.Load(path) : null;
+        }
+
+        /// <summary>The application's &lt;meta-data android:name android:value&gt; entries go into MetaData.</summary>
+        public ApplicationInfo GetApplicationInfo(string packageName, PackageInfoFlags flags)
+        {
+            XNamespace android = "http://schemas.android.com/apk/res/android";
+            var info = new ApplicationInfo { PackageName = packageName };
+            var application = Manifest()?.Root?.Element("application");
+            if (application != null && flags.HasFlag(PackageInfoFlags.MetaData))
+            {
+                info.MetaData = new Bundle();
+                foreach (var meta in application.Elements("meta-data"))
+                    info.MetaData.PutString((string)meta.Attribute(android + "name"), (string)meta.Attribute(android + "value"));
+                foreach (var meta in MetaDataOverrides)
+                    info.MetaData.PutString(meta.Key, meta.Value);
+            }
+            return info;
+        }
+    }
+
+    public class ApplicationInfo : Java.Lang.Object
+    {
+        public string PackageName { get; set; }
+
+        public Bundle MetaData { get; set; }
+    }
+
     public enum Permission
     {
         Denied = -1,

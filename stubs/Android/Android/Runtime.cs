@@ -73,7 +73,7 @@ namespace Android.Runtime
                 if (!generated.TryGetValue(kind, out var gen))
                     generated[kind] = gen = new Dictionary<string, int>();
                 gen[name] = id = nextGenerated++;
-                Add(kind, name, id, false);
+                Add(kind, name, id);
                 return id;
             }
         }
@@ -129,24 +129,24 @@ namespace Android.Runtime
                         int value;
                         try { value = (int)field.GetValue(null); }
                         catch { continue; }
-                        Add(nested.Name, field.Name, value, false);
+                        Add(nested.Name, field.Name, value);
                     }
                 }
             }
             foreach (var kind in generated)
                 foreach (var pair in kind.Value)
-                    Add(kind.Key, pair.Key, pair.Value, false);
+                    Add(kind.Key, pair.Key, pair.Value);
         }
 
-        static void Add(string kind, string name, int id, bool overwrite)
+        static void Add(string kind, string name, int id)
         {
             if (!byName.TryGetValue(kind, out var names))
                 byName[kind] = names = new Dictionary<string, int>();
             if (!byId.TryGetValue(kind, out var ids))
                 byId[kind] = ids = new Dictionary<int, string>();
-            if (overwrite || !names.ContainsKey(name))
+            if (!names.ContainsKey(name))
                 names[name] = id;
-            if (overwrite || !ids.ContainsKey(id))
+            if (!ids.ContainsKey(id))
                 ids[id] = name;
         }
     }

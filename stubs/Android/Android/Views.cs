@@ -257,6 +257,41 @@ namespace Android.Views
             return true;
         }
 
+        EventHandler<LongClickEventArgs> longClick;
+
+        public bool LongClickable { get; set; }
+
+        /// <summary>Subscribing makes the view long-clickable.</summary>
+        public event EventHandler<LongClickEventArgs> LongClick
+        {
+            add
+            {
+                longClick += value;
+                LongClickable = true;
+            }
+            remove => longClick -= value;
+        }
+
+        public virtual bool PerformLongClick()
+        {
+            var handler = longClick;
+            if (handler == null)
+                return false;
+            var args = new LongClickEventArgs(true);
+            handler(this, args);
+            return args.Handled;
+        }
+
+        public class LongClickEventArgs : EventArgs
+        {
+            public LongClickEventArgs(bool handled)
+            {
+                Handled = handled;
+            }
+
+            public bool Handled { get; set; }
+        }
+
         public void SetOnTouchListener(IOnTouchListener l) => touchListener = l;
 
         public virtual bool DispatchTouchEvent(MotionEvent e)
@@ -269,7 +304,7 @@ namespace Android.Views
         /// <summary>A tap (up) on a clickable, enabled view focuses it when it takes focus in touch mode, else clicks it.</summary>
         public virtual bool OnTouchEvent(MotionEvent e)
         {
-            if (!Clickable)
+            if (!Clickable && !LongClickable)
                 return false;
             if (!enabled)
                 return true;
@@ -278,7 +313,7 @@ namespace Android.Views
                 bool focusTaken = false;
                 if (focusable && focusableInTouchMode && !IsFocused)
                     focusTaken = RequestFocus();
-                if (!focusTaken)
+                if (!focusTaken && Clickable)
                     PerformClick();
             }
             return true;
@@ -464,6 +499,13 @@ namespace Android.Views
                 index = children.Count;
             children.Insert(index, child);
             child.Parent = this;
+        }
+
+        /// <summary>Moves a child to another index without detaching it.</summary>
+        internal void MoveViewInternal(View child, int index)
+        {
+            children.Remove(child);
+            children.Insert(Math.Min(index, children.Count), child);
         }
 
         internal void RemoveViewInternal(View child)

@@ -14,7 +14,6 @@ using MvvmCross.Droid.Support.V7.RecyclerView;
 using TalvoMex.Core.Course.Contract.Dto;
 using TalvoMex.Droid.Utilities;
 using TalvoMex.Droid.Views.Forms;
-using TalvoMex.Droid.Listeners;
 
 namespace TalvoMex.Droid.Views.Home
 {

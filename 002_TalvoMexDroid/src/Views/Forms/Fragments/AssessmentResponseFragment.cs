@@ -15,10 +15,7 @@ using MvvmCross.Platform.WeakSubscription;
 using TalvoMex.Droid.Views.Forms.ViewHolders;
 using TalvoMex.Droid.Utilities;
 using Android.Media;
-using TalvoMex.Droid.Interfaces;
-using TalvoMex.Core.Utility;
 using TalvoMex.Core.ViewModels.Common;
-using TalvoMex.Core.Model.Forms;
 
 namespace TalvoMex.Droid.Views.Forms.Fragments
 {

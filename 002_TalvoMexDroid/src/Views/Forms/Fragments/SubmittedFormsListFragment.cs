@@ -5,7 +5,6 @@ using Android.OS;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
-using TalvoMex.Base;
 using TalvoMex.Droid.Utilities;
 using TalvoMex.Droid.Views.Common;
 using MvvmCross.Binding.BindingContext;

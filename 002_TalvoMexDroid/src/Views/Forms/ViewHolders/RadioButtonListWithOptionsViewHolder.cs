@@ -1,7 +1,6 @@
 using Android.Views;
 using TalvoMex.Core.Course.Contract.Dto;
 using MvvmCross.Binding.Droid.BindingContext;
-using TalvoMex.Core.Model.Forms;
 using TalvoMex.Droid.Controls;
 using Android.Widget;
 

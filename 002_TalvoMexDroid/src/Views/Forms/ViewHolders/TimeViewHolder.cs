@@ -2,7 +2,6 @@ using Android.Views;
 using TalvoMex.Core.Course.Contract.Dto;
 using MvvmCross.Binding.Droid.BindingContext;
 using TalvoMex.Core.ViewModels.Common;
-using TalvoMex.Core.Model.Forms;
 using TalvoMex.Droid.Controls;
 using Android.Widget;
 
