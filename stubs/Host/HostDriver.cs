@@ -1,7 +1,7 @@
 // The host launcher's driver (a stand-in for the Android host, not app code): starts the app's launcher
 // activity with its data in a given folder, delivers one command at a time (tap, type, back, home, open,
-// menu) on the main thread, waits until the app is idle and describes the screen. The host program and the
-// tests drive the app through it.
+// menu, offline/online: the device's network) on the main thread, waits until the app is idle and describes
+// the screen. The host program and the tests drive the app through it.
 using System;
 using System.IO;
 using System.Linq;
@@ -22,8 +22,7 @@ namespace TalvoMex.Host
             Directory.CreateDirectory(dataFolder);
             System.Environment.SetEnvironmentVariable("HOME", Path.GetFullPath(dataFolder));
             Looper.PrepareMainLooper();
-            ActivityStack.FinishAll();
-            Looper.RunUntilIdle();
+            ActivityStack.Clear();
             Realm.Reset();
             ExceptionPolicy.Reset();
             Calnetro.Core.Session.BaseAppSession.Current.Clear();
@@ -61,11 +60,16 @@ namespace TalvoMex.Host
                     ActivityStack.BringToFront();
                     done = true;
                     break;
+                case "offline":
+                case "online":
+                    ((Plugin.Connectivity.ConnectivityImplementation)Plugin.Connectivity.CrossConnectivity.Current).IsConnected = parts[0] == "online";
+                    done = true;
+                    break;
                 case "":
                     done = true;
                     break;
                 default:
-                    return "? commands: tap <id or text> | type <id> <text> | back | menu <item> | home | open | quit";
+                    return "? commands: tap <id or text> | type <id> <text> | back | menu <item> | home | open | offline | online | quit";
             }
             var screen = Idle();
             return done ? screen : "! nothing to " + line.Trim() + "\n" + screen;

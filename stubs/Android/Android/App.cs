@@ -276,6 +276,14 @@ namespace Android.App
             Looper.Post(() => Settle(null));
         }
 
+        /// <summary>Forgets every activity without running its lifecycle: the process has ended.</summary>
+        public static void Clear()
+        {
+            lock (gate)
+                activities.Clear();
+            IsInBackground = false;
+        }
+
         /// <summary>Finishes every activity (the host's quit; tests starting over).</summary>
         public static void FinishAll()
         {

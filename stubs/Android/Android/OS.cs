@@ -54,6 +54,7 @@ namespace Android.OS
         static readonly ConcurrentQueue<Action> queue = new ConcurrentQueue<Action>();
         static readonly SemaphoreSlim signal = new SemaphoreSlim(0);
         static Thread mainThread;
+        static int baselineBusy;
         static int httpInFlight;
 
         public static Thread MainThread => mainThread;
@@ -63,6 +64,8 @@ namespace Android.OS
         /// <summary>Makes the calling thread the main thread (idempotent for that thread).</summary>
         public static void PrepareMainLooper()
         {
+            baselineBusy = 0;
+            baselineBusy = BusyThreads;
             if (mainThread == Thread.CurrentThread)
                 return;
             mainThread = Thread.CurrentThread;
@@ -146,10 +149,18 @@ namespace Android.OS
             {
                 if (Volatile.Read(ref httpInFlight) > 0 || ThreadPool.PendingWorkItemCount > 0)
                     return true;
+                return BusyThreads > 0;
+            }
+        }
+
+        /// <summary>Busy thread-pool threads besides the caller, less those the host itself held when the looper was prepared.</summary>
+        static int BusyThreads
+        {
+            get
+            {
                 ThreadPool.GetMaxThreads(out var max, out _);
                 ThreadPool.GetAvailableThreads(out var available, out _);
-                var busy = max - available - (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0);
-                return busy > 0;
+                return max - available - (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0) - baselineBusy;
             }
         }
 

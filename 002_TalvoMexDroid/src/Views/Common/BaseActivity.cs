@@ -12,6 +12,7 @@ using Calligraphy;
 using TalvoMex.Core.Location;
 using System.Threading.Tasks;
 using TalvoMex.Core.ViewModels.Login;
+using TalvoMex.Core.Security.Contract.Dto;
 using Android.Graphics;
 using Android.Runtime;
 using Android.Widget;
@@ -87,6 +88,17 @@ namespace TalvoMex.Droid.Views.Common
             }
 
             Helper.Progress.RestoreDialog();
+        }
+
+        protected override void OnStop()
+        {
+            base.OnStop();
+            // Stopped while still the current activity (not covered by another of the app's screens):
+            // the app went to the background, so a signed-in user is asked for the PIN on coming back.
+            if (Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity == this && KeyDataService.Find<UserDto>("CurrentUser") != null)
+            {
+                KeyDataService.Save<bool>("ShowAppUnlock", true);
+            }
         }
 
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
