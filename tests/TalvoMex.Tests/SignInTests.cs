@@ -1,4 +1,7 @@
+using System.Linq;
 using MvvmCross.Localization;
+using TalvoMex.Core.Forms.Contract;
+using TalvoMex.Core.Forms.Contract.Dto;
 using Xunit;
 
 namespace TalvoMex.Tests
@@ -109,6 +112,19 @@ namespace TalvoMex.Tests
             Do("type main_app_unlock_pinview 5678");
             Do("tap main_app_unlock_btn_next");
             Assert.Equal("HomeView", ActivityName);
+        }
+    
+        [Fact]
+        public void FirstSyncStoresTheUsersCategoriesInEachLanguage()
+        {
+            SignIn("9123456780", "Ravi@456", "5678");
+            var forms = Resolve<IFormsService>();
+
+            var english = forms.GetCategories(new FormsCategorySearchDto { TenantId = 1, LanguageId = 1, UserId = 2 }).Data;
+            var hindi = forms.GetCategories(new FormsCategorySearchDto { TenantId = 1, LanguageId = 2, UserId = 2 }).Data;
+
+            Assert.Equal(new[] { "General Surveys" }, english.Select(c => c.Name));
+            Assert.Equal(new[] { "सामान्य सर्वेक्षण" }, hindi.Select(c => c.Name));
         }
     }
 }
