@@ -96,8 +96,9 @@ namespace TalvoMex.Host
             }
             if (HostScreen.HudMessage != null)
                 text.AppendLine("-- hud: " + HostScreen.HudMessage);
-            if (HostScreen.LastToast != null)
-                text.AppendLine("-- toast: " + HostScreen.LastToast);
+            foreach (var toast in new[] { HostScreen.LastToast, ((Acr.UserDialogs.UserDialogsImplementation)Acr.UserDialogs.UserDialogs.Instance).LastToast })
+                if (toast != null)
+                    text.AppendLine("-- toast: " + toast);
             return text.ToString();
         }
 

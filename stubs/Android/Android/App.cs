@@ -284,14 +284,6 @@ namespace Android.App
             IsInBackground = false;
         }
 
-        /// <summary>Finishes every activity (the host's quit; tests starting over).</summary>
-        public static void FinishAll()
-        {
-            foreach (var activity in Activities)
-                activity.IsFinishing = true;
-            Looper.Post(() => Settle(null));
-        }
-
         /// <summary>
         /// The back key: cancels the top dialog if it is cancelable (a non-cancelable one ignores it), else calls
         /// OnBackPressed on the current activity. Call on the main thread.
@@ -558,7 +550,9 @@ namespace Android.App
                 return this;
             }
 
-            public AlertDialog Create() => new AlertDialog(context, p);
+            public AlertDialog Create() => CreateDialog(context, p);
+
+            internal virtual AlertDialog CreateDialog(Context context, AlertParams p) => new AlertDialog(context, p);
 
             public AlertDialog Show()
             {

@@ -114,12 +114,6 @@ namespace Android.Content
 
     public enum TrimMemory
     {
-        RunningModerate = 5,
-        RunningLow = 10,
-        RunningCritical = 15,
-        UiHidden = 20,
-        Background = 40,
-        Moderate = 60,
         Complete = 80,
     }
 }
@@ -179,8 +173,6 @@ namespace Android.Content.PM
 
     public enum ScreenOrientation
     {
-        Unspecified = -1,
-        Landscape = 0,
         Portrait = 1,
     }
 }

@@ -90,7 +90,6 @@ namespace Android.Graphics
     [Flags]
     public enum PaintFlags
     {
-        AntiAlias = 1,
         UnderlineText = 8,
     }
 }

@@ -155,9 +155,6 @@ namespace Android.App
             return true;
         }
 
-        /// <summary>A long press: the view's LongClick handlers (when shown and enabled).</summary>
-        public static bool LongTap(View view) => view != null && view.IsShown && view.Enabled && view.PerformLongClick();
-
         /// <summary>
         /// Types text into the view, replacing what is there: an edit field is tapped first if it has no focus,
         /// then its Text is set (TextChanged); a Pinview gets the value and calls its listener; a SeekBar takes
@@ -180,25 +177,6 @@ namespace Android.App
                     return Type(inner, text);
             }
             return false;
-        }
-
-        /// <summary>The keyboard's action key on a text field (its ImeOptions, Done when unset).</summary>
-        public static bool PressEnter(View view)
-        {
-            if (!(view is TextView text) || !view.IsShown)
-                return false;
-            text.OnEditorAction(text.ImeOptions == ImeAction.Unspecified ? ImeAction.Done : text.ImeOptions);
-            return true;
-        }
-
-        /// <summary>The toolbar's Up arrow, when the support action bar shows it.</summary>
-        public static bool Up()
-        {
-            if (!(Activity is AppCompatActivity activity) || activity.SupportActionBar?.DisplayHomeAsUpEnabled != true)
-                return false;
-            if (!activity.OnOptionsItemSelected(new Android.Views.MenuItem(Android.Resource.Id.Home, "Up")))
-                activity.OnSupportNavigateUp();
-            return true;
         }
 
         /// <summary>The current activity's menu items: its options menu, then its toolbars' menus.</summary>

@@ -19,15 +19,10 @@ namespace Android.OS
         public string GetString(string key) => values.TryGetValue(key, out var value) ? value : null;
 
         public bool ContainsKey(string key) => values.ContainsKey(key);
-
-        public ICollection<string> KeySet() => values.Keys;
     }
 
     public enum BuildVersionCodes
     {
-        Lollipop = 21,
-        M = 23,
-        O = 26,
         P = 28,
     }
 
@@ -93,22 +88,6 @@ namespace Android.OS
                 action();
             else
                 Post(action);
-        }
-
-        /// <summary>Number of queued actions not yet run.</summary>
-        public static int Pending => queue.Count;
-
-        /// <summary>Runs the actions queued so far (and those they queue), without waiting for background work.</summary>
-        public static int RunPending()
-        {
-            EnsurePrepared();
-            int count = 0;
-            while (queue.TryDequeue(out var action))
-            {
-                Run(action);
-                count++;
-            }
-            return count;
         }
 
         /// <summary>

@@ -40,9 +40,6 @@ namespace Android.Views
 
     public enum FocusSearchDirection
     {
-        Backward = 1,
-        Forward = 2,
-        Up = 33,
         Down = 130,
     }
 
@@ -257,41 +254,6 @@ namespace Android.Views
             return true;
         }
 
-        EventHandler<LongClickEventArgs> longClick;
-
-        public bool LongClickable { get; set; }
-
-        /// <summary>Subscribing makes the view long-clickable.</summary>
-        public event EventHandler<LongClickEventArgs> LongClick
-        {
-            add
-            {
-                longClick += value;
-                LongClickable = true;
-            }
-            remove => longClick -= value;
-        }
-
-        public virtual bool PerformLongClick()
-        {
-            var handler = longClick;
-            if (handler == null)
-                return false;
-            var args = new LongClickEventArgs(true);
-            handler(this, args);
-            return args.Handled;
-        }
-
-        public class LongClickEventArgs : EventArgs
-        {
-            public LongClickEventArgs(bool handled)
-            {
-                Handled = handled;
-            }
-
-            public bool Handled { get; set; }
-        }
-
         public void SetOnTouchListener(IOnTouchListener l) => touchListener = l;
 
         public virtual bool DispatchTouchEvent(MotionEvent e)
@@ -304,7 +266,7 @@ namespace Android.Views
         /// <summary>A tap (up) on a clickable, enabled view focuses it when it takes focus in touch mode, else clicks it.</summary>
         public virtual bool OnTouchEvent(MotionEvent e)
         {
-            if (!Clickable && !LongClickable)
+            if (!Clickable)
                 return false;
             if (!enabled)
                 return true;
@@ -595,7 +557,6 @@ namespace Android.Views
         public class LayoutParams : Java.Lang.Object
         {
             public const int MatchParent = -1;
-            public const int FillParent = -1;
             public const int WrapContent = -2;
 
             public LayoutParams(int width, int height)
@@ -695,12 +656,6 @@ namespace Android.Views.InputMethods
     public enum ImeAction
     {
         Unspecified = 0,
-        None = 1,
-        Go = 2,
-        Search = 3,
-        Send = 4,
-        Next = 5,
         Done = 6,
-        Previous = 7,
     }
 }

@@ -120,15 +120,9 @@ namespace Android.Widget
 
         public event EventHandler<EditorActionEventArgs> EditorAction;
 
-        /// <summary>The keyboard's action key (what the host's "enter" does).</summary>
-        public virtual void OnEditorAction(ImeAction actionCode) =>
-            EditorAction?.Invoke(this, new EditorActionEventArgs(false, actionCode));
-
         public enum BufferType
         {
             Normal = 0,
-            Spannable = 1,
-            Editable = 2,
         }
 
         public class EditorActionEventArgs : EventArgs

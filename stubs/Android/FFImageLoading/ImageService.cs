@@ -1,4 +1,4 @@
-// Stand-in for FFImageLoading: the image service (no cache to hold here; invalidations are counted) and
+// Stand-in for FFImageLoading: the image service (no image cache is held here) and
 // the IMiniLogger interface the app implements; FFImageLoading.Views is imported but unused.
 using System;
 
@@ -8,9 +8,9 @@ namespace FFImageLoading
     {
         public static ImageService Instance { get; } = new ImageService();
 
-        public int MemoryCacheInvalidations { get; private set; }
-
-        public void InvalidateMemoryCache() => MemoryCacheInvalidations++;
+        public void InvalidateMemoryCache()
+        {
+        }
     }
 }
 

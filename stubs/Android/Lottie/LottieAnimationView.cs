@@ -1,4 +1,4 @@
-// Stand-in for Lottie's LottieAnimationView: an ImageView that remembers it was told to play.
+// Stand-in for Lottie's LottieAnimationView: an ImageView; nothing is drawn, so nothing plays.
 using Android.Content;
 using Android.Util;
 using Android.Widget;
@@ -15,8 +15,8 @@ namespace Com.Airbnb.Lottie
         {
         }
 
-        public bool IsAnimating { get; private set; }
-
-        public void PlayAnimation() => IsAnimating = true;
+        public void PlayAnimation()
+        {
+        }
     }
 }

@@ -1,14 +1,12 @@
 // Stand-in for MvvmCross 5 data binding on Android: binding contexts, BindingInflate (layout XML with
-// local:MvxBind="Target Source[, Converter=Name, ConverterParameter=Value]; ..."), fluent binding sets, the
-// value converters registered by name (the app's converters and "Language"), and the binding builder.
+// local:MvxBind="Target Source; ..."), fluent binding sets, and the binding builder with its "Language"
+// value converter.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
-using System.Reflection;
-using System.Windows.Input;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
@@ -19,23 +17,12 @@ using MvvmCross.Platform.Converters;
 
 namespace MvvmCross.Binding
 {
-    /// <summary>Registers the value converters by name: every MvxValueConverter of the given assemblies, named
-    /// without its "ValueConverter"/"Converter" suffix, and "Language".</summary>
+    /// <summary>Registers the value converters the bindings name: "Language".</summary>
     public class MvxBindingBuilder
     {
         public static readonly Dictionary<string, IMvxValueConverter> Converters = new Dictionary<string, IMvxValueConverter>();
 
-        public virtual void DoRegistration(IEnumerable<Assembly> assemblies)
-        {
-            Converters["Language"] = new MvxLanguageConverter();
-            foreach (var type in assemblies.SelectMany(a => a.GetTypes())
-                         .Where(t => typeof(IMvxValueConverter).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null))
-            {
-                var name = type.Name.EndsWith("ValueConverter") ? type.Name.Substring(0, type.Name.Length - 14)
-                    : type.Name.EndsWith("Converter") ? type.Name.Substring(0, type.Name.Length - 9) : type.Name;
-                Converters[name] = (IMvxValueConverter)Activator.CreateInstance(type);
-            }
-        }
+        public virtual void DoRegistration() => Converters["Language"] = new MvxLanguageConverter();
     }
 
     /// <summary>The text of the key given as parameter, from the bound language binder.</summary>
@@ -46,7 +33,7 @@ namespace MvvmCross.Binding
     }
 
     /// <summary>One binding of a view member to a data-context property; updates the view when the property
-    /// changes, and the property when an edit text or check box changes (two-way).</summary>
+    /// changes, and the property when an edit text's text changes (two-way).</summary>
     public class MvxTargetBinding : IDisposable
     {
         readonly object _target;
@@ -66,10 +53,6 @@ namespace MvvmCross.Binding
             _parameter = parameter;
             if (_targetName == "Text" && target is EditText edit)
                 edit.TextChanged += (s, e) => WriteBack(edit.Text);
-            if (_targetName == "Checked" && target is CompoundButton check)
-                check.CheckedChange += (s, e) => WriteBack(check.Checked);
-            if (_targetName == "Click" && target is View view)
-                view.Click += (s, e) => (Read() as ICommand)?.Execute(null);
         }
 
         public void SetDataContext(object dataContext)
@@ -98,7 +81,7 @@ namespace MvvmCross.Binding
 
         void Update()
         {
-            if (_targetName == "Click" || _dataContext == null)
+            if (_dataContext == null)
                 return;
             var value = Read();
             var property = _target.GetType().GetProperty(_targetName);
@@ -291,15 +274,8 @@ namespace MvvmCross.Binding.Droid.BindingContext
 
         static MvvmCross.Binding.MvxTargetBinding Parse(View view, string description)
         {
-            var pieces = description.Split(',').Select(p => p.Trim()).ToArray();
-            var head = pieces[0].Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
-            string converter = null, parameter = null;
-            foreach (var option in pieces.Skip(1).Select(p => p.Split(new[] { '=' }, 2)))
-            {
-                if (option[0].Trim() == "Converter") converter = option[1].Trim();
-                if (option[0].Trim() == "ConverterParameter") parameter = option[1].Trim().Trim('\'');
-            }
-            return new MvvmCross.Binding.MvxTargetBinding(view, head[0], head.Length > 1 ? head[1].Trim() : null, converter, parameter);
+            var parts = description.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            return new MvvmCross.Binding.MvxTargetBinding(view, parts[0], parts.Length > 1 ? parts[1].Trim() : null, null, null);
         }
     }
 

@@ -1,11 +1,10 @@
 // Stand-in for MvvmCross.Droid.Support.V7.RecyclerView: a recycler view whose adapter shows ItemsSource,
-// gives each holder its item as data context, and hands taps to ItemClick / ItemLongClick.
+// gives each holder its item as data context, and hands taps to ItemClick.
 using System.Collections;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Windows.Input;
 using Android.Content;
-using Android.Util;
 using Android.Views;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Binding.Droid.BindingContext;
@@ -20,31 +19,29 @@ namespace MvvmCross.Droid.Support.V7.RecyclerView
         {
         }
 
-        public MvxRecyclerView(Context context, IAttributeSet attrs) : base(context)
-        {
-        }
+        IEnumerable _itemsSource;
 
+        /// <summary>An adapter set after the items were bound is handed the items.</summary>
         public new RecyclerView.Adapter Adapter
         {
             get => GetAdapter();
-            set => SetAdapter(value);
+            set
+            {
+                if (value is MvxRecyclerAdapter adapter && adapter.ItemsSource == null)
+                    adapter.ItemsSource = _itemsSource;
+                SetAdapter(value);
+            }
         }
 
         public IEnumerable ItemsSource
         {
-            get => (Adapter as MvxRecyclerAdapter)?.ItemsSource;
+            get => _itemsSource;
             set
             {
-                if (Adapter == null)
-                    Adapter = new MvxRecyclerAdapter();
-                ((MvxRecyclerAdapter)Adapter).ItemsSource = value;
+                _itemsSource = value;
+                if (Adapter is MvxRecyclerAdapter adapter)
+                    adapter.ItemsSource = value;
             }
-        }
-
-        public ICommand ItemClick
-        {
-            get => (Adapter as MvxRecyclerAdapter)?.ItemClick;
-            set => ((MvxRecyclerAdapter)Adapter).ItemClick = value;
         }
     }
 
@@ -90,8 +87,6 @@ namespace MvvmCross.Droid.Support.V7.RecyclerView
 
         public virtual object GetItem(int position) => _itemsSource?.Cast<object>().ElementAt(position);
 
-        public override int GetItemViewType(int position) => 0;
-
         protected virtual View InflateViewForHolder(ViewGroup parent, int viewType, IMvxAndroidBindingContext bindingContext)
             => bindingContext.BindingInflate(ItemTemplateId, parent, false);
 
@@ -118,7 +113,6 @@ namespace MvvmCross.Droid.Support.V7.RecyclerView
         {
             BindingContext = context;
             itemView.Click += (s, e) => Click?.Execute(DataContext);
-            itemView.LongClick += (s, e) => LongClick?.Execute(DataContext);
         }
 
         public IMvxBindingContext BindingContext { get; set; }

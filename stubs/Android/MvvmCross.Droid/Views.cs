@@ -166,17 +166,17 @@ namespace MvvmCross.Droid.Platform
             Mvx.RegisterSingleton<IMvxApplication>(app);
             app.Initialize();
             InitializeViewLookup();
-            CreateBindingBuilder().DoRegistration(GetViewAssemblies());
+            CreateBindingBuilder().DoRegistration();
             InitializeLastChance();
         }
 
         protected abstract IMvxApplication CreateApp();
 
-        protected virtual MvxBindingBuilder CreateBindingBuilder() => new MvxBindingBuilder();
+        protected abstract MvxBindingBuilder CreateBindingBuilder();
 
-        protected virtual IMvxAndroidViewPresenter CreateViewPresenter() => new MvxAndroidViewPresenter(GetViewAssemblies());
+        protected abstract IMvxAndroidViewPresenter CreateViewPresenter();
 
-        protected virtual IMvxTrace CreateDebugTrace() => new MvxDebugTrace();
+        protected abstract IMvxTrace CreateDebugTrace();
 
         protected virtual void InitializeFirstChance()
         {
@@ -192,18 +192,7 @@ namespace MvvmCross.Droid.Platform
         protected virtual IEnumerable<Assembly> GetBootstrapOwningAssemblies()
             => AppDomain.CurrentDomain.GetAssemblies().Where(a => a == GetType().Assembly || a.GetName().Name == "Calnetro.Droid");
 
-        protected virtual void InitializeViewLookup()
-        {
-            var lookup = new Dictionary<Type, Type>();
-            var finder = Mvx.Resolve<IMvxViewModelTypeFinder>();
-            foreach (var type in GetViewAssemblies().SelectMany(a => a.GetTypes()))
-            {
-                var viewModel = finder.FindTypeOrNull(type);
-                if (viewModel != null)
-                    lookup[viewModel] = type;
-            }
-            Mvx.Resolve<IMvxViewsContainer>().AddAll(lookup);
-        }
+        protected abstract void InitializeViewLookup();
     }
 }
 

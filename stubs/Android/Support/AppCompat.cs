@@ -151,76 +151,19 @@ namespace Android.Support.V7.App
     }
 
     /// <summary>Same behaviour as Android.App.AlertDialog: handlers get this dialog as sender, then it is dismissed.</summary>
-    public class AlertDialog : Android.App.Dialog
+    public class AlertDialog : Android.App.AlertDialog
     {
-        readonly AlertParams p;
-
-        internal AlertDialog(Context context, AlertParams p) : base(context)
+        internal AlertDialog(Context context, AlertParams p) : base(context, p)
         {
-            this.p = p.Copy();
-            SetCancelable(p.Cancelable);
         }
 
-        public override string Title => p.Title;
-
-        public override string Message => p.Message;
-
-        internal override View CreateContent() => p.Build(this);
-
-        public class Builder : Java.Lang.Object
+        public new class Builder : Android.App.AlertDialog.Builder
         {
-            readonly Context context;
-            readonly AlertParams p = new AlertParams();
-
-            public Builder(Context context)
+            public Builder(Context context) : base(context)
             {
-                this.context = context;
             }
 
-            public Builder SetTitle(string title)
-            {
-                p.Title = title;
-                return this;
-            }
-
-            public Builder SetMessage(string message)
-            {
-                p.Message = message;
-                return this;
-            }
-
-            public Builder SetView(View view)
-            {
-                p.View = view;
-                return this;
-            }
-
-            public Builder SetCancelable(bool cancelable)
-            {
-                p.Cancelable = cancelable;
-                return this;
-            }
-
-            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler)
-            {
-                p.SetButton(-1, text, handler);
-                return this;
-            }
-
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler)
-            {
-                p.SetButton(-2, text, handler);
-                return this;
-            }
-
-            public AlertDialog Create() => new AlertDialog(context, p);
-
-            public AlertDialog Show()
-            {
-                var dialog = Create();
-                dialog.Show();
-                return dialog;
-            }
+            internal override Android.App.AlertDialog CreateDialog(Context context, AlertParams p) => new AlertDialog(context, p);
         }
     }
 }

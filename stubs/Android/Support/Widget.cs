@@ -52,8 +52,6 @@ namespace Android.Support.V7.Widget
         LayoutManager layoutManager;
         ItemAnimator itemAnimator;
 
-        public LayoutManager GetLayoutManager() => layoutManager;
-
         public int ScrolledToPosition { get; private set; }
 
         public void SetLayoutManager(LayoutManager layout) => layoutManager = layout;
@@ -142,8 +140,6 @@ namespace Android.Support.V7.Widget
 
             public virtual int GetItemViewType(int position) => 0;
 
-            public virtual long GetItemId(int position) => -1;
-
             internal void Attach(RecyclerView view) => views.Add(view);
 
             internal void Detach(RecyclerView view) => views.Remove(view);
@@ -154,18 +150,6 @@ namespace Android.Support.V7.Widget
                 foreach (var view in views.ToArray())
                     view.Refresh();
             }
-
-            public void NotifyItemChanged(int position) => NotifyDataSetChanged();
-
-            public void NotifyItemInserted(int position) => NotifyDataSetChanged();
-
-            public void NotifyItemRemoved(int position) => NotifyDataSetChanged();
-
-            public void NotifyItemRangeChanged(int positionStart, int itemCount) => NotifyDataSetChanged();
-
-            public void NotifyItemRangeInserted(int positionStart, int itemCount) => NotifyDataSetChanged();
-
-            public void NotifyItemRangeRemoved(int positionStart, int itemCount) => NotifyDataSetChanged();
         }
 
         public abstract class ViewHolder : Java.Lang.Object
@@ -178,8 +162,6 @@ namespace Android.Support.V7.Widget
             public View ItemView { get; }
 
             public int AdapterPosition { get; internal set; } = -1;
-
-            public int LayoutPosition => AdapterPosition;
 
             public int ItemViewType { get; internal set; }
         }

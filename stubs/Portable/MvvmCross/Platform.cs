@@ -46,8 +46,6 @@ namespace MvvmCross.Platform
         public static void LazyConstructAndRegisterSingleton(Type type, Func<object> constructor)
             => Register(type, Lazy(constructor));
 
-        public static void RegisterType(Type from, Type to) => Register(from, () => IocConstruct(to));
-
         public static bool CanResolve(Type type)
         {
             lock (Sync) return Factories.ContainsKey(type);

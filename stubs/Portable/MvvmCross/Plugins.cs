@@ -16,10 +16,7 @@ namespace MvvmCross.Plugins.Messenger
     {
         protected MvxMessage(object sender)
         {
-            Sender = sender;
         }
-
-        public object Sender { get; }
     }
 
     public enum MvxReference
@@ -122,10 +119,8 @@ namespace MvvmCross.Plugins.File
         bool Exists(string path);
         bool FolderExists(string folderPath);
         bool TryReadBinaryFile(string path, out byte[] contents);
-        bool TryReadTextFile(string path, out string contents);
         void EnsureFolderExists(string folderPath);
         void WriteFile(string path, IEnumerable<byte> contents);
-        void WriteFile(string path, string contents);
         void DeleteFile(string path);
         void DeleteFolder(string folderPath, bool recursive);
     }
@@ -145,15 +140,8 @@ namespace MvvmCross.Plugins.File
             return contents != null;
         }
 
-        public bool TryReadTextFile(string path, out string contents)
-        {
-            contents = Exists(path) ? System.IO.File.ReadAllText(Full(path)) : null;
-            return contents != null;
-        }
-
         public void EnsureFolderExists(string folderPath) => Directory.CreateDirectory(Full(folderPath));
         public void WriteFile(string path, IEnumerable<byte> contents) => System.IO.File.WriteAllBytes(Full(path), contents.ToArray());
-        public void WriteFile(string path, string contents) => System.IO.File.WriteAllText(Full(path), contents);
         public void DeleteFile(string path) => System.IO.File.Delete(Full(path));
 
         public void DeleteFolder(string folderPath, bool recursive)

@@ -52,13 +52,10 @@ namespace MvvmCross.Core.ViewModels
         {
             ViewModelType = viewModelType;
             ParameterValues = parameterBundle?.Data ?? new Dictionary<string, string>();
-            PresentationValues = presentationBundle?.Data;
         }
 
         public Type ViewModelType { get; }
-        public IDictionary<string, string> ParameterValues { get; }
-        public IDictionary<string, string> PresentationValues { get; }
-    }
+        public IDictionary<string, string> ParameterValues { get; }    }
 
     public interface IMvxViewModelLoader
     {

@@ -1,4 +1,4 @@
-// Stand-in for Plugin.Geolocator (Xam.Plugin.Geolocator): a device that is always at one place, which a test or the host may move.
+// Stand-in for Plugin.Geolocator (Xam.Plugin.Geolocator): a device that is always at one place.
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -60,32 +60,15 @@ namespace Plugin.Geolocator
 
     public class GeolocatorImplementation : IGeolocator
     {
-        Position _position = new Position(28.6139, 77.2090);
+        public event EventHandler<PositionEventArgs> PositionChanged { add { } remove { } }
 
-        public event EventHandler<PositionEventArgs> PositionChanged;
-
-        /// <summary>Settable, so a test can turn location services off.</summary>
-        public bool IsGeolocationEnabled { get; set; } = true;
+        public bool IsGeolocationEnabled => true;
         public double DesiredAccuracy { get; set; } = 100;
         public bool IsListening { get; private set; }
 
-        /// <summary>Where the device is. Setting it moves the device and, while listening, raises PositionChanged.</summary>
-        public Position Position
-        {
-            get { return new Position(_position.Latitude, _position.Longitude); }
-            set
-            {
-                _position = new Position(value.Latitude, value.Longitude);
-                if (IsListening)
-                    PositionChanged?.Invoke(this, new PositionEventArgs(Position));
-            }
-        }
-
         public Task<Position> GetPositionAsync(TimeSpan? timeout = null, CancellationToken? token = null, bool includeHeading = false)
         {
-            if (!IsGeolocationEnabled)
-                return Task.FromException<Position>(new InvalidOperationException("Location services are off."));
-            return Task.FromResult(Position);
+            return Task.FromResult(new Position(28.6139, 77.2090));
         }
 
         public Task<bool> StartListeningAsync(TimeSpan minTime, double minDistance, bool includeHeading = false, ListenerSettings settings = null)
