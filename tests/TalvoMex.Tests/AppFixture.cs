@@ -79,5 +79,25 @@ namespace TalvoMex.Tests
         protected string ActivityName => HostScreen.Activity?.GetType().Name;
 
         protected T Resolve<T>() where T : class => MvvmCross.Platform.Mvx.Resolve<T>();
+
+        protected static string Text(string key) => new MvvmCross.Localization.MvxLanguageBinder("TalvoMex", "strings").GetText(key);
+
+        protected void EnterPhone(string phone)
+        {
+            Do("type main_enter_user_id_edt_userId " + phone);
+            Do("tap main_enter_user_id_btn_next");
+        }
+
+        /// <summary>A first sign-in in English as a new user goes through it, ending on Home.</summary>
+        protected void SignIn(string phone, string password, string pin)
+        {
+            Start();
+            Do("tap main_select_language_btn_next");
+            EnterPhone(phone);
+            Do("type main_enter_password_edt_password " + password);
+            Do("tap main_enter_password_btn_next");
+            Do("type main_enter_pin_pinview " + pin);
+            Do("tap main_enter_pin_btn_next");
+        }
     }
 }

@@ -1,5 +1,4 @@
 using System.Linq;
-using MvvmCross.Localization;
 using TalvoMex.Core.Forms.Contract;
 using TalvoMex.Core.Forms.Contract.Dto;
 using Xunit;
@@ -12,25 +11,6 @@ namespace TalvoMex.Tests
     {
         public SignInTests(ServerFixture server)
         {
-        }
-
-        static string Text(string key) => new MvxLanguageBinder("TalvoMex", "strings").GetText(key);
-
-        void EnterPhone(string phone)
-        {
-            Do("type main_enter_user_id_edt_userId " + phone);
-            Do("tap main_enter_user_id_btn_next");
-        }
-
-        void SignIn(string phone, string password, string pin)
-        {
-            Start();
-            Do("tap main_select_language_btn_next");
-            EnterPhone(phone);
-            Do("type main_enter_password_edt_password " + password);
-            Do("tap main_enter_password_btn_next");
-            Do("type main_enter_pin_pinview " + pin);
-            Do("tap main_enter_pin_btn_next");
         }
 
         [Fact]
