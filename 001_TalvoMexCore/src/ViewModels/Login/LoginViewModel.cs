@@ -230,9 +230,8 @@ namespace TalvoMex.Core.ViewModels.Login
                     // IsRememberMe starts true. The Remember property is not read here.
                     if (IsRememberMe)
                     {
-                        // Saves CurrentUser, which presumably reads the session entry added just
-                        // above. That entry must be added before this line.
-                        KeyDataService.Save(CurrentUserKey, CurrentUser);
+                        // Saves the signed-in user (CurrentUser reads this store, not the session).
+                        KeyDataService.Save(CurrentUserKey, resultDt.User);
                         KeyDataService.Save(CurrentTenantIdKey, resultDt.User.Tenants[0]?.Id);
                     }
 
