@@ -26,6 +26,7 @@ namespace TalvoMex.Host
             Realm.Reset();
             ExceptionPolicy.Reset();
             Calnetro.Core.Session.BaseAppSession.Current.Clear();
+            AndroidHUD.AndHUD.Shared.Dismiss();
             ActivityStack.StartMainLauncher(typeof(TalvoMex.Droid.Setup).Assembly);
             return Idle();
         }
