@@ -263,6 +263,55 @@ namespace TalvoMex.Droid
             public static int txtSubmittedDate = 2131361922;
             public static int txtSyncState = 2131361923;
             public static int txtUnsentCount = 2131361924;
+            public static int main_about_txt_app_name = 2131361925;
+            public static int main_about_txt_version = 2131361926;
+            public static int main_account_details_txt_email = 2131361927;
+            public static int main_account_details_txt_name = 2131361928;
+            public static int main_account_details_txt_phone_number = 2131361929;
+            public static int txtAbout = 2131361930;
+            public static int txtAccountDetails = 2131361931;
+            public static int txtChangeLanguage = 2131361932;
+            public static int txtChangePassword = 2131361933;
+            public static int txtChangePin = 2131361934;
+            public static int forms_edt_search = 2131361935;
+            public static int forms_fl_forms = 2131361936;
+            public static int forms_fl_submitted = 2131361937;
+            public static int assessment_txt_title = 2131361938;
+            public static int assessment_txt_completed = 2131361939;
+            public static int assessment_ll_next_incomplete = 2131361940;
+            public static int assessment_btn_groups = 2131361941;
+            public static int assessment_btn_clear = 2131361942;
+            public static int assessment_btn_save = 2131361943;
+            public static int assessment_btn_submit = 2131361944;
+            public static int review_fl_response = 2131361945;
+            public static int review_fl_summary = 2131361946;
+            public static int btnSendForm = 2131361947;
+            public static int lbl_submitted_forms = 2131361948;
+            public static int llSubmittedForms = 2131361949;
+            public static int btnDeleteDraft = 2131361950;
+            public static int cbFilterObservation = 2131361951;
+            public static int cbFilterDocuments = 2131361952;
+            public static int cbFilterChild = 2131361953;
+            public static int cbFilterStaff = 2131361954;
+            public static int cbFilterFlagged = 2131361955;
+            public static int cbFilterIncomplete = 2131361956;
+            public static int btnClear = 2131361957;
+            public static int btnSaveDraft = 2131361958;
+            public static int btnDiscard = 2131361959;
+            public static int btnSubmit = 2131361960;
+            public static int txtInstitutionName = 2131361961;
+            public static int txtGrade = 2131361962;
+            public static int btnExternalScores = 2131361963;
+            public static int btnTotalScores = 2131361964;
+            public static int btnFlaggedScores = 2131361965;
+            public static int btnInternalScores = 2131361966;
+            public static int lblScore1 = 2131361967;
+            public static int lblScore2 = 2131361968;
+            public static int rvScores = 2131361969;
+            public static int lblSeriousProblems = 2131361970;
+            public static int llSeriousProblems = 2131361971;
+            public static int txtScore1 = 2131361972;
+            public static int txtScore2 = 2131361973;
 
             static Id()
             {
@@ -307,6 +356,17 @@ namespace TalvoMex.Droid
             public static int item_incomplete_form = 2130968604;
             public static int item_rhs_submitted_form = 2130968605;
             public static int item_submitted_form = 2130968606;
+            public static int main_about = 2130968607;
+            public static int main_account_details = 2130968608;
+            public static int FormsView = 2130968609;
+            public static int AssessmentView = 2130968610;
+            public static int RHSReviewAssessmentView = 2130968611;
+            public static int RHSFormsView = 2130968612;
+            public static int item_rhs_form = 2130968613;
+            public static int item_rhs_incomplete_form = 2130968614;
+            public static int RHSAssessmentView = 2130968615;
+            public static int RHSSummaryView = 2130968616;
+            public static int item_rhs_summary_score = 2130968617;
 
             static Layout()
             {

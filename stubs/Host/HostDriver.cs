@@ -9,6 +9,7 @@ using System.Text;
 using Android.App;
 using Android.OS;
 using Android.Views;
+using Android.Widget;
 using Microsoft.Practices.EnterpriseLibrary.ExceptionHandling;
 using Realms;
 
@@ -43,7 +44,8 @@ namespace TalvoMex.Host
                     done = HostScreen.Tap(HostScreen.Find(argument));
                     break;
                 case "type":
-                    var target = argument.Split(new[] { ' ' }, 2);
+                    // A target with spaces is quoted: type "Name of the school" Sunrise School
+                    var target = argument.StartsWith("\"") ? argument.Substring(1).Split(new[] { "\" " }, 2, StringSplitOptions.None) : argument.Split(new[] { ' ' }, 2);
                     done = HostScreen.Type(HostScreen.Find(target[0]), target.Length > 1 ? target[1] : "");
                     break;
                 case "back":
@@ -70,7 +72,7 @@ namespace TalvoMex.Host
                     done = true;
                     break;
                 default:
-                    return "? commands: tap <id or text> | type <id> <text> | back | menu <item> | home | open | offline | online | quit";
+                    return "? commands: tap <id or text> | type <id or \"text\"> <text> (\"a > b\": the first b after a) | back | menu <item> | home | open | offline | online | quit";
             }
             var screen = Idle();
             return done ? screen : "! nothing to " + line.Trim() + "\n" + screen;
@@ -82,7 +84,8 @@ namespace TalvoMex.Host
             return Describe();
         }
 
-        /// <summary>The activity, each shown view (id, type, text), then dialogs, HUD message and toast.</summary>
+        /// <summary>The activity, each shown view with an id, text or hint and each edit field (id, type, text), then
+        /// dialogs, HUD message and toast.</summary>
         public static string Describe()
         {
             var text = new StringBuilder();
@@ -105,7 +108,7 @@ namespace TalvoMex.Host
 
         static void Append(StringBuilder text, View root, string indent)
         {
-            foreach (var node in HostScreen.Walk(root).Where(n => n.IsShown && (n.Id != null || !string.IsNullOrEmpty(n.Text))))
+            foreach (var node in HostScreen.Walk(root).Where(n => n.IsShown && (n.Id != null || !string.IsNullOrEmpty(n.Text) || !string.IsNullOrEmpty(n.Hint) || n.View is EditText)))
                 text.AppendLine(indent + new string(' ', node.Depth) + (node.Id ?? "-") + " " + node.Type
                     + (node.Text == null ? "" : " \"" + node.Text + "\"")
                     + (string.IsNullOrEmpty(node.Hint) ? "" : " hint=\"" + node.Hint + "\"")

@@ -61,6 +61,9 @@ namespace TalvoMex.Server
                 question.SubQuestions = question.SubQuestions ?? new List<QuestionDto>();
                 question.Constraints = question.Constraints ?? new List<QuestionConstraintDto>();
             }
+            // The RHS form screen's filters read RHS on every question of a group, so RHS forms carry it on all.
+            foreach (var question in _forms.Values.SelectMany(x => x).Where(f => f.Type == AssessmentType.RHS).SelectMany(f => f.Groups).SelectMany(g => g.Questions))
+                question.RHS = question.RHS ?? new RHSQuestionDto();
 
             _services = new Dictionary<string, Func<string, object>>(StringComparer.OrdinalIgnoreCase)
             {
@@ -231,7 +234,8 @@ namespace TalvoMex.Server
         /// <summary>
         /// Forms.UpdateAssessment and Forms.UpdateRHSForm: stores the submitted entry under a new server id and
         /// returns it as the app keeps it (FormsService.SyncAssessments saves the answer in place of its row:
-        /// IsNewAssessment false, so it is kept under the server id).
+        /// IsNewAssessment true, so it takes the next local id; kept under the server id it would overwrite a
+        /// local draft that happens to have that id).
         /// </summary>
         AssessmentActionResultDto StoreEntry(AssessmentCompleteDto entry)
         {
@@ -241,7 +245,7 @@ namespace TalvoMex.Server
                 return new AssessmentActionResultDto { IsInvalidUser = true };
 
             entry.Id = _nextEntryId++;
-            entry.IsNewAssessment = false;
+            entry.IsNewAssessment = true;
             entry.IsSyncing = false;
             entry.IsSynced = true;
             entry.SyncDate = DateTime.UtcNow;

@@ -1,11 +1,12 @@
 namespace TalvoMex.Core.Common
 {
     /// <summary>
-    /// What a one-time code is asked for.
+    /// What a one-time code is asked for; numbered as the ForgotPasswordCase each starts
+    /// (ForgotPinForgotPass, ForgotPass).
     /// </summary>
     public enum OtpState
     {
-        ForgotPin = 0,
+        ForgotPin = 2,
         ForgotPassword = 1
     }
 }

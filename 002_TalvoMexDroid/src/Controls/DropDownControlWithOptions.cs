@@ -67,11 +67,11 @@ namespace TalvoMex.Droid.Controls
 
         private void OthersText_TextChanged(object sender, Android.Text.TextChangedEventArgs e)
         {
-            if (_etOthers.Enabled)
+            if (Question.Options.Last().IsSelected)
             {
-                // Stores "<other option text>|||<typed text>". Index Options.Count is the last
-                // option because AvailableValues has one extra blank entry at position 0.
-                Question.Value = AvailableValues[Question.Options.Count].OptionText + "|||" + _etOthers.Text;
+                // Stores "<other option text>|||<typed text>", only while the last ("other")
+                // option is chosen.
+                Question.Value = Question.Options.Last().OptionText + "|||" + _etOthers.Text;
             }
         }
 
@@ -85,8 +85,11 @@ namespace TalvoMex.Droid.Controls
             }
             else if (spinner.SelectedItemId == Question.Options.Count)
             {
+                foreach (var option in Question.Options)
+                    option.IsSelected = option == Question.Options.Last();
                 Question.Value = AvailableValues[Question.Options.Count].OptionText + "|||" + _etOthers.Text;
                 _etOthers.Enabled = true;
+                _etOthers.Visibility = ViewStates.Visible;
                 // Returns before publishing; the update is published later, when the text field
                 // loses focus.
                 return;

@@ -109,14 +109,22 @@ namespace Android.App
         }
 
         /// <summary>
-        /// The first shown view in the input root whose id name, else text, else hint equals the given string
-        /// (ignoring case), or null.
+        /// The first shown view in the input root whose id name, else text, else hint, else type name equals the
+        /// given string (ignoring case), or null. "a > b" is the first b after a in tree order (e.g. a question's label, then
+        /// one of its options).
         /// </summary>
-        public static View Find(string idNameOrText)
+        public static View Find(string idNameOrText) => Find(idNameOrText, Walk(InputRoot).Where(n => n.IsShown).ToList());
+
+        static View Find(string idNameOrText, List<ViewNode> nodes)
         {
-            var nodes = Walk(InputRoot).Where(n => n.IsShown).ToList();
+            var scope = idNameOrText.Split(new[] { " > " }, 2, StringSplitOptions.None);
+            if (scope.Length == 2)
+            {
+                var after = Find(scope[0], nodes);
+                return after == null ? null : Find(scope[1], nodes.SkipWhile(n => n.View != after).Skip(1).ToList());
+            }
             bool Is(string value) => value != null && string.Equals(value.Trim(), idNameOrText.Trim(), StringComparison.OrdinalIgnoreCase);
-            return (nodes.FirstOrDefault(n => Is(n.Id)) ?? nodes.FirstOrDefault(n => Is(n.Text)) ?? nodes.FirstOrDefault(n => Is(n.Hint)))?.View;
+            return (nodes.FirstOrDefault(n => Is(n.Id)) ?? nodes.FirstOrDefault(n => Is(n.Text)) ?? nodes.FirstOrDefault(n => Is(n.Hint)) ?? nodes.FirstOrDefault(n => Is(n.Type)))?.View;
         }
 
         /// <summary>

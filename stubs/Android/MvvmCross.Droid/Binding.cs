@@ -33,7 +33,7 @@ namespace MvvmCross.Binding
     }
 
     /// <summary>One binding of a view member to a data-context property; updates the view when the property
-    /// changes, and the property when an edit text's text changes (two-way).</summary>
+    /// changes, and the property when an edit text's text changes (two-way); "Click" runs the bound command.</summary>
     public class MvxTargetBinding : IDisposable
     {
         readonly object _target;
@@ -53,6 +53,8 @@ namespace MvvmCross.Binding
             _parameter = parameter;
             if (_targetName == "Text" && target is EditText edit)
                 edit.TextChanged += (s, e) => WriteBack(edit.Text);
+            if (_targetName == "Click" && target is View view)
+                view.Click += (s, e) => (Read() as System.Windows.Input.ICommand)?.Execute(null);
         }
 
         public void SetDataContext(object dataContext)
@@ -257,7 +259,8 @@ namespace MvvmCross.Binding.Droid.BindingContext
         /// <summary>Inflates the layout and binds each view's MvxBind attribute to this context's data.</summary>
         public View BindingInflate(int resourceId, ViewGroup viewGroup, bool attachToRoot = true)
         {
-            var inflater = LayoutInflater.From(_context);
+            // The holder's inflater: a fragment given its view model before it is shown gets its activity's here.
+            var inflater = LayoutInflaterHolder?.LayoutInflater ?? LayoutInflater.From(_context);
             var bound = new List<KeyValuePair<View, string>>();
             inflater.ViewCreated += (view, attributes) =>
             {

@@ -90,6 +90,18 @@ namespace Android.Support.V7.Widget
             }
         }
 
+        internal void RebindItem(int position)
+        {
+            if (!Looper.IsMainThread && Looper.MainThread != null)
+            {
+                Looper.Post(() => RebindItem(position));
+                return;
+            }
+            var holder = holders.FirstOrDefault(h => h.AdapterPosition == position);
+            if (holder != null)
+                adapter.OnBindViewHolder(holder, position);
+        }
+
         /// <summary>
         /// Binds every position, taking a holder of the same view type from the previous layout when there is
         /// one (in order) and creating one otherwise; item views that stay keep their place (and focus).
@@ -149,6 +161,13 @@ namespace Android.Support.V7.Widget
             {
                 foreach (var view in views.ToArray())
                     view.Refresh();
+            }
+
+            /// <summary>Binds the item at the position again in its view holder; the others are left alone.</summary>
+            public void NotifyItemChanged(int position)
+            {
+                foreach (var view in views.ToArray())
+                    view.RebindItem(position);
             }
         }
 

@@ -1,8 +1,8 @@
 namespace TalvoMex.Core.ViewModels.Common
 {
     /// <summary>
-    /// Which forgotten-password flow a screen is in, passed as an int; 0 (not given, e.g. from
-    /// Settings) is a signed-in user changing the password.
+    /// Which forgotten-password flow a screen is in, passed as an int; any other value (0 when not
+    /// given, or the frame number 3 or 4 Settings sends) is a signed-in user changing the password.
     /// </summary>
     public enum ForgotPasswordCase
     {

@@ -105,6 +105,7 @@ namespace TalvoMex.Core.ViewModels.Forms
             foreach (var ques in updatedQuestions)
             {
                 ques.IsVisible = ConstraintEvaluator.EvaluateVisiblity(ques, Questions);
+                ques.IsMandatory = ConstraintEvaluator.EvaluateMandatory(ques, Questions);
             }
 
             ChangedQuestions = updatedQuestions;
@@ -635,7 +636,7 @@ namespace TalvoMex.Core.ViewModels.Forms
                     {
                         Messenger.Publish(new FormSubmittedMessage(this));
 
-                        ShowViewModel<RHS.RHSReviewAssessmentViewModel>(new { id = response.Id2.ToString(), showDone = true });
+                        ShowViewModel<RHS.RHSReviewAssessmentViewModel>(new { assessmentEntryId = response.Id2.ToString(), fromAssessment = true });
                     },
                                 "", TextSource.GetText("msgOk"));
                 }

@@ -66,7 +66,7 @@ namespace TalvoMex.Core.ViewModels.Forms
 
         /// <summary>
         /// The category arrives as a navigation string and is converted with VellavoHelper.GetId
-        /// before it is used in searches and passed on as pgId.
+        /// before it is used in searches and passed on as categoryId.
         /// </summary>
         public void Init(string categoryId)
         {
@@ -152,16 +152,16 @@ namespace TalvoMex.Core.ViewModels.Forms
             {
                 this.ShowViewModel<ViewModels.RHS.RHSAssessmentViewModel>(new
                 {
-                    id = selectedAssessment.Id.ToString(),
-                    pgId = CategoryId.ToString()
+                    assessmentId = selectedAssessment.Id.ToString(),
+                    categoryId = CategoryId.ToString()
                 });
             }
             else
             {
                 this.ShowViewModel<AssessmentViewModel>(new
                 {
-                    id = selectedAssessment.Id.ToString(),
-                    pgId = CategoryId.ToString()
+                    assessmentId = selectedAssessment.Id.ToString(),
+                    categoryId = CategoryId.ToString()
                 });
             }
         }
@@ -188,20 +188,20 @@ namespace TalvoMex.Core.ViewModels.Forms
             {
                 this.ShowViewModel<ViewModels.RHS.RHSAssessmentViewModel>(new
                 {
-                    id = complete.Assessment?.Id.ToString(),
-                    pgId = CategoryId.ToString(),
-                    completeId = complete.Id.ToString(),
-                    isShowIncomplete = true
+                    assessmentId = complete.Assessment?.Id.ToString(),
+                    categoryId = CategoryId.ToString(),
+                    entryId = complete.Id.ToString(),
+                    isEdit = true
                 });
             }
             else
             {
                 this.ShowViewModel<AssessmentViewModel>(new
                 {
-                    id = complete.Assessment?.Id.ToString(),
-                    pgId = CategoryId.ToString(),
-                    completeId = complete.Id.ToString(),
-                    isShowIncomplete = true
+                    assessmentId = complete.Assessment?.Id.ToString(),
+                    categoryId = CategoryId.ToString(),
+                    entryId = complete.Id.ToString(),
+                    isEdit = true
                 });
             }
         }
@@ -253,7 +253,7 @@ namespace TalvoMex.Core.ViewModels.Forms
         {
             this.ShowViewModel<RHS.RHSReviewAssessmentViewModel>(new
             {
-                completeId = selectedAssessment.Id.ToString()
+                assessmentEntryId = selectedAssessment.Id.ToString()
             });
         }
 

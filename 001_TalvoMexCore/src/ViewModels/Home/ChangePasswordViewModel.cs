@@ -229,7 +229,7 @@ namespace TalvoMex.Core.ViewModels.Home
         {
             // The current forgotten-password case is passed on so that OTP verification can send
             // the user back into the same flow.
-            ShowViewModel<VerifyOtpViewModel>(new { comingFrom = (int)ComingFrom.ChangePasswordPage, forgotPasswordCase = ForgotPasswordCase});
+            ShowViewModel<VerifyOtpViewModel>(new { comingFrom = (int)ComingFrom.ChangePasswordPage, forgotPasswordCase = (int)ForgotPasswordCase});
         }
 
         public override ICommand BackCommand

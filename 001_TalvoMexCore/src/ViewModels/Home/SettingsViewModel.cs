@@ -70,10 +70,10 @@ namespace TalvoMex.Core.ViewModels.Home
 
         private void DoChangePasswordCommand()
         {
-            // navigationFrom and frameToOpen are passed as navigation parameters for
-            // ChangePasswordViewModel to read. The PIN page uses the same navigationFrom with a
-            // different frame value.
-            ShowViewModel<ChangePasswordViewModel>(new { navigationFrom = 2, frameToOpen = 3 });
+            // comingFrom and forgotPasswordCase are passed as navigation parameters for
+            // ChangePasswordViewModel to read. The PIN page uses the same comingFrom with a
+            // different forgotPasswordCase value.
+            ShowViewModel<ChangePasswordViewModel>(new { comingFrom = 2, forgotPasswordCase = 3 });
         }
 
 		private MvxCommand _changePinCommand;
@@ -88,9 +88,9 @@ namespace TalvoMex.Core.ViewModels.Home
 
 		private void DoChangePinCommand()
 		{
-			// This matches the password command's navigationFrom value, and frameToOpen is 4 here
+			// This matches the password command's comingFrom value, and forgotPasswordCase is 4 here
 			// instead of 3.
-			ShowViewModel<ChangePinViewModel>(new { navigationFrom = 2, frameToOpen = 4 });
+			ShowViewModel<ChangePinViewModel>(new { comingFrom = 2, forgotPasswordCase = 4 });
 		}
     }
 }

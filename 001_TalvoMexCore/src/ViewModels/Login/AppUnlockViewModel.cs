@@ -119,7 +119,7 @@ namespace TalvoMex.Core.ViewModels.Login
 
         public void DoForgotPasswordCommand()
         {
-            ShowViewModel<ChangePinViewModel>(new { OtpNavigationState = OtpState.ForgotPin, CurrentState = PasswordState.NeedsAttention });
+            ShowViewModel<ChangePinViewModel>(new { forgotPasswordCase = (int)OtpState.ForgotPin, CurrentState = PasswordState.NeedsAttention });
         }
 
         public ICommand LoginCommand

@@ -128,7 +128,7 @@ namespace TalvoMex.Core.ViewModels.Login
 
         public void DoForgotPasswordCommand()
         {
-            ShowViewModel<VerifyOtpViewModel>(new { OtpNavigationState = OtpState.ForgotPassword });
+            ShowViewModel<VerifyOtpViewModel>(new { forgotPasswordCase = (int)OtpState.ForgotPassword });
         }
 
         public ICommand LoginCommand

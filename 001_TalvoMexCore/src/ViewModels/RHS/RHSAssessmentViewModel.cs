@@ -721,7 +721,7 @@ namespace TalvoMex.Core.ViewModels.RHS
 					StartTime = this.StartTime,
 					EndTime = this.EndTime,
 					CategoryId = this.CategoryId,
-					IsNewAssessment = !IsEdit,
+					IsNewAssessment = !IsEdit && !IsFirstAutoSaveComplete,
 					UserId = this.CurrentUser.Id
 				};
 
@@ -730,7 +730,7 @@ namespace TalvoMex.Core.ViewModels.RHS
 				// objects.
 				CalculatScores();
 
-				if (IsEdit)
+				if (IsEdit || IsFirstAutoSaveComplete)
 				{
 					AssessmentComplete.Id = this.AssessmentEntryId;
 				}
@@ -757,7 +757,7 @@ namespace TalvoMex.Core.ViewModels.RHS
 					Prompt.Alert(TextSource.GetText("msgFormSubmitted"), () =>
 					{
 						Messenger.Publish(new FormSubmittedMessage(this));
-						ShowViewModel<RHSSummaryViewModel>(new { AssessmentEntryId = response.Id2.ToString(), ShouldPublishFormMessage = true });
+						ShowViewModel<RHSSummaryViewModel>(new { assessmentEntryId = response.Id2.ToString(), fromAssessment = true });
 					},
 						"", TextSource.GetText("msgOk"));
 				}
@@ -1208,7 +1208,7 @@ namespace TalvoMex.Core.ViewModels.RHS
 					StartTime = this.StartTime,
 					EndTime = this.EndTime,
 					CategoryId = this.CategoryId,
-					IsNewAssessment = !IsEdit,
+					IsNewAssessment = !IsEdit && !IsFirstAutoSaveComplete,
 					UserId = this.CurrentUser.Id,
 					Id = this.AssessmentEntryId
 				};

@@ -194,7 +194,7 @@ namespace TalvoMex.Core.ViewModels.RHS
 
             ShowViewModel<RHSAssessmentViewModel>(new
             {
-                id = selectedAssessment.Id.ToString(),
+                assessmentId = selectedAssessment.Id.ToString(),
                 categoryId = CategoryId.ToString()
             });
         }
@@ -210,7 +210,7 @@ namespace TalvoMex.Core.ViewModels.RHS
         }
 
         /// <summary>
-        /// This reopens a draft in edit mode. completeId tells the next screen which saved entry to
+        /// This reopens a draft in edit mode. entryId tells the next screen which saved entry to
         /// continue.
         /// </summary>
         public void DoSelectedIncompleteFormCommand(AssessmentCompleteDto complete)
@@ -219,10 +219,10 @@ namespace TalvoMex.Core.ViewModels.RHS
 
             ShowViewModel<RHSAssessmentViewModel>(new
             {
-                id = complete.Assessment?.Id.ToString(),
+                assessmentId = complete.Assessment?.Id.ToString(),
                 categoryId = CategoryId.ToString(),
-                completeId = complete.Id.ToString(),
-                editMode = true,
+                entryId = complete.Id.ToString(),
+                isEdit = true,
             });
         }
 
@@ -273,7 +273,7 @@ namespace TalvoMex.Core.ViewModels.RHS
         {
             ShowViewModel<RHSSummaryViewModel>(new
             {
-                completeId = selectedAssessment.Id.ToString(),
+                assessmentEntryId = selectedAssessment.Id.ToString(),
                 showBottomBar = false,
             });
         }

@@ -14,12 +14,13 @@ namespace TalvoMex.Droid.Views.Home
     public class ChangePinView : BaseActivity<Core.ViewModels.Home.ChangePinViewModel>, Pinview.IPinViewEventListener
     {
         /// <summary>
-        /// Pinview calls this once the PIN is entered, and the value is copied into the view model.
-        /// No check or save happens here.
+        /// Pinview calls this once the PIN is entered: the value is copied into the view model, whose
+        /// DoneCommand saves it.
         /// </summary>
         public void OnDataEntered(Pinview pinview, bool p1)
         {
             ViewModel.Pin = pinview.Value;
+            ViewModel.DoneCommand.Execute(null);
         }
 
         /// <summary>
