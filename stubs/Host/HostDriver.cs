@@ -23,6 +23,9 @@ namespace TalvoMex.Host
             Directory.CreateDirectory(dataFolder);
             System.Environment.SetEnvironmentVariable("HOME", Path.GetFullPath(dataFolder));
             Looper.PrepareMainLooper();
+            // A start is a new process: the forms upload timer the last run's Home started ends with it.
+            if (MvvmCross.Platform.Mvx.CanResolve<TalvoMex.Core.Forms.Contract.IFormsService>())
+                MvvmCross.Platform.Mvx.Resolve<TalvoMex.Core.Forms.Contract.IFormsService>().Timer?.Stop();
             ActivityStack.Clear();
             Realm.Reset();
             ExceptionPolicy.Reset();

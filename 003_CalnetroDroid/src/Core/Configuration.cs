@@ -31,11 +31,24 @@ namespace Calnetro.Core.Droid.Configuration.Droid
 
 namespace Calnetro.Core.Droid.Network
 {
+    using System.Net.Http;
+    using System.Threading;
+    using System.Threading.Tasks;
     using Calnetro.Core.Network;
+    using Plugin.Connectivity;
 
-    /// <summary>The network scope of Android's network stack; requests go through the platform's HTTP handler.</summary>
+    /// <summary>The network scope of Android's network stack; requests go through the platform's HTTP handler,
+    /// which fails while the device has no network.</summary>
     public class DroidNetworkScopeFactory : BaseNetworkScopeFactory
     {
+        public override HttpMessageHandler CreateHandler() => new DeviceHandler();
+
+        class DeviceHandler : HttpClientHandler
+        {
+            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+                => CrossConnectivity.Current.IsConnected ? base.SendAsync(request, cancellationToken)
+                    : throw new HttpRequestException("No network connection");
+        }
     }
 }
 

@@ -70,15 +70,17 @@ namespace MvvmCross.Binding
 
         void OnSourceChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == _sourcePath)
+            if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == _sourcePath?.Split('.')[0])
                 Update();
         }
 
+        /// <summary>The source path may go through properties, e.g. "CurrentGroup.Name".</summary>
         object Read()
         {
-            if (_dataContext == null)
-                return null;
-            return string.IsNullOrEmpty(_sourcePath) ? _dataContext : _dataContext.GetType().GetProperty(_sourcePath)?.GetValue(_dataContext);
+            var value = _dataContext;
+            foreach (var name in (_sourcePath ?? "").Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries))
+                value = value?.GetType().GetProperty(name)?.GetValue(value);
+            return value;
         }
 
         void Update()

@@ -396,7 +396,8 @@ namespace TalvoMex.Core.ViewModels.Forms
         /// <summary>
         /// Visibility is evaluated only against the questions of the current group. For title
         /// questions, only the first sub-question starts visible; later ones appear when an option
-        /// is picked, through UpdateSubQuestionVisibility.
+        /// is picked, through UpdateSubQuestionVisibility, or when the option already picked (a
+        /// draft, a group seen before) maps them.
         /// </summary>
         void SetQuestionsVisibility()
         {
@@ -417,7 +418,7 @@ namespace TalvoMex.Core.ViewModels.Forms
                         }
                         else
                         {
-                            subQues.IsVisible = false;
+                            subQues.IsVisible = ques.SubQuestions[0].Options.Any(x => x.IsSelected && x.OptionMappingDto != null && x.OptionMappingDto.Any(m => m.QuestionId == subQues.Id));
                         }
                     }
                 }

@@ -402,7 +402,8 @@ namespace TalvoMex.Core.ViewModels.RHS
         public void DoBackCommand()
         {
             // When the view was opened from the assessment flow, going back rebuilds the forms
-            // list for the category stored in the session instead of closing.
+            // list for the category stored in the session instead of closing. Standard forms are
+            // reviewed here too, so their category gets the standard list.
             if (FromAssessment == false)
             {
                 Close(this);
@@ -410,7 +411,10 @@ namespace TalvoMex.Core.ViewModels.RHS
             else
             {
                 string selectedCategoryId = Session.Get<string>(SelectedCategoryId);
-                ShowViewModel<RHSFormsViewModel>(new { categoryId = selectedCategoryId });
+                if (selectedCategoryId == ((int)Category.RHS).ToString())
+                    ShowViewModel<RHSFormsViewModel>(new { categoryId = selectedCategoryId });
+                else
+                    ShowViewModel<Forms.FormsViewModel>(new { categoryId = selectedCategoryId });
             }
         }
         public void CalculateSummaryScore()

@@ -11,8 +11,9 @@ namespace TalvoMex.Droid.Views.Forms
 {
     /// <summary>
     /// Lists the submitted RHS forms with their date and sent state. A tap opens the summary
-    /// through ReviewAssessmentCommand; the delete button asks for the delete
-    /// confirmation, which the fragment shows and which runs DeleteSubmittedAssessmentCommand.
+    /// through ReviewAssessmentCommand; a form not sent yet has a Send button that uploads it at
+    /// once; the delete button asks for the delete confirmation, which the fragment shows and
+    /// which runs DeleteSubmittedAssessmentCommand.
     /// </summary>
     public class RHSSubmittedFormsListAdapter : MvxRecyclerAdapter
     {
@@ -33,13 +34,16 @@ namespace TalvoMex.Droid.Views.Forms
             btnDelete.Text = _viewModel.TextSource.GetText("msgDelete");
             // The row is read at tap time, so a recycled holder deletes the item it shows now.
             btnDelete.Click += (sender, e) => _viewModel.PromptDeleteSubmittedAssessmentCommand.Execute(GetItem(holder.AdapterPosition));
+            holder.ItemView.FindViewById<Button>(Resource.Id.btnSendForm).Click += (sender, e) => _viewModel.SubmitAssessmentCommand.Execute(GetItem(holder.AdapterPosition));
             return holder;
         }
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
         {
             base.OnBindViewHolder(holder, position);
-            SubmittedFormsListAdapter.ShowSubmittedForm(holder.ItemView, (AssessmentCompleteDto)GetItem(position));
+            var submitted = (AssessmentCompleteDto)GetItem(position);
+            SubmittedFormsListAdapter.ShowSubmittedForm(holder.ItemView, submitted);
+            holder.ItemView.FindViewById<Button>(Resource.Id.btnSendForm).Visibility = submitted.IsSynced ? ViewStates.Gone : ViewStates.Visible;
         }
     }
 }

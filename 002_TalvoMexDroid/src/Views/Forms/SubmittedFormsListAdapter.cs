@@ -16,17 +16,30 @@ namespace TalvoMex.Droid.Views.Forms
     /// </summary>
     public class SubmittedFormsListAdapter : MvxRecyclerAdapter
     {
+        private FormsViewModel _viewModel;
+
         public SubmittedFormsListAdapter(IMvxBindingContext bindingContext, FormsViewModel viewModel)
             : base((IMvxAndroidBindingContext)bindingContext)
         {
+            _viewModel = viewModel;
             ItemClick = viewModel.ReviewAssessmentCommand;
             ItemTemplateId = Resource.Layout.item_submitted_form;
+        }
+
+        /// <summary>A form not sent yet has a Send button that uploads it at once.</summary>
+        public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
+        {
+            var holder = (MvxRecyclerViewHolder)base.OnCreateViewHolder(parent, viewType);
+            holder.ItemView.FindViewById<Button>(Resource.Id.btnSendForm).Click += (sender, e) => _viewModel.SubmitAssessmentCommand.Execute(holder.DataContext);
+            return holder;
         }
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
         {
             base.OnBindViewHolder(holder, position);
-            ShowSubmittedForm(holder.ItemView, (AssessmentCompleteDto)GetItem(position));
+            var submitted = (AssessmentCompleteDto)GetItem(position);
+            ShowSubmittedForm(holder.ItemView, submitted);
+            holder.ItemView.FindViewById<Button>(Resource.Id.btnSendForm).Visibility = submitted.IsSynced ? ViewStates.Gone : ViewStates.Visible;
         }
 
         /// <summary>Title, submission date and sent state of a submitted form's row.</summary>

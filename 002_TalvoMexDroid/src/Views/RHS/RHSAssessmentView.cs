@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel;
 using Android.App;
 using Android.OS;
@@ -28,6 +29,7 @@ namespace TalvoMex.Droid.Views.RHS
     {
         TextView _txtGroupName, _txtGroupCount;
         MvxRecyclerView _rvQuestions;
+        List<CheckBox> _filters = new List<CheckBox>();
         MvxNotifyPropertyChangedEventSubscription _token;
         MvxSubscriptionToken _formSubmittedToken;
 
@@ -57,6 +59,7 @@ namespace TalvoMex.Droid.Views.RHS
             {
                 var index = i;
                 var checkBox = FindViewById<CheckBox>(filterIds[i]);
+                _filters.Add(checkBox);
                 checkBox.Text = ViewModel.TextSource.GetText(filterTexts[i]);
                 checkBox.CheckedChange += (sender, e) =>
                 {
@@ -92,6 +95,9 @@ namespace TalvoMex.Droid.Views.RHS
             switch (e.PropertyName)
             {
                 case nameof(ViewModel.CurrentGroup):
+                    // A group is shown unfiltered, so its filter boxes start clear.
+                    _filters.ForEach(filter => filter.Checked = false);
+                    goto case nameof(ViewModel.CompletedQuestions);
                 case nameof(ViewModel.CompletedQuestions):
                     _txtGroupName.Text = ViewModel.CurrentGroup?.Name;
                     _txtGroupCount.Text = ViewModel.CompletedQuestions + "/" + ViewModel.TotalValueQuestions;
