@@ -397,7 +397,7 @@ namespace TalvoMex.Core.ViewModels.Forms
         /// Visibility is evaluated only against the questions of the current group. For title
         /// questions, only the first sub-question starts visible; later ones appear when an option
         /// is picked, through UpdateSubQuestionVisibility, or when the option already picked (a
-        /// draft, a group seen before) maps them.
+        /// draft, a group seen before) maps them, with the mapping's minimum selection.
         /// </summary>
         void SetQuestionsVisibility()
         {
@@ -418,7 +418,9 @@ namespace TalvoMex.Core.ViewModels.Forms
                         }
                         else
                         {
-                            subQues.IsVisible = ques.SubQuestions[0].Options.Any(x => x.IsSelected && x.OptionMappingDto != null && x.OptionMappingDto.Any(m => m.QuestionId == subQues.Id));
+                            var mapping = ques.SubQuestions[0].Options.Where(x => x.IsSelected && x.OptionMappingDto != null).SelectMany(x => x.OptionMappingDto).FirstOrDefault(m => m.QuestionId == subQues.Id);
+                            subQues.IsVisible = mapping != null;
+                            subQues.MinimumSelection = mapping?.MinimumSelection ?? 0;
                         }
                     }
                 }
@@ -637,7 +639,7 @@ namespace TalvoMex.Core.ViewModels.Forms
                     {
                         Messenger.Publish(new FormSubmittedMessage(this));
 
-                        ShowViewModel<RHS.RHSReviewAssessmentViewModel>(new { assessmentEntryId = response.Id2.ToString(), fromAssessment = true });
+                        ShowViewModel<RHS.RHSReviewAssessmentViewModel>(new { assessmentEntryId = response.Id2.ToString(), showDone = true });
                     },
                                 "", TextSource.GetText("msgOk"));
                 }

@@ -402,8 +402,7 @@ namespace TalvoMex.Core.ViewModels.RHS
         public void DoBackCommand()
         {
             // When the view was opened from the assessment flow, going back rebuilds the forms
-            // list for the category stored in the session instead of closing. Standard forms are
-            // reviewed here too, so their category gets the standard list.
+            // list for the category stored in the session instead of closing.
             if (FromAssessment == false)
             {
                 Close(this);
@@ -411,10 +410,7 @@ namespace TalvoMex.Core.ViewModels.RHS
             else
             {
                 string selectedCategoryId = Session.Get<string>(SelectedCategoryId);
-                if (selectedCategoryId == ((int)Category.RHS).ToString())
-                    ShowViewModel<RHSFormsViewModel>(new { categoryId = selectedCategoryId });
-                else
-                    ShowViewModel<Forms.FormsViewModel>(new { categoryId = selectedCategoryId });
+                ShowViewModel<RHSFormsViewModel>(new { categoryId = selectedCategoryId });
             }
         }
         public void CalculateSummaryScore()

@@ -4,10 +4,13 @@ using Android.OS;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
+using Calnetro.Core.Core;
 using MvvmCross.Binding.Droid.BindingContext;
 using MvvmCross.Droid.Support.V7.RecyclerView;
 using MvvmCross.Platform.WeakSubscription;
+using MvvmCross.Plugins.Messenger;
 using TalvoMex.Core.Course.Contract.Dto;
+using TalvoMex.Core.Messages;
 using TalvoMex.Core.ViewModels.Forms;
 using TalvoMex.Droid.Controls;
 using TalvoMex.Droid.Views.Common;
@@ -28,6 +31,7 @@ namespace TalvoMex.Droid.Views.Forms
         private Button _btnBack;
 
         MvxNotifyPropertyChangedEventSubscription _token;
+        MvxSubscriptionToken _formSubmittedToken;
 
         protected override void OnCreate(Bundle bundle)
         {
@@ -49,6 +53,8 @@ namespace TalvoMex.Droid.Views.Forms
             FindViewById<Button>(Resource.Id.assessment_btn_groups).Click += (sender, e) => ShowGroups();
 
             _token = ViewModel.WeakSubscribe(ViewModelPropertyChanged);
+            // Submit and save end this form; after a submit the review opens on top.
+            _formSubmittedToken = Resolver.CurrentResolver.Resolve<IMvxMessenger>().Subscribe<FormSubmittedMessage>(message => Finish());
             ViewModel.LoadCommand.Execute(null);
         }
 
