@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -7,6 +8,10 @@ using System.Net.Sockets;
 using System.Threading;
 using Android.App;
 using Android.Content.PM;
+using Calnetro.Core.Core.Dto;
+using Newtonsoft.Json;
+using TalvoMex.Core.Course.Contract.Dto;
+using TalvoMex.Core.Forms.Contract.Dto;
 using TalvoMex.Host;
 using Xunit;
 
@@ -52,6 +57,16 @@ namespace TalvoMex.Tests
         }
 
         public string BaseUrl { get; }
+
+        /// <summary>The entries the server holds for a user, as its full download hands them out.</summary>
+        public List<AssessmentCompleteDto> SubmittedEntries(int userId)
+        {
+            using (var client = new HttpClient())
+            {
+                var answer = client.PostAsync(BaseUrl + "Forms/GetSyncData", new StringContent("{\"UserId\":" + userId + ",\"LanguageId\":1}")).Result;
+                return JsonConvert.DeserializeObject<ActionResultDto<SyncDataDto>>(answer.Content.ReadAsStringAsync().Result).Data.SubmittedAssessments;
+            }
+        }
 
         public void Dispose()
         {

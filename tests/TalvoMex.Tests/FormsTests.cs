@@ -1,9 +1,5 @@
 using System;
 using System.Linq;
-using System.Net.Http;
-using System.Threading.Tasks;
-using Calnetro.Core.Core.Dto;
-using Newtonsoft.Json;
 using TalvoMex.Core.Course.Contract.Dto;
 using TalvoMex.Core.Forms.Contract;
 using TalvoMex.Core.Forms.Contract.Dto;
@@ -134,7 +130,7 @@ namespace TalvoMex.Tests
         }
 
         [Fact]
-        public async Task SubmittedFormIsUploadedOnlyWhileOnlineAndKeptByTheServer()
+        public void SubmittedFormIsUploadedOnlyWhileOnlineAndKeptByTheServer()
         {
             SubmitForm("Pond School");
             Do("tap btnDone");
@@ -155,12 +151,7 @@ namespace TalvoMex.Tests
             Do("");
             Assert.Contains("txt_sync_status TextView \"0 not sent\"", Screen);
             Assert.DoesNotContain("\"Not sent\"", Screen);
-            using (var client = new HttpClient())
-            {
-                var answer = await client.PostAsync(_server.BaseUrl + "Forms/GetSyncData", new StringContent("{\"UserId\":1,\"LanguageId\":1}"));
-                var data = JsonConvert.DeserializeObject<ActionResultDto<SyncDataDto>>(await answer.Content.ReadAsStringAsync()).Data;
-                Assert.Single(data.SubmittedAssessments, e => e.Assessment.Groups[0].Questions.Any(q => q.Value == "Pond School"));
-            }
+            Assert.Single(_server.SubmittedEntries(1), e => e.Assessment.Groups[0].Questions.Any(q => q.Value == "Pond School"));
         }
     }
 }

@@ -1,10 +1,6 @@
 using System.Linq;
-using System.Net.Http;
-using System.Threading.Tasks;
 using Android.App;
-using Calnetro.Core.Core.Dto;
 using MvvmCross.Droid.Views;
-using Newtonsoft.Json;
 using TalvoMex.Core.Course.Contract.Dto;
 using TalvoMex.Core.Forms.Contract.Dto;
 using TalvoMex.Core.ViewModels.RHS;
@@ -151,19 +147,14 @@ namespace TalvoMex.Tests
         }
 
         [Fact]
-        public async Task SubmittedFormIsUploadedAndKeptByTheServer()
+        public void SubmittedFormIsUploadedAndKeptByTheServer()
         {
             SubmitForm("River School");
             Do("back");
             Do("tap btnSendForm");
             Assert.DoesNotContain("\"Not sent\"", Screen);
-            using (var client = new HttpClient())
-            {
-                var answer = await client.PostAsync(_server.BaseUrl + "Forms/GetSyncData", new StringContent("{\"UserId\":1,\"LanguageId\":1}"));
-                var data = JsonConvert.DeserializeObject<ActionResultDto<SyncDataDto>>(await answer.Content.ReadAsStringAsync()).Data;
-                var entry = data.SubmittedAssessments.First(e => e.FormTitle == "RHS - River School");
-                Assert.Equal(1.5, entry.RHSEntry.RHSScores.TotalExternalScore);
-            }
+            var entry = _server.SubmittedEntries(1).First(e => e.FormTitle == "RHS - River School");
+            Assert.Equal(1.5, entry.RHSEntry.RHSScores.TotalExternalScore);
         }
     }
 }

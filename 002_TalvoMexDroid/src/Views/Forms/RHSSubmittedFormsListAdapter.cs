@@ -41,9 +41,7 @@ namespace TalvoMex.Droid.Views.Forms
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
         {
             base.OnBindViewHolder(holder, position);
-            var submitted = (AssessmentCompleteDto)GetItem(position);
-            SubmittedFormsListAdapter.ShowSubmittedForm(holder.ItemView, submitted);
-            holder.ItemView.FindViewById<Button>(Resource.Id.btnSendForm).Visibility = submitted.IsSynced ? ViewStates.Gone : ViewStates.Visible;
+            SubmittedFormsListAdapter.ShowSubmittedForm(holder.ItemView, (AssessmentCompleteDto)GetItem(position));
         }
     }
 }

@@ -37,12 +37,10 @@ namespace TalvoMex.Droid.Views.Forms
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
         {
             base.OnBindViewHolder(holder, position);
-            var submitted = (AssessmentCompleteDto)GetItem(position);
-            ShowSubmittedForm(holder.ItemView, submitted);
-            holder.ItemView.FindViewById<Button>(Resource.Id.btnSendForm).Visibility = submitted.IsSynced ? ViewStates.Gone : ViewStates.Visible;
+            ShowSubmittedForm(holder.ItemView, (AssessmentCompleteDto)GetItem(position));
         }
 
-        /// <summary>Title, submission date and sent state of a submitted form's row.</summary>
+        /// <summary>Title, submission date and sent state of a submitted form's row; the Send button only while not sent.</summary>
         internal static void ShowSubmittedForm(View row, AssessmentCompleteDto submitted)
         {
             var txtTitle = row.FindViewById<TextView>(Resource.Id.txtFormTitle);
@@ -50,6 +48,7 @@ namespace TalvoMex.Droid.Views.Forms
             txtTitle.Typeface = Helper.GetCustomRegularFont();
             row.FindViewById<TextView>(Resource.Id.txtSubmittedDate).Text = submitted.CreatedDate.ToLocalTime().ToString("g", CultureInfo.CurrentCulture);
             row.FindViewById<TextView>(Resource.Id.txtSyncState).Text = submitted.IsSynced ? "Sent" : "Not sent";
+            row.FindViewById<Button>(Resource.Id.btnSendForm).Visibility = submitted.IsSynced ? ViewStates.Gone : ViewStates.Visible;
         }
     }
 }
