@@ -40,7 +40,7 @@ namespace TalvoMex.Tests
         {
             var otp = HostScreen.Dialogs.Single().Message;
             Do("tap OK");
-            Assert.Contains(Text("msgIncorrectOtp"), Do("type pinview x"));
+            Assert.Contains(Text("msgIncorrectOtp"), Do("type pinview " + (otp == "0000" ? "1111" : "0000")));
             Do("tap OK");
             Do("type pinview " + otp);
             Assert.DoesNotContain("txtUserId", Screen);

@@ -1,5 +1,6 @@
-// Stand-in for the Goodiebag Pinview: a PIN entry that keeps its Value; the host typing into it sets the
-// value and calls the listener's OnDataEntered.
+// Stand-in for the Goodiebag Pinview: a PIN entry of pinLength boxes (4 unless the layout sets pinLength) that
+// keeps its Value; the host typing into it fills the boxes, and the listener's OnDataEntered is called only
+// when every box is filled.
 using Android.Content;
 using Android.Util;
 using Android.Widget;
@@ -9,6 +10,7 @@ namespace Com.Goodiebag.Pinview
     public class Pinview : LinearLayout
     {
         IPinViewEventListener listener;
+        readonly int pinLength = 4;
 
         public Pinview(Context context) : base(context)
         {
@@ -17,6 +19,8 @@ namespace Com.Goodiebag.Pinview
 
         public Pinview(Context context, IAttributeSet attrs) : this(context)
         {
+            if (int.TryParse(attrs?.GetAttributeValue(null, "pinLength"), out var length))
+                pinLength = length;
         }
 
         public string Value { get; set; } = string.Empty;
@@ -27,8 +31,10 @@ namespace Com.Goodiebag.Pinview
         {
             if (!Enabled)
                 return false;
-            Value = text ?? string.Empty;
-            listener?.OnDataEntered(this, true);
+            text ??= string.Empty;
+            Value = text.Length > pinLength ? text.Substring(0, pinLength) : text;
+            if (Value.Length == pinLength)
+                listener?.OnDataEntered(this, true);
             return true;
         }
 
