@@ -22,6 +22,7 @@ namespace TalvoMex.Droid.Views.RHS
     public class RHSFormsView : BaseActivity<RHSFormsViewModel>
     {
         MvxRecyclerView _rvIncompleteForms;
+        TextView _txtSyncStatus, _txtSyncDate;
         MvxNotifyPropertyChangedEventSubscription _token;
 
         protected override void OnCreate(Bundle bundle)
@@ -42,6 +43,9 @@ namespace TalvoMex.Droid.Views.RHS
                 ItemClick = ViewModel.SelectedAssessmentCommand
             });
             ShowFragment(new RHSSubmittedFormsListFragment { ViewModel = ViewModel }, Resource.Id.llSubmittedForms);
+            // The sync line sits in the submitted forms' fragment.
+            _txtSyncStatus = FindViewById<TextView>(Resource.Id.txt_sync_status);
+            _txtSyncDate = FindViewById<TextView>(Resource.Id.txt_sync_date);
 
             _token = ViewModel.WeakSubscribe(ViewModelPropertyChanged);
         }
@@ -61,13 +65,18 @@ namespace TalvoMex.Droid.Views.RHS
         }
 
         /// <summary>
-        /// A deleted draft leaves the same list instance, so the list is redrawn by hand; a draft
-        /// waiting for delete confirmation opens the confirmation.
+        /// A deleted draft leaves the same list instance, so the list is redrawn by hand; every load
+        /// sets the sync line; a draft waiting for delete confirmation opens the confirmation.
         /// </summary>
         void ViewModelPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == nameof(ViewModel.IncompleteForms))
                 _rvIncompleteForms.Adapter.NotifyDataSetChanged();
+            if (e.PropertyName == nameof(ViewModel.UnsentFormsCount))
+            {
+                _txtSyncStatus.Text = ViewModel.UnsentFormsCount + " not sent";
+                _txtSyncDate.Text = "Last sent: " + ViewModel.LastSyncDateText;
+            }
 
             var draft = ViewModel.CurrentIncompleteAssessment;
             if (e.PropertyName != nameof(ViewModel.CurrentIncompleteAssessment) || draft == null)
