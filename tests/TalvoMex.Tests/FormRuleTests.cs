@@ -139,8 +139,10 @@ namespace TalvoMex.Tests
             var no = new OptionDto { OptionMappingDto = new List<SubQuestionOptionMappingDto> { new SubQuestionOptionMappingDto { QuestionId = 4 } } };
             var names = new QuestionDto { Id = 3, Type = QuestionType.MultipleTextfield, IsMandatory = true, Value = "a||||b", MinimumSelection = 2 };
             var reason = new QuestionDto { Id = 4, Type = QuestionType.RHSComment, IsMandatory = true };
+            var cause = new QuestionDto { Id = 5, Type = QuestionType.RadioButtonList, IsMandatory = true, Options = new List<OptionDto> { new OptionDto() } };
+            no.OptionMappingDto.Add(new SubQuestionOptionMappingDto { QuestionId = 5 });
             var title = new QuestionDto { Type = QuestionType.ISTitle, IsMandatory = true, SubQuestions = new List<QuestionDto>
-                { new QuestionDto { Id = 2, Type = QuestionType.HorizontalRadioButton, Options = new List<OptionDto> { yes, no } }, names, reason } };
+                { new QuestionDto { Id = 2, Type = QuestionType.HorizontalRadioButton, Options = new List<OptionDto> { yes, no } }, names, reason, cause } };
             Assert.False(title.IsValidated);
             yes.IsSelected = true;
             Assert.True(title.IsValidated);
@@ -150,6 +152,8 @@ namespace TalvoMex.Tests
             no.IsSelected = true;
             Assert.False(title.IsValidated);
             reason.Value = "Holiday";
+            Assert.False(title.IsValidated);
+            cause.Options[0].IsSelected = true;
             Assert.True(title.IsValidated);
         }
 
@@ -179,10 +183,12 @@ namespace TalvoMex.Tests
             var forms = Resolve<IFormsService>();
             forms.SaveAssessments(new List<AssessmentDto> { new AssessmentDto { Id = 1, CategoryId = 1 } }, 1);
             forms.UpdateAssessment(Entry(0, 1, Q(QuestionType.ShortText, "x"), Q(QuestionType.ShortText), Q(QuestionType.Date), Q(QuestionType.Title)), isIncomplete: true);
+            forms.UpdateAssessment(Entry(0, 1, Q(QuestionType.Title)), isIncomplete: true);
             forms.UpdateAssessment(Entry(0, 2), isSynced: true);
             forms.UpdateAssessment(Entry(0, 2));
             var all = forms.GetAllForms(new FormsSearchDto { CategoryId = 1, LanguageId = 1, UserId = 1 });
-            Assert.Equal(33, all.IncompleteForms.Single().CompletedPercentage);
+            // A draft with nothing mandatory to count keeps 0.
+            Assert.Equal(new[] { 33, 0 }, all.IncompleteForms.Select(f => f.CompletedPercentage));
             // Every user's unsent entries count, drafts and sent ones do not.
             Assert.Equal(1, forms.GetSyncLeftCount());
         }

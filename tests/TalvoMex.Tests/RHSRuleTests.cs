@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using MvvmCross.Platform;
+using MvvmCross.Plugins.Messenger;
+using TalvoMex.Core.Messages;
 using TalvoMex.Core.Course.Contract.Dto;
 using TalvoMex.Core.ViewModels.RHS;
 using Xunit;
@@ -87,6 +89,28 @@ namespace TalvoMex.Tests
             form.SubmitCommand.Execute(null);
             Assert.Same(water, form.IncompleteQuestion);
             Assert.Same(form.CurrentAssessment.Groups[1], form.CurrentGroup);
+
+            // Next on the last group, picked directly, checks the groups before it too.
+            water.RHS.ExternalScore = 1;
+            water.RHS.Question3.Options[0].IsSelected = true;
+            playground.IsSelected = true;
+            form.CurrentGroup = form.CurrentAssessment.Groups[0];
+            form.GroupSelectedCommand.Execute(form.CurrentAssessment.Groups[1]);
+            form.NextGroupCommand.Execute(null);
+            Assert.Same(condition, form.IncompleteQuestion);
+        }
+
+        [Fact]
+        public void AnAnswerChangeReevaluatesTheQuestionsThatDependOnIt()
+        {
+            QuestionConstraintDto On(int source) => new QuestionConstraintDto { Type = QuestionConstraintType.Visibility, DependentOnQuestionId = source };
+            var water = Score(21, 1);
+            water.Constraints = new List<QuestionConstraintDto> { On(1) };
+            var reason = new QuestionDto { Id = 22, Constraints = new List<QuestionConstraintDto> { On(21) } };
+            reason.Constraints[0].QuestionId = 22;
+            var form = Form(new List<QuestionDto> { Score(1, 1), water, reason });
+            Resolve<IMvxMessenger>().Publish(new QuestionUpdatedMessage(this, water));
+            Assert.Equal(new[] { reason }, form.ChangedQuestions);
         }
 
         [Fact]
@@ -94,7 +118,7 @@ namespace TalvoMex.Tests
         {
             var answered = Score(1, 1, flagged: true, observation: true);
             answered.RHS.Question3.Options[0].IsSelected = true;
-            var form = Form(new List<QuestionDto> { answered, Score(2, null, observation: true, documents: true), Score(3, null, flagged: true) });
+            var form = Form(new List<QuestionDto> { answered, Score(2, null, observation: true, documents: true), Score(3, null, flagged: true), new QuestionDto { Id = 4 } });
             string Shown(params int[] ticked)
             {
                 for (int i = 0; i < 6; i++)
@@ -102,7 +126,7 @@ namespace TalvoMex.Tests
                 form.FilterCommand.Execute(null);
                 return string.Join(",", form.FilteredQuestions.Select(q => q.Id));
             }
-            Assert.Equal("1,2,3", Shown());
+            Assert.Equal("1,2,3,4", Shown());
             Assert.Equal("1,2", Shown(0));
             Assert.Equal("2", Shown(0, 1));
             Assert.Equal("1,3", Shown(4));

@@ -1,6 +1,7 @@
 using System.Linq;
 using Android.App;
 using MvvmCross.Droid.Views;
+
 using TalvoMex.Core.Course.Contract.Dto;
 using TalvoMex.Core.Forms.Contract.Dto;
 using TalvoMex.Core.ViewModels.RHS;
@@ -66,6 +67,12 @@ namespace TalvoMex.Tests
             Do("tap The institution has a playground");
             Do("back");
             Assert.Contains("txtCompletedPercentage TextView \"0%\"", Screen);
+            // A new form saved by hand after an autosave keeps the autosaved entry.
+            Do("tap RHS Checklist");
+            Do("tap The institution has a playground");
+            Do("tap btnSaveDraft");
+            Do("tap OK");
+            Assert.Equal(2, Screen.Split("btnDeleteDraft").Length - 1);
         }
 
         [Fact]
@@ -140,10 +147,12 @@ namespace TalvoMex.Tests
             Assert.Contains(Text("msgYouWantToDelete"), Screen);
             Do("tap " + Text("msgDelete"));
             Assert.DoesNotContain("btnDeleteDraft", Screen);
+            Assert.Equal(0, ((RHSFormsViewModel)((IMvxAndroidView)HostScreen.Activity).ViewModel).IncompleteFormsCount);
             Do("tap btnDeleteForm");
             Assert.Contains("txt_alert_message TextView \"RHS - Lake School\"", Screen);
             Do("tap btn_delete");
             Assert.DoesNotContain("RHS - Lake School", Screen);
+            Assert.Contains("txt_sync_status TextView \"0 not sent\"", Screen);
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
+using Android.Content.PM;
 using Calnetro.Core.Messages;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Plugins.Messenger;
@@ -86,10 +87,27 @@ namespace TalvoMex.Tests
             vm.MobileNumber = "9555000111";
             vm.Email = "asha.verma@example.org";
             vm.Password = vm.ConfirmPassword = "Kiran@123";
+            var changed = new List<string>();
+            vm.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
+            var baseUrl = PackageManager.MetaDataOverrides["BaseUrl"];
+            PackageManager.MetaDataOverrides["BaseUrl"] = "http://127.0.0.1:9/";
+            SignUp(vm);
+            PackageManager.MetaDataOverrides["BaseUrl"] = baseUrl;
+            Assert.Contains(Text("msgConnectionError"), Screen);
+            // The password sent as a hash is cleared from the form too, to be typed again.
+            Assert.Contains("Password", changed);
+            Do("tap OK");
+            vm.Password = "Kiran@123";
             SignUp(vm);
             Assert.Contains("Email Already Exists", Screen);
             Do("tap OK");
-            vm.Email = "kiran.rao@example.org";
+            vm.Email = "kiran+rao@mail.my-school.org.in";
+            vm.MobileNumber = "9876543210";
+            vm.Password = "Kiran@123";
+            SignUp(vm);
+            Assert.Contains("Sign up failed", Screen);
+            Do("tap OK");
+            vm.MobileNumber = "9555000111";
             vm.Password = "Kiran@123";
             SignUp(vm);
             Assert.Contains("Sign up successfull!", Screen);
@@ -113,6 +131,10 @@ namespace TalvoMex.Tests
             vm.ConfirmPassword = "a";
             Assert.Equal(string.Join(Environment.NewLine, " * Please enter a valid First Name", " * Please enter a valid Last Name",
                 " * Please enter a valid Email Address"), SignUp(vm));
+            vm.FirstName = "Asha";
+            vm.LastName = null;
+            vm.Email = "asha|verma@example.org";
+            Assert.Equal(" * Please enter a valid Email Address", SignUp(vm));
             Assert.DoesNotContain(null, _hud); // no busy indicator: nothing was sent
         }
 

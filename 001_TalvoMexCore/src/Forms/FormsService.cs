@@ -409,7 +409,7 @@ namespace TalvoMex.Core.Forms
                         }
                     }
 
-                    dto.SubmittedAssessments = dto.SubmittedAssessments.OrderByDescending(x => x.CreatedDate).ToList();
+                    dto.IncompleteForms = dto.IncompleteForms.OrderByDescending(x => x.CreatedDate).ToList();
                 }
 
                 dto.IsValid = true;
@@ -428,7 +428,7 @@ namespace TalvoMex.Core.Forms
 
         /// <summary>
         /// Sets the share of mandatory, answerable questions that are validated, as a whole
-        /// percentage. Without groups, the value is left unchanged.
+        /// percentage. Without groups or mandatory questions, the value is left unchanged.
         /// </summary>
         private void SetCompletedPercentage(AssessmentCompleteDto complete)
         {
@@ -467,6 +467,9 @@ namespace TalvoMex.Core.Forms
                     }
                 }
             }
+
+            if (mandatoryCount == 0)
+                return;
 
             // Integer division truncates. For example, 3 of 4 gives 75, and 2 of 3 gives 66, not
             // 67.
@@ -760,6 +763,10 @@ namespace TalvoMex.Core.Forms
 
                                 var updatedAssessment = response.Assessment;
                                 var result = this.UpdateAssessment(updatedAssessment, true, true);
+                                // A server copy that can't be saved leaves the uploaded entry in
+                                // its place, marked as sent, rather than losing it.
+                                if (!result.IsValid)
+                                    result = this.UpdateAssessment(assessmentComplete, true, true);
                                 // While the timer is stopped, background passes save quietly
                                 // without publishing the synced message.
                                 if (result.IsValid && !IsTimerStopped)
@@ -839,6 +846,8 @@ namespace TalvoMex.Core.Forms
 
                         var updatedAssessment = response.Assessment;
                         var result = this.UpdateAssessment(updatedAssessment, true, true);
+                        if (!result.IsValid)
+                            result = this.UpdateAssessment(assessmentComplete, true, true);
                         if (result.IsValid)
                         {
                             CurrentResolver.Resolve<IMvxMessenger>().Publish(new FormSyncedMessage(this));

@@ -547,8 +547,8 @@ namespace TalvoMex.Core.ViewModels.Common
 				{
 					try
 					{
-						// FromSeconds(5000) gives a timeout of about 83 minutes per attempt.
-						return await locator.GetPositionAsync(TimeSpan.FromSeconds(5000));
+						// Each attempt waits up to 5 seconds for a position.
+						return await locator.GetPositionAsync(TimeSpan.FromMilliseconds(5000));
 					}
 					catch (Exception ex)
 					{

@@ -97,10 +97,9 @@ namespace TalvoMex.Core.ViewModels.Forms
             if (question.Constraints == null)
                 return;
 
-            // This assumes every question in the current group has a non-null Constraints list,
-            // because SelectMany would fail on a null list. Distinct stops a question from being
-            // evaluated twice when it has several constraints on the same source.
-            var depQuesIds = Questions.SelectMany(x => x.Constraints).Where(x => x.DependentOnQuestionId == question.Id).Select(x => x.QuestionId).Distinct().ToList();
+            // Questions without a Constraints list depend on nothing. Distinct stops a question
+            // from being evaluated twice when it has several constraints on the same source.
+            var depQuesIds = Questions.Where(x => x.Constraints != null).SelectMany(x => x.Constraints).Where(x => x.DependentOnQuestionId == question.Id).Select(x => x.QuestionId).Distinct().ToList();
             var updatedQuestions = Questions.Where(x => depQuesIds.Contains(x.Id)).ToList();
             foreach (var ques in updatedQuestions)
             {

@@ -178,9 +178,8 @@ namespace TalvoMex.Core.ViewModels.Forms
 
         public void DoSelectedIncompleteFormCommand(AssessmentCompleteDto complete)
         {
-            // Reads complete.Assessment.Id before the null check on the next line, so the later
-            // null-conditional accesses never see a null Assessment.
-            this.Session.Add("CurrentAssessmentId", complete.Assessment.Id);
+            // A null Assessment stores a null id.
+            this.Session.Add("CurrentAssessmentId", complete.Assessment?.Id);
 
             // Only RHS forms open the RHS screen; every other type, including a null assessment,
             // goes to the general assessment screen.

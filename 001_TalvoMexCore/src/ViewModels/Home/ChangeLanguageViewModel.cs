@@ -75,9 +75,7 @@ namespace TalvoMex.Core.ViewModels.Home
 
             if(await Resolver.CurrentResolver.Resolve<ICalnetroPrompt>().ConfirmAsync(msgSureChangeLanguage, msgConfirm, msgYes, msgCancel) == true)
             {
-                // All is used to clear the flag on every item; the assignment returns false, so
-                // All stops after the first item.
-                Languages.All(x => x.Selected = false);
+                Languages.ForEach(x => x.Selected = false);
                 selectedLang.Selected = true;
                 Language = selectedLang;
                 SelectedLanguage = Language;

@@ -39,11 +39,12 @@ namespace TalvoMex.Core.ViewModels.Home
             {
                 // The hide-home setting is checked again on every read, so toggling it takes
                 // effect the next time the list is bound, without a rebuild. The same list
-                // instance is changed in place.
+                // instance is changed in place. A list never built (no tenant selected at
+                // construction) is returned as null.
+                if (_navigationOptions == null)
+                    return _navigationOptions;
                 if (Session.Get<bool>("HideHome") == true)
                 {
-                    // Index 0 is read unchecked: an empty or never-populated list throws here.
-                    // That happens, for example, when no tenant was selected at construction.
                     if (_navigationOptions[0].TitleName == "Home")
                     {
                         _navigationOptions.RemoveAt(0);
@@ -179,10 +180,10 @@ namespace TalvoMex.Core.ViewModels.Home
             // Assessments, Chats, so the index is 4.
             if (SelectedTenant.TenantPermissions.CommunityModulePermission)
                 NavigationOptions.Insert((hideHome.HasValue && hideHome.Value == true) ? 3 : 4, new NavigationDto { IconName = "ic_download", TitleName = "Chats", Desc = "Connect with other members in our community."});
-            // This runs after the Chats insert, so Feed's index assumes Chats is present. If Chats
-            // is absent, Feed lands after Profile instead of before it.
+            // This runs after the Chats insert, so Feed lands after Chats, or right after
+            // Assessments when Chats is absent.
             if (SelectedTenant.TenantPermissions.P2PModulePermission)
-                NavigationOptions.Insert((hideHome.HasValue && hideHome.Value == true) ? 4 : 5, new NavigationDto { IconName = "ic_download", TitleName = "Feed", Desc = "Share your views, posts with people, through the Peer To Peer Module."});
+                NavigationOptions.Insert(((hideHome.HasValue && hideHome.Value == true) ? 4 : 5) - (SelectedTenant.TenantPermissions.CommunityModulePermission ? 0 : 1), new NavigationDto { IconName = "ic_download", TitleName = "Feed", Desc = "Share your views, posts with people, through the Peer To Peer Module."});
 
         }
 

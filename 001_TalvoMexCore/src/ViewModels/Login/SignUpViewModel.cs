@@ -280,7 +280,7 @@ namespace TalvoMex.Core.ViewModels.Login
 
         private bool IsValidEmail(string email)
         {
-            string regex = @"^[a-z][a-z|0-9|]*([_][a-z|0-9]+)*([.][a-z|0-9]+([_][a-z|0-9]+)*)?@[a-z][a-z|0-9|]*\.([a-z][a-z|0-9]*(\.[a-z][a-z|0-9]*)?)$";
+            string regex = @"^[a-z0-9][a-z0-9+]*([_][a-z0-9+]+)*([.][a-z0-9+]+([_][a-z0-9+]+)*)?@[a-z0-9][a-z0-9-]*\.([a-z0-9][a-z0-9-]*(\.[a-z0-9][a-z0-9-]*)*)$";
 
             Match match = Regex.Match(email.Trim(), regex, RegexOptions.IgnoreCase);
 
@@ -357,7 +357,7 @@ namespace TalvoMex.Core.ViewModels.Login
                 // Only the hash leaves the device; the plain password is cleared on the next line
                 // before Update is called.
                 User.PasswordHash = !string.IsNullOrEmpty(User.Password) ? cryptoProvider.ComputeHash(User.Password) : null;
-                User.Password = null;
+                Password = null;
                 var newUser = await SecurityDelegate.Update(User);
 
                 // The email check comes before IsValid, so a duplicate email shows only this
@@ -373,9 +373,14 @@ namespace TalvoMex.Core.ViewModels.Login
                         ShowViewModel<LoginViewModel>();
                     });
                 }
+                else
+                {
+                    Prompt.Alert("Sign up failed", null, "Validation Error");
+                }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ExceptionHandler.HandleException(ex, "msgConnectionError");
             }
             Messenger.Publish(new BackgroundActivityMessage(this) { IsActive = false });
         }

@@ -19,6 +19,7 @@ using TalvoMex.Core.Helpers;
 using Calnetro.Core.ExceptionHandling;
 using Calnetro.Core.CommonBusiness;
 using System.Threading.Tasks;
+using System.Runtime.CompilerServices;
 using TalvoMex.Core.Forms.Contract;
 using TalvoMex.Core.Activity.Service;
 
@@ -60,8 +61,8 @@ namespace TalvoMex.Core.ViewModels.RHS
 				UpdateCompletedQuestionCount();
 				UpdateIncompleteQuestion(message.Question);
 				// The visibility and count updates run on the messenger thread before the save is
-				// queued, so the draft includes the latest visibility state. Saves aren't
-				// serialised, so two quick edits can run overlapping saves.
+				// queued, so the draft includes the latest visibility state. Saves run one at a
+				// time, so a second quick edit updates the entry the first one created.
 				Task.Run(() => AutoSaveForm());
 			});
 
@@ -322,20 +323,19 @@ namespace TalvoMex.Core.ViewModels.RHS
 				foreach (var question in Questions)
 				{
 					var valid = true;
-					// Indices 0 to 3 read question.RHS, so filtering by them requires every
-					// question in the group to have RHS set.
+					// Indices 0 to 3 read question.RHS; a question without RHS matches none of them.
 					for (int i = 0; i < 6; i++)
 					{
 						if (Filters[i])
 						{
 							if (i == 0)
-								valid = valid && question.RHS.IsObservationMarked == Filters[i];
+								valid = valid && question.RHS?.IsObservationMarked == Filters[i];
 							else if (i == 1)
-								valid = valid && question.RHS.IsDocumentsMarked == Filters[i];
+								valid = valid && question.RHS?.IsDocumentsMarked == Filters[i];
 							else if (i == 2)
-								valid = valid && question.RHS.IsChildMarked == Filters[i];
+								valid = valid && question.RHS?.IsChildMarked == Filters[i];
 							else if (i == 3)
-								valid = valid && question.RHS.IsStaffMarked == Filters[i];
+								valid = valid && question.RHS?.IsStaffMarked == Filters[i];
 							else if (i == 4)
 								valid = valid && question.IsFlagged == Filters[i];
 							else if (i == 5)
@@ -545,7 +545,7 @@ namespace TalvoMex.Core.ViewModels.RHS
 
 			// This finds every question whose constraints depend on the changed question and
 			// re-evaluates only those. ChangedQuestions lets the view refresh just those rows.
-			List<int> dfields = Questions.SelectMany(x => x.Constraints).Where(x => x.DependentOnQuestionId == question.Id).Select(x => x.QuestionId).Distinct().ToList();
+			List<int> dfields = Questions.Where(x => x.Constraints != null).SelectMany(x => x.Constraints).Where(x => x.DependentOnQuestionId == question.Id).Select(x => x.QuestionId).Distinct().ToList();
 			var uQuestions = Questions.Where(x => dfields.Contains(x.Id)).ToList();
 			foreach (var uQu in uQuestions)
 			{
@@ -640,7 +640,9 @@ namespace TalvoMex.Core.ViewModels.RHS
 			}
 			else
 			{
-				Task.Run(() => Submit());
+				// The submit checks the other groups too, which may have been skipped by picking a
+				// group directly.
+				DoSubmitCommand();
 			}
 		}
 
@@ -1142,6 +1144,7 @@ namespace TalvoMex.Core.ViewModels.RHS
 			}
 		}
 
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		public void AutoSaveForm()
 		{
 			

@@ -215,7 +215,7 @@ namespace TalvoMex.Core.ViewModels.RHS
         /// </summary>
         public void DoSelectedIncompleteFormCommand(AssessmentCompleteDto complete)
         {
-            Session.Add("CurrentAssessmentId", complete.Assessment.Id);
+            Session.Add("CurrentAssessmentId", complete.Assessment?.Id);
 
             ShowViewModel<RHSAssessmentViewModel>(new
             {
@@ -358,6 +358,7 @@ namespace TalvoMex.Core.ViewModels.RHS
                 if (assessmentSearchResult.IsValid)
                 {
                     IncompleteForms.Remove(selectedAssessment);
+                    IncompleteFormsCount = IncompleteForms.Count;
                     RaisePropertyChanged(() => IncompleteForms);
                 }
             }
@@ -397,6 +398,7 @@ namespace TalvoMex.Core.ViewModels.RHS
                 if (assessmentSearchResult.IsValid)
                 {
                     SubmittedAssessments.Remove(selectedAssessment);
+                    UnsentFormsCount = SubmittedAssessments.Count(x => x.IsSynced == false);
                     RaisePropertyChanged(() => SubmittedAssessments);
                 }
             }

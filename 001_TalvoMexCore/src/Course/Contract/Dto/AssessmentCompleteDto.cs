@@ -40,9 +40,7 @@ namespace TalvoMex.Core.Course.Contract.Dto
                 // plus that answer.
                 if (this.Assessment.Id == 2)
                 {
-                    // First() throws when Groups is non-null but empty; the null check only covers
-                    // a missing list.
-                    var group = this.Assessment.Groups?.First();
+                    var group = this.Assessment.Groups?.FirstOrDefault();
 
                     if (group != null && group.Questions != null && group.Questions.Count > 0)
                     {

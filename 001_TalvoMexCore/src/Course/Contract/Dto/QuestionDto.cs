@@ -145,6 +145,14 @@ namespace TalvoMex.Core.Course.Contract.Dto
                             }
                             else if (subQues.HasMultipleOptions && subQues.Options != null)
                             {
+                                // Like a top-level option question, it needs an option selected;
+                                // a ranking is answered by its ranks instead.
+                                if (subQues.Type != QuestionType.RankingDropdown && !subQues.Options.Any(x => x.IsSelected))
+                                {
+                                    isTrue = false;
+                                    break;
+                                }
+
                                 // The last option stands for "other" and needs accompanying text
                                 // in Value when it is selected.
                                 if (subQues.IsListWithOptions)
