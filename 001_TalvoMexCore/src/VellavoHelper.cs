@@ -71,7 +71,8 @@ namespace TalvoMex.Core
                     }
                     else
                     {
-                        stringIndex = Char.ConvertToUtf32(result, charUnicode);
+                        // An unpaired surrogate has no code point of its own and is kept as it is.
+                        stringIndex = Char.IsSurrogate(current) && !Char.IsSurrogatePair(result, charUnicode) ? current : Char.ConvertToUtf32(result, charUnicode);
                         var utf32bytes = System.Text.Encoding.Unicode.GetBytes(result);
                         var utf32CharArr = System.Text.Encoding.Unicode.GetChars(utf32bytes);
                         var hex = stringIndex.ToString("X");
@@ -145,10 +146,9 @@ namespace TalvoMex.Core
                 {
                     if (hex != "")
                     {
-                        // A word that is only hex digits, with or without "0x", is treated as an
-                        // encoded code point, so a plain word such as "face" or "1234" is also
-                        // parsed here.
-                        if (OnlyHexInString(hex))
+                        // Only a hex word with the "0x" prefix EncodeEmoji writes is treated as an
+                        // encoded code point, so a plain word such as "face" or "1234" stays text.
+                        if (hex.StartsWith("0x") && OnlyHexInString(hex))
                         {
                             // Convert.ToInt32 with base 16 accepts the "0x" prefix; a value too
                             // large for int throws and the whole result becomes "".
@@ -187,7 +187,7 @@ namespace TalvoMex.Core
                                 var local = strArr.LastOrDefault();
                                 if (local != null && local == " ") { strArr.RemoveAt(strArr.Count - 1); }
 
-                                // A hex word outside the ranges is kept but loses its following
+                                // A "0x" word outside the ranges is kept but loses its following
                                 // space, unlike ordinary words below.
                                 strArr.Add(hex);
                             }
@@ -224,7 +224,7 @@ namespace TalvoMex.Core
             var query = ParseQueryString(new Uri(url));
             if (query != null)
             {
-                Id = query["v"];
+                query.TryGetValue("v", out Id);
             }
             return Id;
         }

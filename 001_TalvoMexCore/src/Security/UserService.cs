@@ -8,6 +8,7 @@ using Calnetro.Core.Core.Dto;
 using Newtonsoft.Json;
 using TalvoMex.Core.ViewModels.Common;
 using TalvoMex.Core.CommonBusiness;
+using Calnetro.Core.ExceptionHandling;
 
 namespace TalvoMex.Core.Security
 {
@@ -74,8 +75,10 @@ namespace TalvoMex.Core.Security
                 });
                 _result.IsValid = true;
             }
-            catch(Exception)
-            { }
+            catch(Exception ex)
+            {
+                ExceptionHandler.HandleException(ex, null, true);
+            }
 
             return _result;
         }

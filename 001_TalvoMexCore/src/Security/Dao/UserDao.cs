@@ -52,7 +52,9 @@ namespace TalvoMex.Core.Security.Dao
             {
                 // Returns true only when at least one row matched the id; an unknown id yields
                 // false, not an error.
-                return GetConnection().Execute("update USER set Status = ? where Id = ?", state, id)>0;
+                var updated = GetConnection().Execute("update USER set Status = ? where Id = ?", state, id)>0;
+                ts.Complete();
+                return updated;
             }
         }
 

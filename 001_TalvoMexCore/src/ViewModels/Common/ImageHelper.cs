@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using TalvoMex.Core.MessagingServices;
 using Calnetro.Core.CommonBusiness;
 using Calnetro.Core.ExceptionHandling;
@@ -16,6 +17,7 @@ namespace TalvoMex.Core.ViewModels.Common
 	{
 		Guid? _savingId = null;
 		Guid? _readingId = null;
+		object _busyLock = new object();
 
 		public IMvxFileStore FileStore { get; set; }
 
@@ -29,10 +31,13 @@ namespace TalvoMex.Core.ViewModels.Common
 			try
 			{
 				// Waits while the same id is being written, so a partial image is not read.
-				while (_savingId != null && _savingId.Value == id)
-					;
+				lock (_busyLock)
+				{
+					while (_savingId != null && _savingId.Value == id)
+						Monitor.Wait(_busyLock, 10);
 
-				_readingId = id;
+					_readingId = id;
+				}
 
 				String fileName = id.ToString() + ".jpg";
 				var path = FileStore.PathCombine(folderName, fileName);
@@ -44,13 +49,15 @@ namespace TalvoMex.Core.ViewModels.Common
 
 				FileStore.TryReadBinaryFile(path, out fileData);
 
-				// Left set if the read throws, which makes later saves of this id wait.
+				// Also cleared in the catch below, so a failed read does not keep later saves of this id
+				// waiting.
 				_readingId = null;
 
 				return fileData;
 			}
 			catch (Exception ex)
 			{
+				if (_readingId == id) _readingId = null;
 				// Handle Exception
 				ExceptionHandler.HandleException(ex, null, true);
 				return null;
@@ -67,10 +74,13 @@ namespace TalvoMex.Core.ViewModels.Common
 				if (fileData == null || fileData.Length == 0)
 					throw new ArgumentException("Invalid image data for " + id);
 
-				while (_readingId != null && _readingId.Value == id)
-					;
+				lock (_busyLock)
+				{
+					while (_readingId != null && _readingId.Value == id)
+						Monitor.Wait(_busyLock, 10);
 
-				_savingId = id;
+					_savingId = id;
+				}
 
 				String fileName = id.ToString() + ".jpg";
 
@@ -85,6 +95,7 @@ namespace TalvoMex.Core.ViewModels.Common
 			}
 			catch (Exception ex)
 			{
+				if (_savingId == id) _savingId = null;
 				// Handle Exception
 				ExceptionHandler.HandleException(ex, null, true);
 				return false;
@@ -95,13 +106,15 @@ namespace TalvoMex.Core.ViewModels.Common
 		{
 			try
 			{
-				while (_savingId != null && _savingId.Value == id
-					|| _readingId != null && _readingId.Value == id)
-					;
+				lock (_busyLock)
+				{
+					while (_savingId != null && _savingId.Value == id
+						|| _readingId != null && _readingId.Value == id)
+						Monitor.Wait(_busyLock, 10);
+				}
 
-				// The name here carries a "Product_" prefix and the folder is always "Images", so
-				// files written by SaveImageData are not matched.
-				String fileName = "Product_" + id.ToString() + ".jpg";
+				// The folder is always "Images", so only images SaveImageData wrote there are matched.
+				String fileName = id.ToString() + ".jpg";
 
 				var path = FileStore.PathCombine("Images", fileName);
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using TalvoMex.Core.MessagingServices;
 using Calnetro.Core.CommonBusiness;
 using Calnetro.Core.ExceptionHandling;
@@ -17,11 +18,12 @@ namespace TalvoMex.Core.ViewModels.Common
 	public class MediaHelper : IMediaHelper
 	{
 		/// <summary>
-		/// One id each for the write and the read in progress; callers with the same id spin until
+		/// One id each for the write and the read in progress; callers with the same id wait until
 		/// it clears, while other ids go straight through.
 		/// </summary>
 		Guid? _savingId = null;
 		Guid? _readingId = null;
+		object _busyLock = new object();
 
 		public MediaHelper()
 		{
@@ -56,11 +58,14 @@ namespace TalvoMex.Core.ViewModels.Common
 		{
 			try
 			{
-				// Spins while the same id is being written so a half-written file is not read.
-				while (_savingId != null && _savingId.Value == id)
-					;
+				// Waits while the same id is being written so a half-written file is not read.
+				lock (_busyLock)
+				{
+					while (_savingId != null && _savingId.Value == id)
+						Monitor.Wait(_busyLock, 10);
 
-				_readingId = id;
+					_readingId = id;
+				}
 
 				String fileName = id.ToString() + extension;
 				var path = FileStore.PathCombine(folderName, fileName);
@@ -72,14 +77,15 @@ namespace TalvoMex.Core.ViewModels.Common
 
 				FileStore.TryReadBinaryFile(path, out fileData);
 
-				// Only cleared on success; after an exception the id stays set and later saves or
-				// removes of it keep waiting.
+				// Also cleared in the catch below, so a failed read does not keep later saves or removes
+				// of it waiting.
 				_readingId = null;
 
 				return fileData;
 			}
 			catch (Exception ex)
 			{
+				if (_readingId == id) _readingId = null;
 				// Handle Exception
 				ExceptionHandler.HandleException(ex, null, true);
 				return null;
@@ -90,10 +96,13 @@ namespace TalvoMex.Core.ViewModels.Common
 		{
 			try
 			{
-				while (_savingId != null && _savingId.Value == id)
-					;
+				lock (_busyLock)
+				{
+					while (_savingId != null && _savingId.Value == id)
+						Monitor.Wait(_busyLock, 10);
 
-				_readingId = id;
+					_readingId = id;
+				}
 
 				String fileName = id.ToString() + extension;
 				var path = FileStore.PathCombine(folderName, fileName);
@@ -106,6 +115,7 @@ namespace TalvoMex.Core.ViewModels.Common
 			}
 			catch (Exception ex)
 			{
+				if (_readingId == id) _readingId = null;
 				// Handle Exception
 				ExceptionHandler.HandleException(ex, null, true);
 				return null;
@@ -122,10 +132,13 @@ namespace TalvoMex.Core.ViewModels.Common
 				if (fileData == null || fileData.Length == 0)
 					throw new ArgumentException("Invalid data for " + id);
 
-				while (_readingId != null && _readingId.Value == id)
-					;
+				lock (_busyLock)
+				{
+					while (_readingId != null && _readingId.Value == id)
+						Monitor.Wait(_busyLock, 10);
 
-				_savingId = id;
+					_savingId = id;
+				}
 
 				String fileName = id.ToString() + extension;
 
@@ -142,6 +155,7 @@ namespace TalvoMex.Core.ViewModels.Common
 			}
 			catch (Exception ex)
 			{
+				if (_savingId == id) _savingId = null;
 				// Handle Exception
 				ExceptionHandler.HandleException(ex, null, true);
 				return false;
@@ -180,9 +194,12 @@ namespace TalvoMex.Core.ViewModels.Common
 			try
 			{
 				// Waits until no save or read of this id is running before deleting.
-				while (_savingId != null && _savingId.Value == id
-					|| _readingId != null && _readingId.Value == id)
-					;
+				lock (_busyLock)
+				{
+					while (_savingId != null && _savingId.Value == id
+						|| _readingId != null && _readingId.Value == id)
+						Monitor.Wait(_busyLock, 10);
+				}
 
 				String fileName = id.ToString() + extension;
 
