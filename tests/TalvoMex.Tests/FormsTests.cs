@@ -75,8 +75,13 @@ namespace TalvoMex.Tests
             Run("type \"Why is drinking water not available?\" Pipeline broken", "tap Is there electricity? > Yes",
                 "tap Main source of water > Other", "type \"Main source of water > Please specify\" Well", "tap Breakfast", "tap Lunch",
                 "tap Learning materials available > Books", "tap Learning materials available > Other", "type \"Learning materials available > EditText\" Globes",
-                "tap spnComplexDropDown", "tap Pucca", "tap School managed by > Spinner", "tap Other", "type \"School managed by > Please specify\" Trust",
-                "tap Rank the most urgent needs > 2. > Spinner", "tap Toilets", "tap Rank the most urgent needs > 3. > Spinner", "tap Teachers", "tap btnNext",
+                "tap spnComplexDropDown", "tap Rented", "tap spnComplexDropDown", "tap Pucca",
+                "tap School managed by > Spinner", "tap Government", "tap School managed by > Spinner", "tap TextView");
+            // The blank first entry takes the choice back: "School managed by" no longer counts.
+            Assert.Contains("\"7/9 answered\"", Screen);
+            Run("tap School managed by > Spinner", "tap Other", "type \"School managed by > Please specify\" Trust",
+                "tap Rank the most urgent needs > 2. > Spinner", "tap Teachers", "tap Rank the most urgent needs > 2. > Spinner", "tap Drinking water",
+                "tap Rank the most urgent needs > 3. > Spinner", "tap Teachers", "tap btnNext",
                 "tap Was a class in progress? > Yes", "tap Activities seen > Reading", "type \"Classroom observation > 1. > EditText\" Mrs Rao",
                 "type \"Classroom observation > 2. > EditText\" Mr Singh", "tap Teaching aids used > Blackboard", "tap Seating arrangement > In a circle",
                 "tap Is the gate closed during class? > Yes", "tap Is the first-aid kit stocked? > No", "tap Safety items present > First-aid kit",
@@ -84,6 +89,7 @@ namespace TalvoMex.Tests
                 "type \"Describe the damage\" Roof leaks", "type \"Number of teachers (in position and sanctioned) > Number\" 4",
                 "type \"Number of teachers (in position and sanctioned) > Number > Number\" 6",
                 "type \"School committee members (name and phone) > Name\" Ramesh", "type \"School committee members (name and phone) > Phone number\" 9000011111",
+                "tap School committee members (name and phone) > Add more", "type \"Ramesh > Name\" Suresh", "type \"Suresh > Phone number\" 9000022222",
                 "type txtAnswer More books", "tap Kitchen shed", "type \"Kitchen shed > Number\" 1", "type \"Kitchen shed > Area\" 20",
                 "type \"Kitchen shed > Any comment\" Needs repair", "tap Children wash hands before meals > External rating > 1",
                 "tap Seen during the visit", "tap Observation *", "tap assessment_btn_save", "tap OK");
@@ -93,17 +99,24 @@ namespace TalvoMex.Tests
             var inputs = questions.Values.Where(q => q.Id != 1414 && !new[] { QuestionType.Title, QuestionType.Subtitle, QuestionType.ISTitle,
                 QuestionType.RHSTitle, QuestionType.RHSSubTitle, QuestionType.ISGuide, QuestionType.RankingDropdown }.Contains(q.Type));
             Assert.All(inputs, q => Assert.True(!string.IsNullOrEmpty(q.Value) || q.IsSelected || q.Options.Any(o => o.IsSelected) || q.RHS?.ExternalScore == 1, q.Label));
-            Assert.Equal("01/07/2024 01/04/2024|-|30/06/2024 9:30 70 Other|||Trust 4||6 Ramesh;;9000011111 Mrs Rao||Mr Singh",
+            Assert.Equal("01/07/2024 01/04/2024|-|30/06/2024 9:30 70 Other|||Trust 4||6 Ramesh;;9000011111||Suresh;;9000022222 Mrs Rao||Mr Singh",
                 string.Join(" ", new[] { 108, 109, 110, 112, 128, 146, 147, 1415 }.Select(id => questions[id].Value)));
-            Assert.Equal("1 2 3", string.Join(" ", questions[129].Options.Select(o => o.SOrder)));
+            Assert.Equal("Pucca", questions[127].Options.Single(o => o.IsSelected).OptionText);
+            Assert.Equal("2 1 3", string.Join(" ", questions[129].Options.Select(o => o.SOrder)));
             Assert.Equal("Seen during the visit", questions[150].RHS.Question3.Options.Single(o => o.IsSelected).OptionText);
+            // Reopened, the committee list starts collapsed to its first member and expands again.
+            Run("tap Drafts > School Visit Survey", "tap btnNext", "tap btnNext", "tap Expand");
+            Assert.Contains("\"Suresh\"", Screen);
         }
 
         [Fact]
         public void DraftIsListedWithItsShareDoneAndReopensWithItsAnswers()
         {
             OpenForm();
-            Run("type \"Name of the school\" Hill School", "type \"Number of children enrolled\" 12", "tap assessment_btn_save");
+            Run("type \"Name of the school\" Hill School", "type Address Hill Road", "type \"Number of children enrolled\" 12", "tap Address > ImageView");
+            // The address cleared while another field has focus no longer counts.
+            Assert.Contains("\"2/10 answered\"", Screen);
+            Do("tap assessment_btn_save");
             Assert.Contains(Text("msgFormSaved"), Screen);
             Do("tap OK");
             Assert.Equal("FormsView", ActivityName);

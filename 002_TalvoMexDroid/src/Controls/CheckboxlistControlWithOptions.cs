@@ -42,7 +42,7 @@ namespace TalvoMex.Droid.Controls
             _etOptions.TextSize = Helper.IsTabletDevice() ? 18 : 16;
             _etOptions.Gravity = GravityFlags.Top;
             _etOptions.SetSingleLine(true);
-            _etOptions.InputType = InputTypes.TextVariationFilter;
+            _etOptions.InputType = InputTypes.ClassText | InputTypes.TextVariationFilter;
             _etOptions.ImeOptions = ImeAction.Done;
 
             _etOptions.TextChanged += OthersText_TextChanged;
@@ -97,9 +97,9 @@ namespace TalvoMex.Droid.Controls
             }
             else
             {
-                // The saved text after the last '|' is restored into the field. This means text
-                // that itself contains '|' comes back shortened.
-                _etOptions.Text = Question.Value.Substring(Question.Value.LastIndexOf('|') + 1);
+                // The saved text after the first "|||" is restored into the field, so text that
+                // itself contains '|' comes back whole.
+                _etOptions.Text = Question.Value.Split(new[] { "|||" }, 2, System.StringSplitOptions.None).ElementAtOrDefault(1) ?? string.Empty;
             }
 
             for (int i = 0; i < Question.Options.Count; i++)

@@ -92,11 +92,11 @@ namespace TalvoMex.Droid.Controls
           {
             // An end date before the start is rejected with an alert. The same date as the start
             // is accepted, because only a strictly greater start is refused. On rejection the
-            // field is emptied and the callback returns before SetValue, so Question.Value keeps
-            // its previous pair.
+            // field is emptied and Question.Value keeps only the start, as shown.
             if (DateTime.ParseExact(_etFrom.Text, "dd/MM/yyyy", CultureInfo.InvariantCulture) > args.Date)
             {
               _etTo.Text = string.Empty;
+              SetValue();
               Prompt.Alert("End date should be greater than start date", null, "Validation Error", "OK");
               return;
             }

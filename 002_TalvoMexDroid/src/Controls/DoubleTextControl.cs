@@ -192,7 +192,7 @@ namespace TalvoMex.Droid.Controls
                     Helper.ConvertDpToPx(35))
                 {
                     TopMargin = Helper.IsTabletDevice() ? Helper.ConvertDpToPx(10) : Helper.ConvertDpToPx(5),
-                    BottomMargin = Helper.IsTabletDevice() ? Helper.ConvertDpToPx(100) : Helper.ConvertDpToPx(5)
+                    BottomMargin = Helper.IsTabletDevice() ? Helper.ConvertDpToPx(10) : Helper.ConvertDpToPx(5)
                 };
             }
 

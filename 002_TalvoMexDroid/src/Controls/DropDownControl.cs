@@ -127,9 +127,10 @@ namespace TalvoMex.Droid.Controls
         }
         private void Spinner_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
         {
-            // Clears IsSelected on each option until a text match is found, then marks that one
-            // and stops; options after the match keep their old flag. The empty placeholder at
-            // index 0 matches no option text, so choosing it clears all options.
+            // Clears IsSelected on every option, then looks for the text match, marks that one
+            // and stops. The empty placeholder at index 0 matches no option text, so choosing it
+            // leaves all options cleared.
+            Question.Options.ForEach(x => x.IsSelected = false);
             foreach (OptionDto option in Question.Options)
             {
                 // Options are matched by display text, so two options with the same text resolve
@@ -182,6 +183,7 @@ namespace TalvoMex.Droid.Controls
                     if (yourAnswer.IsAnswer)
                     {
                         _txtCorrectAnswer.Visibility = ViewStates.Gone;
+                        _txtCorrectAnswer.Text = "Correct Answer : " + yourAnswer.OptionText;
                         _txtYourAnswer.SetTextColor(Resources.GetColor(Resource.Color.dark_green));
                     }
                     else
@@ -194,6 +196,7 @@ namespace TalvoMex.Droid.Controls
                         else
                         {
                             _txtCorrectAnswer.Visibility = ViewStates.Gone;
+                            _txtCorrectAnswer.Text = "Correct Answer : " + Question.Answer;
                         }
                         _txtYourAnswer.SetTextColor(Resources.GetColor(Resource.Color.red));
                         _txtCorrectAnswer.SetTextColor(Resources.GetColor(Resource.Color.dark_green));
@@ -213,7 +216,7 @@ namespace TalvoMex.Droid.Controls
 
                 // Runs after the branches above and overrides their visibility: survey questions
                 // never show a correct answer, and every other question always shows it, even when
-                // the learner's answer was right.
+                // the learner's answer was right, so every branch above sets its text.
                 if (Question.IsSurveyQuestion)
                 {
                     _txtCorrectAnswer.Visibility = ViewStates.Gone;

@@ -36,7 +36,7 @@ namespace TalvoMex.Droid.Controls
             _etOthers.TextSize = Helper.IsTabletDevice() ? 18 : 16;
             _etOthers.Gravity = GravityFlags.Top;
             _etOthers.SetSingleLine(true);
-            _etOthers.InputType = InputTypes.TextVariationFilter;
+            _etOthers.InputType = InputTypes.ClassText | InputTypes.TextVariationFilter;
             _etOthers.ImeOptions = ImeAction.Done;
             _etOthers.TextChanged += OthersText_TextChanged;
             _etOthers.EditorAction += OthersText_EditorAction;
@@ -78,9 +78,11 @@ namespace TalvoMex.Droid.Controls
         private void Spinner_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
         {
             // Position 0 is the blank entry inserted in PopulateControl, so choosing it clears the
-            // answer.
+            // answer and every option's selection.
             if (spinner.SelectedItemId == 0)
             {
+                foreach (var option in Question.Options)
+                    option.IsSelected = false;
                 Question.Value = null;
             }
             else if (spinner.SelectedItemId == Question.Options.Count)
@@ -138,9 +140,9 @@ namespace TalvoMex.Droid.Controls
             }
             else
             {
-                // Takes the text after the last '|'. For "Other|||abc" this gives "abc"; any '|'
-                // typed by the user cuts the text short.
-                _etOthers.Text = Question.Value.Substring(Question.Value.LastIndexOf('|') + 1);
+                // Takes the text after the first "|||". For "Other|||a|b" this gives "a|b"; a value
+                // without the separator leaves the field empty.
+                _etOthers.Text = Question.Value.Split(new[] { "|||" }, 2, System.StringSplitOptions.None).ElementAtOrDefault(1) ?? string.Empty;
             }
 
             AvailableValues = new List<OptionDto>(Question.Options);

@@ -73,18 +73,18 @@ namespace TalvoMex.Droid.Controls
             _btnClear.LayoutParameters = cancelIconParams;
             _btnClear.SetImageDrawable(ContextCompat.GetDrawable(context, Resource.Drawable.ic_time_cancel));
 
-            // The clear button first checks focus: if the box is unfocused, no focus-loss event
-            // will follow, so the tint reset and update message happen here. If it is focused, the
-            // message waits until focus leaves. The message is published before the text is
-            // cleared, so it carries the value as it stood before clearing.
+            // The clear button first clears the text, then checks focus: if the box is unfocused,
+            // no focus-loss event will follow, so the tint reset and update message happen here.
+            // If it is focused, the message waits until focus leaves. Either way the message
+            // carries the cleared value.
             _btnClear.Click += (sender, e) =>
             {
+                _txtAnswer.Text = null;
                 if (!_txtAnswer.HasFocus)
                 {
                     _txtAnswer.SupportBackgroundTintList = ContextCompat.GetColorStateList(_context, Resource.Color._primary);
                     Calnetro.Core.Core.Resolver.CurrentResolver.Resolve<IMvxMessenger>().Publish(new QuestionUpdatedMessage(this, this.Question));
                 }
-                _txtAnswer.Text = null;
             };
 
             _flMain = new FrameLayout(context)

@@ -123,9 +123,9 @@ namespace TalvoMex.Droid.Controls
             };
             _llTextFields.AddView(control);
             Controls.Add(control);
-            // Adding an entry always switches the control to the expanded state, so the new entry
-            // stays visible.
-            Question.IsExpanded = true;
+            // Adding an entry always switches the control to the expanded state and shows every
+            // entry, so the new entry stays visible.
+            ShowControls();
             UpdateHeaderText();
             UpdateExpandHideButton();
         }
@@ -238,8 +238,9 @@ namespace TalvoMex.Droid.Controls
                 _btnHide.Text = TextSource.GetText("msgExpand");
             }
 
-            // The expand/hide link only appears once there are more than three entries.
-            _btnHide.Visibility = Controls != null && Controls.Count > 3 ? ViewStates.Visible : ViewStates.Gone;
+            // The expand/hide link only appears once there is more than one entry, since the
+            // first entry is never hidden.
+            _btnHide.Visibility = Controls != null && Controls.Count > 1 ? ViewStates.Visible : ViewStates.Gone;
         }
 
         private void ShowControls()

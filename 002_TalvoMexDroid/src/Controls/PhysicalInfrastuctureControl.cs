@@ -289,7 +289,9 @@ namespace TalvoMex.Droid.Controls
                 _llIncomplete.Visibility = Android.Views.ViewStates.Gone;
             }
 
-            // When RHS is null, the text boxes keep whatever they already show.
+            // A question without RHS gets an empty one, so the boxes show nothing and what is
+            // typed into them has somewhere to go.
+            Question.RHS = Question.RHS ?? new Core.Course.Contract.Dto.RHSQuestionDto();
             if (Question.RHS != null)
             {
                 if (!string.IsNullOrEmpty(Question.RHS.PhysicalInfraNumber))

@@ -100,8 +100,9 @@ namespace TalvoMex.Droid.Controls
 			// empty BitmapDrawable is set to make OutsideTouchable dismiss the popup.
 			_popupWindow.SetBackgroundDrawable(new BitmapDrawable());
 			_popupWindow.OutsideTouchable = true;
-			// The info icon toggles the popup. IsPopupOpen records which state the last toggle
-			// produced.
+			// A popup closed by an outside touch is no longer open either.
+			_popupWindow.DismissEvent += (sender, e) => IsPopupOpen = false;
+			// The info icon toggles the popup. IsPopupOpen records whether it is open.
 			_ivInfo.Click += (sender, e) =>
 			{
 				if (IsPopupOpen)

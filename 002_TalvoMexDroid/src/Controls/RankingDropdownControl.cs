@@ -21,6 +21,12 @@ namespace TalvoMex.Droid.Controls
 
         List<Spinner> SpinnerList = new List<Spinner>();
 
+        /// <summary>
+        /// Rows whose first ItemSelected is still to come; it reports the selection set in
+        /// AddDropdown, not a choice.
+        /// </summary>
+        List<Spinner> InitialSelections = new List<Spinner>();
+
         public RankingDropdownControl(Context context, Core.Course.Contract.Dto.QuestionDto question, bool isReview = false) : base(context, question, isReview)
         {
             PopulateControl();
@@ -121,6 +127,7 @@ namespace TalvoMex.Droid.Controls
                 spinner.Enabled = true;
                 // Only editable rows listen. Review rows are disabled and never write to the
                 // question.
+                InitialSelections.Add(spinner);
                 spinner.ItemSelected += Spinner_ItemSelected;
             }
         }
@@ -129,8 +136,9 @@ namespace TalvoMex.Droid.Controls
         {
             Spinner spinner = sender as Spinner;
 
-            // Position 0 is treated as no choice, so nothing is stored or published for it.
-            if (spinner == null || spinner.SelectedItemPosition == 0)
+            // A row's first call only reports the restored selection, so nothing is stored or
+            // published for it. Every later position, the first option's too, is a choice.
+            if (spinner == null || InitialSelections.Remove(spinner))
             {
                 return;
             }

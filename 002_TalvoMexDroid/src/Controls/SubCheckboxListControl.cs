@@ -134,15 +134,14 @@ namespace TalvoMex.Droid.Controls
                     CheckBox btn = sender as CheckBox;
                     if (!btn.Checked)
                     {
-                        // The option is found by its text, so two options with the same text both
-                        // map to the first; if none matches, FirstOrDefault returns null and this
-                        // line throws.
-                        Question.Options.FirstOrDefault(x => x.OptionText == btn.Text).IsSelected = false;
+                        // The option is found by the index in the Tag, so two options with the
+                        // same text each keep their own selection.
+                        Question.Options[(int)btn.Tag].IsSelected = false;
                     }
 
                     else if (btn.Checked)
                     {
-                        Question.Options.FirstOrDefault(x => x.OptionText == btn.Text).IsSelected = true;
+                        Question.Options[(int)btn.Tag].IsSelected = true;
                     }
 
                     // Every toggle publishes the whole question, not just the changed option.

@@ -61,7 +61,7 @@ namespace TalvoMex.Droid.Controls
             _etOptions.TextSize = Helper.IsTabletDevice() ? 18 : 14;
             _etOptions.Gravity = GravityFlags.Top;
             _etOptions.SetSingleLine(true);
-            _etOptions.InputType = InputTypes.TextVariationFilter;
+            _etOptions.InputType = InputTypes.ClassText | InputTypes.TextVariationFilter;
             _etOptions.ImeOptions = ImeAction.Done;
 
             _etOptions.TextChanged += OthersText_TextChanged;
@@ -100,8 +100,8 @@ namespace TalvoMex.Droid.Controls
             Label.Text = Question.Label.ConvertToUnicodeText();
             Label.Visibility = string.IsNullOrEmpty(Question.Label) ? ViewStates.Gone : ViewStates.Visible;
 
-            // The saved text after the last '|' goes back into the field.
-            _etOptions.Text = string.IsNullOrEmpty(Question.Value) ? string.Empty : Question.Value.Substring(Question.Value.LastIndexOf('|') + 1);
+            // The saved text after the first "|||" goes back into the field.
+            _etOptions.Text = string.IsNullOrEmpty(Question.Value) ? string.Empty : Question.Value.Split(new[] { "|||" }, 2, StringSplitOptions.None).ElementAtOrDefault(1) ?? string.Empty;
 
             if (Question.Options == null || Question.Options.Count == 0)
                 return;

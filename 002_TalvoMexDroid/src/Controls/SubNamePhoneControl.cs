@@ -208,10 +208,8 @@ namespace TalvoMex.Droid.Controls
         {
             if (!e.HasFocus)
             {
-                // The phone field's tint depends on whether the name is filled, not on the phone
-                // itself, so an empty phone still shows the highlighted tint when a name is
-                // present.
-                if (String.IsNullOrEmpty(_txtName.Text))
+                // The phone field's tint depends on whether the phone itself is filled.
+                if (String.IsNullOrEmpty(_txtPhone.Text))
                 {
                     _txtPhone.SupportBackgroundTintList = ContextCompat.GetColorStateList(_context, Resource.Color.edittext_color);
                 }

@@ -57,7 +57,8 @@ namespace TalvoMex.Droid.Controls.Common
 				{
 					ShowCount++;
 					Mvx.Trace($"ShowCount: {ShowCount}");
-					// While a prompt is shown, the start is still counted but nothing is drawn.
+					// While a prompt is shown, nothing is drawn; the start is still counted, unless it is
+					// a one-shot notice (see below).
 					if (!this.Prompt.IsShown)
 					{
 
@@ -93,7 +94,8 @@ namespace TalvoMex.Droid.Controls.Common
 									ShowCount--;
 									break;
 								case MessageType.Error:
-									AndHUD.Shared.Show((Context)Helper.CurrentActivity, message.Message, -1, message.MaskType);
+									// No end message may follow, so the error closes itself after Timeout.
+									AndHUD.Shared.Show((Context)Helper.CurrentActivity, message.Message, -1, message.MaskType, Timeout);
 									ShowCount--;
 									break;
 								default:
@@ -101,6 +103,12 @@ namespace TalvoMex.Droid.Controls.Common
 									break;
 							}
 						}
+					}
+					// A one-shot notice gets no end message under a prompt either, so its start is
+					// undone here as in the switch above.
+					else if (!string.IsNullOrEmpty(message.Message) && message.MessageType != MessageType.Activity && message.MessageType != MessageType.Info)
+					{
+						ShowCount--;
 					}
 				}
 				else

@@ -135,6 +135,7 @@ namespace TalvoMex.Droid.Controls.Common
 			{
 				IsShown = true;
 				var input = new EditText(Helper.CurrentActivity);
+				input.Hint = placeholder;
 
 				dialog = new AlertDialog.Builder(Helper.CurrentActivity);
 				dialog.SetCancelable(false);

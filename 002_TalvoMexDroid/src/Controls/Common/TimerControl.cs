@@ -89,6 +89,14 @@ namespace TalvoMex.Droid.Controls.Common
 		/// </summary>
 		void OnTimedEvent(object sender, ElapsedEventArgs e)
 		{
+			// Once its screen is destroyed the timer is stopped and released, so no label update,
+			// alert or completion action follows on a closed screen.
+			if (_activity.IsDestroyed)
+			{
+				Timer.Stop();
+				Timer.Dispose();
+				return;
+			}
 			_totalDuration--;
 			_activity.RunOnUiThread(() =>
 			{

@@ -100,11 +100,14 @@ namespace TalvoMex.Droid.Views.Home
         /// </summary>
         private void UpdateLanguageSelected()
         {
+            // Every label goes back to the regular font first, so only the selected one is bold.
+            Helper.SetCustomRegularFont(_txtEnglish);
+            Helper.SetCustomRegularFont(_txtHindi);
+            Helper.SetCustomRegularFont(_txtBengali);
+            Helper.SetCustomRegularFont(_txtOriya);
             if (ViewModel.SelectedLanguageId == 1)
             {
                 _txtEnglish.Text = "English  (Selected)";
-                // Only the selected label is made bold. Nothing here resets the others to a
-                // regular font, so one made bold earlier stays bold after the selection moves.
                 Helper.SetCustomBoldFont(_txtEnglish);
                 _txtHindi.Text = "हिंदी";
                 _txtBengali.Text = "বাংলা";

@@ -72,7 +72,7 @@ namespace TalvoMex.Droid.Views.Forms.Fragments
             catch (Exception ex)
             {
                 System.Console.WriteLine(ex);
-                return null;
+                throw;
             }
         }
 

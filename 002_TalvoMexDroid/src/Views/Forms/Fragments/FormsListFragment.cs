@@ -67,8 +67,11 @@ namespace TalvoMex.Droid.Views.Forms.Fragments
 
                 // The subscription token must stay in a field, or the weak subscription can be
                 // collected and updates stop. It is made after SetUpRecyclerView, so both adapters
-                // exist when the handler casts them.
+                // exist when the handler casts them. The lists the view model already holds are
+                // shown at once, since no change may follow.
                 _token = VM.WeakSubscribe(ViewModelPropertyChanged);
+                ViewModelPropertyChanged(VM, new PropertyChangedEventArgs(nameof(VM.Assessments)));
+                ViewModelPropertyChanged(VM, new PropertyChangedEventArgs(nameof(VM.IncompleteForms)));
                 return view;
             }
             catch (Exception ex)
@@ -80,7 +83,7 @@ namespace TalvoMex.Droid.Views.Forms.Fragments
         private void ViewModelPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // A null or empty list hides the new-forms section and shows the no-forms panel. State
-            // changes only when this property is raised, so the first look comes from the layout.
+            // changes when this property is raised, and once when the view is created.
             if (e.PropertyName == nameof(VM.Assessments))
             {
                 if (VM.Assessments == null || VM.Assessments.Count == 0)

@@ -63,6 +63,8 @@ namespace TalvoMex.Droid.Views.Forms.Fragments
                 SetUpRecyclerView(view);
 
                 _token = VM.WeakSubscribe(ViewModelPropertyChanged);
+                // The list the view model already holds is shown at once, since no change may follow.
+                ViewModelPropertyChanged(VM, new PropertyChangedEventArgs(nameof(VM.SubmittedAssessments)));
                 return view;
             }
             catch (Exception ex)

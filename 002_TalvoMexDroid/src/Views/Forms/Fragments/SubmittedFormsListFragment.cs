@@ -55,8 +55,10 @@ namespace TalvoMex.Droid.Views.Forms.Fragments
                 SetUpRecyclerView(view);
 
                 // Keep the token in the field so the weak subscription stays alive. It is
-                // subscribed after the adapter is set, because the handler casts it.
+                // subscribed after the adapter is set, because the handler casts it. The list the
+                // view model already holds is shown at once, since no change may follow.
                 _token = VM.WeakSubscribe(ViewModelPropertyChanged);
+                ViewModelPropertyChanged(VM, new PropertyChangedEventArgs(nameof(VM.SubmittedAssessments)));
                 return view;
             }
             catch (Exception ex)
