@@ -37,7 +37,7 @@ namespace TalvoMex.Core.Channel
         {
             // The endpoint name passed here must match the server's method name exactly.
             var result = await JsonClient.RequestAsync<ActionResultDto<ChannelCompleteDto>>(search, "Channel.GetChannelsList", Method.Post, ContentType.Json);
-            if (result.HttpStatusCode == 200)
+            if (result.HttpStatusCode == System.Net.HttpStatusCode.OK)
             {
                 return result.Data;
             }
@@ -63,7 +63,7 @@ namespace TalvoMex.Core.Channel
         async Task<ActionResultDto<List<TenantDto>>> DoRemotelyGetUserChannels(TenantSearchDto search)
         {
             var result = await JsonClient.RequestAsync<ActionResultDto<List<TenantDto>>>(search, "Channel.GetUserChannels", Method.Post, ContentType.Json);
-            if (result.HttpStatusCode == 200)
+            if (result.HttpStatusCode == System.Net.HttpStatusCode.OK)
             {
                 return result.Data;
             }
@@ -89,7 +89,7 @@ namespace TalvoMex.Core.Channel
         async Task<ActionResultDto<List<TenantDto>>> DoRemotelyGetAllChannels(TenantSearchDto search)
         {
             var result = await JsonClient.RequestAsync<ActionResultDto<List<TenantDto>>>(search, "Channel.GetAllChannels", Method.Post, ContentType.Json);
-            if (result.HttpStatusCode == 200)
+            if (result.HttpStatusCode == System.Net.HttpStatusCode.OK)
             {
                 return result.Data;
             }
@@ -118,7 +118,7 @@ namespace TalvoMex.Core.Channel
             // The response is read as a list of tenants, so the server reply must deserialize into
             // that shape even though the caller only sees the base result.
             var result = await JsonClient.RequestAsync<ActionResultDto<List<TenantDto>>>(search, "Channel.LeaveChannel", Method.Post, ContentType.Json);
-            if (result.HttpStatusCode == 200)
+            if (result.HttpStatusCode == System.Net.HttpStatusCode.OK)
             {
                 return result.Data;
             }
@@ -144,7 +144,7 @@ namespace TalvoMex.Core.Channel
         async Task<ActionResultDto> DoRemotelyJoinChannel(TenantDto search)
         {
             var result = await JsonClient.RequestAsync<ActionResultDto>(search, "Channel.JoinChannel", Method.Post, ContentType.Json);
-            if (result.HttpStatusCode == 200)
+            if (result.HttpStatusCode == System.Net.HttpStatusCode.OK)
             {
                 return result.Data;
             }
@@ -170,7 +170,7 @@ namespace TalvoMex.Core.Channel
         async Task<TenantTypeResultDto> DoRemotelyGetTenantTypes()
         {
             var result = await JsonClient.RequestAsync<TenantTypeResultDto>(null, "Channel.GetTenantTypes", Method.Post, ContentType.Json);
-            if (result.HttpStatusCode == 200)
+            if (result.HttpStatusCode == System.Net.HttpStatusCode.OK)
             {
                 return result.Data;
             }
@@ -196,7 +196,7 @@ namespace TalvoMex.Core.Channel
         async Task<TenantConfigurationResultDto> DoRemotelyUpdateTenantConfiguration(TenantConfigurationDto tc)
         {
             var result = await JsonClient.RequestAsync<TenantConfigurationResultDto>(tc, "Channel.UpdateTenantConfiguration", Method.Post, ContentType.Json);
-            if (result.HttpStatusCode == 200)
+            if (result.HttpStatusCode == System.Net.HttpStatusCode.OK)
             {
                 return result.Data;
             }
@@ -222,7 +222,7 @@ namespace TalvoMex.Core.Channel
         async Task<TenantFeatureResultDto> DoRemotelyGetTenantFeatures(TenantDto tenant)
         {
             var result = await JsonClient.RequestAsync<TenantFeatureResultDto>(tenant, "Channel.GetTenantFeatures", Method.Post, ContentType.Json);
-            if (result.HttpStatusCode == 200)
+            if (result.HttpStatusCode == System.Net.HttpStatusCode.OK)
             {
                 return result.Data;
             }
@@ -245,7 +245,7 @@ namespace TalvoMex.Core.Channel
         async Task<ActionResultDto> DoRemotelyUpdateTenantFeatures(TenantConfigurationDto tc)
         {
             var result = await JsonClient.RequestAsync<ActionResultDto>(tc, "Channel.UpdateTenantFeatures", Method.Post, ContentType.Json);
-            if (result.HttpStatusCode == 200)
+            if (result.HttpStatusCode == System.Net.HttpStatusCode.OK)
             {
                 return result.Data;
             }
@@ -271,7 +271,7 @@ namespace TalvoMex.Core.Channel
         async Task<ActionResultDto> DoRemotelyUpdateUsers(TenantConfigurationDto tc)
         {
             var result = await JsonClient.RequestAsync<ActionResultDto>(tc, "Channel.UpdateUsers", Method.Post, ContentType.Json);
-            if (result.HttpStatusCode == 200)
+            if (result.HttpStatusCode == System.Net.HttpStatusCode.OK)
             {
                 return result.Data;
             }
@@ -298,7 +298,7 @@ namespace TalvoMex.Core.Channel
         async Task<TenantConfigurationDto> DoRemotelyGetTenantConfiguration(TenantDto tenant)
         {
             var result = await JsonClient.RequestAsync<TenantConfigurationDto>(tenant, "Channel.GetTenantConfiguration", Method.Post, ContentType.Json);
-            if (result.HttpStatusCode == 200)
+            if (result.HttpStatusCode == System.Net.HttpStatusCode.OK)
             {
                 return result.Data;
             }

@@ -21,7 +21,7 @@ namespace TalvoMex.Core.Notification
         public async Task<NotificationSearchResultDto> GetUserNotifications(NotificationSearchDto notification)
         {
             var result = await JsonClient.RequestAsync<NotificationSearchResultDto>(notification, "Notification.GetUserNotifications", Method.Post);
-            if (result.HttpStatusCode == 200)
+            if (result.HttpStatusCode == System.Net.HttpStatusCode.OK)
             {
                 return result.Data;
             }
