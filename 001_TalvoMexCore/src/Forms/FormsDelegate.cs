@@ -19,81 +19,81 @@ namespace TalvoMex.Core.Forms
 	{		
 		public async Task<ActionResultDto<List<TalvoMex.Core.Course.Contract.Dto.CategoryDto>>> GetCategories(FormsCategorySearchDto search)
 		{
-			var t = await this.JsonClient.RequestAsync<ActionResultDto<List<TalvoMex.Core.Course.Contract.Dto.CategoryDto>>>(search, "Forms.GetCategories", Method.POST);
+			var result = await this.JsonClient.RequestAsync<ActionResultDto<List<TalvoMex.Core.Course.Contract.Dto.CategoryDto>>>(search, "Forms.GetCategories", Method.POST);
 			// The check is for exactly 200, so other success codes such as 201 or 204 also throw.
 			// Callers get no partial result on failure.
-			if (t.HttpStatusCode == System.Net.HttpStatusCode.OK) {
+			if (result.HttpStatusCode == System.Net.HttpStatusCode.OK) {
 				// A 200 reply is passed through as-is. A server-side failure wrapped inside
 				// ActionResultDto still arrives here as a normal return, so callers must inspect
 				// the result themselves.
-				return t.Data;
+				return result.Data;
 			} else {
 				// The exception carries the raw response text and the status code, so the server's
 				// error body reaches the caller even when it is not valid JSON for the expected
 				// type.
-				throw new JsonClientException (t.TextData, t.HttpStatusCode);
+				throw new JsonClientException (result.TextData, result.HttpStatusCode);
 			}
 		}
         public async Task<ActionResultDto<List<AssessmentDto>>> GetForms(FormsSearchDto search)
 		{
-			var t = await this.JsonClient.RequestAsync<ActionResultDto<List<AssessmentDto>>>(search, "Forms.GetForms", Method.POST);
-			if (t.HttpStatusCode == System.Net.HttpStatusCode.OK) {
-				return t.Data;
+			var result = await this.JsonClient.RequestAsync<ActionResultDto<List<AssessmentDto>>>(search, "Forms.GetForms", Method.POST);
+			if (result.HttpStatusCode == System.Net.HttpStatusCode.OK) {
+				return result.Data;
 			} else {
-				throw new JsonClientException (t.TextData, t.HttpStatusCode);
+				throw new JsonClientException (result.TextData, result.HttpStatusCode);
 			}
 		}
         public async Task<AssessmentCompleteDto> GetAssessment(AssessmentSearchDto entry)
 		{
-			var t = await this.JsonClient.RequestAsync<AssessmentCompleteDto>(entry, "Forms.GetAssessment", Method.POST);
-			if (t.HttpStatusCode == System.Net.HttpStatusCode.OK) {
-				return t.Data;
+			var result = await this.JsonClient.RequestAsync<AssessmentCompleteDto>(entry, "Forms.GetAssessment", Method.POST);
+			if (result.HttpStatusCode == System.Net.HttpStatusCode.OK) {
+				return result.Data;
 			} else {
-				throw new JsonClientException (t.TextData, t.HttpStatusCode);
+				throw new JsonClientException (result.TextData, result.HttpStatusCode);
 			}
 		}
 		public async Task<FormsActionResultDto> GetAllForms(FormsSearchDto search)
 		{
-			var t = await this.JsonClient.RequestAsync<FormsActionResultDto>(search, "Forms.GetAllForms", Method.POST);
-			if (t.HttpStatusCode == System.Net.HttpStatusCode.OK) {
-				return t.Data;
+			var result = await this.JsonClient.RequestAsync<FormsActionResultDto>(search, "Forms.GetAllForms", Method.POST);
+			if (result.HttpStatusCode == System.Net.HttpStatusCode.OK) {
+				return result.Data;
 			} else {
-				throw new JsonClientException (t.TextData, t.HttpStatusCode);
+				throw new JsonClientException (result.TextData, result.HttpStatusCode);
 			}
 		}
         public async Task<AssessmentActionResultDto> UpdateAssessment(AssessmentCompleteDto entry)
 		{
-			var t = await this.JsonClient.RequestAsync<AssessmentActionResultDto>(entry, "Forms.UpdateAssessment", Method.POST);
-			if (t.HttpStatusCode == System.Net.HttpStatusCode.OK) {
-				return t.Data;
+			var result = await this.JsonClient.RequestAsync<AssessmentActionResultDto>(entry, "Forms.UpdateAssessment", Method.POST);
+			if (result.HttpStatusCode == System.Net.HttpStatusCode.OK) {
+				return result.Data;
 			} else {
-				throw new JsonClientException (t.TextData, t.HttpStatusCode);
+				throw new JsonClientException (result.TextData, result.HttpStatusCode);
 			}
 		}
 
         public async Task<ActionResultDto<List<TalvoMex.Core.Course.Contract.Dto.LanguageTextDto>>> GetLanguageTexts(FormsSearchDto search)
         {
-            var t = await this.JsonClient.RequestAsync<ActionResultDto<List<TalvoMex.Core.Course.Contract.Dto.LanguageTextDto>>>(search, "Forms.GetLanguageTexts", Method.POST);
-            if (t.HttpStatusCode == System.Net.HttpStatusCode.OK)
+            var result = await this.JsonClient.RequestAsync<ActionResultDto<List<TalvoMex.Core.Course.Contract.Dto.LanguageTextDto>>>(search, "Forms.GetLanguageTexts", Method.POST);
+            if (result.HttpStatusCode == System.Net.HttpStatusCode.OK)
             {
-                return t.Data;
+                return result.Data;
             }
             else
             {
-                throw new JsonClientException(t.TextData, t.HttpStatusCode);
+                throw new JsonClientException(result.TextData, result.HttpStatusCode);
             }
         }
 
         public async Task<ActionResultDto<SyncDataDto>> GetSyncData(FormsSearchDto search)
         {
-            var t = await this.JsonClient.RequestAsync<ActionResultDto<SyncDataDto>>(search, "Forms.GetSyncData", Method.POST);
-            if (t.HttpStatusCode == System.Net.HttpStatusCode.OK)
+            var result = await this.JsonClient.RequestAsync<ActionResultDto<SyncDataDto>>(search, "Forms.GetSyncData", Method.POST);
+            if (result.HttpStatusCode == System.Net.HttpStatusCode.OK)
             {
-                return t.Data;
+                return result.Data;
             }
             else
             {
-                throw new JsonClientException(t.TextData, t.HttpStatusCode);
+                throw new JsonClientException(result.TextData, result.HttpStatusCode);
             }
         }
         /// <summary>
@@ -102,27 +102,27 @@ namespace TalvoMex.Core.Forms
         /// </summary>
         public async Task<ActionResultDto<List<Dictionary<string, object>>>> GetAssessmentReport(AssessmentSearchDto entry)
         {
-            var t = await this.JsonClient.RequestAsync<ActionResultDto<List<Dictionary<string, object>>>>(entry, "Forms.GetAssessmentReport", Method.POST);
-            if (t.HttpStatusCode == System.Net.HttpStatusCode.OK)
+            var result = await this.JsonClient.RequestAsync<ActionResultDto<List<Dictionary<string, object>>>>(entry, "Forms.GetAssessmentReport", Method.POST);
+            if (result.HttpStatusCode == System.Net.HttpStatusCode.OK)
             {
-                return t.Data;
+                return result.Data;
             }
             else
             {
-                throw new JsonClientException(t.TextData, t.HttpStatusCode);
+                throw new JsonClientException(result.TextData, result.HttpStatusCode);
             }
         }
 
         public async Task<ActionResultDto<List<AssessmentDropdownDto>>> GetAssessmentList(AssessmentSearchDto entry)
         {
-            var t = await this.JsonClient.RequestAsync<ActionResultDto<List<AssessmentDropdownDto>>>(entry, "Forms.GetAssessmentList", Method.POST);
-            if (t.HttpStatusCode == System.Net.HttpStatusCode.OK)
+            var result = await this.JsonClient.RequestAsync<ActionResultDto<List<AssessmentDropdownDto>>>(entry, "Forms.GetAssessmentList", Method.POST);
+            if (result.HttpStatusCode == System.Net.HttpStatusCode.OK)
             {
-                return t.Data;
+                return result.Data;
             }
             else
             {
-                throw new JsonClientException(t.TextData, t.HttpStatusCode);
+                throw new JsonClientException(result.TextData, result.HttpStatusCode);
             }
         }
         /// <summary>
@@ -131,14 +131,14 @@ namespace TalvoMex.Core.Forms
         /// </summary>
         public async Task<AssessmentActionResultDto> UpdateRHSForm(AssessmentCompleteDto entry)
         {
-            var t = await this.JsonClient.RequestAsync<AssessmentActionResultDto>(entry, "Forms.UpdateRHSForm", Method.POST);
-            if (t.HttpStatusCode == System.Net.HttpStatusCode.OK)
+            var result = await this.JsonClient.RequestAsync<AssessmentActionResultDto>(entry, "Forms.UpdateRHSForm", Method.POST);
+            if (result.HttpStatusCode == System.Net.HttpStatusCode.OK)
             {
-                return t.Data;
+                return result.Data;
             }
             else
             {
-                throw new JsonClientException(t.TextData, t.HttpStatusCode);
+                throw new JsonClientException(result.TextData, result.HttpStatusCode);
             }
         }
     }
