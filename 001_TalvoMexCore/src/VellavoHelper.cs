@@ -57,7 +57,6 @@ namespace TalvoMex.Core
             string finalVal = string.Empty;
             try
             {
-                UnicodeEncoding uniEncoding = new UnicodeEncoding();
                 int stringIndex = 0;
                 List<StringBuilder> builder = new List<StringBuilder>();
                 for (int charUnicode = 0; charUnicode < result.Length; charUnicode++)
@@ -73,8 +72,6 @@ namespace TalvoMex.Core
                     {
                         // An unpaired surrogate has no code point of its own and is kept as it is.
                         stringIndex = Char.IsSurrogate(current) && !Char.IsSurrogatePair(result, charUnicode) ? current : Char.ConvertToUtf32(result, charUnicode);
-                        var utf32bytes = System.Text.Encoding.Unicode.GetBytes(result);
-                        var utf32CharArr = System.Text.Encoding.Unicode.GetChars(utf32bytes);
                         var hex = stringIndex.ToString("X");
                         int hexToInt = Int32.Parse(
                           hex,
