@@ -57,11 +57,11 @@ namespace TalvoMex.Core
             string finalVal = string.Empty;
             try
             {
-                int stringIndex = 0;
+                int codePoint = 0;
                 List<StringBuilder> builder = new List<StringBuilder>();
-                for (int charUnicode = 0; charUnicode < result.Length; charUnicode++)
+                for (int index = 0; index < result.Length; index++)
                 {
-                    char current = result[charUnicode];
+                    char current = result[index];
                     // Letters, digits and whitespace pass through without the space padding added
                     // below.
                     if (Char.IsLetterOrDigit(current) || Char.IsWhiteSpace(current))
@@ -71,14 +71,14 @@ namespace TalvoMex.Core
                     else
                     {
                         // An unpaired surrogate has no code point of its own and is kept as it is.
-                        stringIndex = Char.IsSurrogate(current) && !Char.IsSurrogatePair(result, charUnicode) ? current : Char.ConvertToUtf32(result, charUnicode);
-                        var hex = stringIndex.ToString("X");
+                        codePoint = Char.IsSurrogate(current) && !Char.IsSurrogatePair(result, index) ? current : Char.ConvertToUtf32(result, index);
+                        var hex = codePoint.ToString("X");
                         int hexToInt = Int32.Parse(
                           hex,
                           System.Globalization.NumberStyles.HexNumber);                                              
                         // The format item gets the hex string, not a number, so ":X" has no effect
                         // and the text is used as it stands.
-                        StringBuilder test = new StringBuilder().AppendFormat(" 0x{0:X}", hex);
+                        StringBuilder encoded = new StringBuilder().AppendFormat(" 0x{0:X}", hex);
                         if ((hexToInt >= 0x1F100 && hexToInt <= 0x1F1FF) || //EnclosedAlphanumericSupplement
                             (hexToInt >= 0x1F600 && hexToInt <= 0x1F64F) || //Emoticons
                             (hexToInt >= 0x2700 && hexToInt <= 0x27BF) || //Dingbats
@@ -101,9 +101,9 @@ namespace TalvoMex.Core
                         {
                             // Drops a padding space left by the previous symbol so consecutive
                             // encoded symbols are separated by the single leading space of " 0x".
-                            var local = builder.LastOrDefault();
-                            if (local != null && local.ToString() == " ") { builder.RemoveAt(builder.Count - 1); }
-                            builder.Add(test);
+                            var previous = builder.LastOrDefault();
+                            if (previous != null && previous.ToString() == " ") { builder.RemoveAt(builder.Count - 1); }
+                            builder.Add(encoded);
                             builder.Add(new StringBuilder(" "));
                         }
                         else
@@ -118,7 +118,7 @@ namespace TalvoMex.Core
 
                     // A character above U+FFFF takes two UTF-16 chars; skipping the low surrogate
                     // stops it being read again as a separate char.
-                    charUnicode += Char.IsSurrogatePair(result, charUnicode) ? 1 : 0;
+                    index += Char.IsSurrogatePair(result, index) ? 1 : 0;
                 }
                 finalVal = string.Join("", builder);
             }
@@ -172,17 +172,17 @@ namespace TalvoMex.Core
                             {
                                 string str = Char.ConvertFromUtf32(hexToInt);
 
-                                var local = strArr.LastOrDefault();
+                                var previous = strArr.LastOrDefault();
                                 // Removes the space written for the preceding empty piece, which
                                 // is the separator EncodeEmoji put before " 0x".
-                                if (local != null && local == " ") { strArr.RemoveAt(strArr.Count - 1); }
+                                if (previous != null && previous == " ") { strArr.RemoveAt(strArr.Count - 1); }
 
                                 strArr.Add(str);
                             }
                             else
                             {
-                                var local = strArr.LastOrDefault();
-                                if (local != null && local == " ") { strArr.RemoveAt(strArr.Count - 1); }
+                                var previous = strArr.LastOrDefault();
+                                if (previous != null && previous == " ") { strArr.RemoveAt(strArr.Count - 1); }
 
                                 // A "0x" word outside the ranges is kept but loses its following
                                 // space, unlike ordinary words below.
@@ -207,23 +207,23 @@ namespace TalvoMex.Core
             }
             return finalVal;
         }
-        public static bool OnlyHexInString(string test)
+        public static bool OnlyHexInString(string text)
         {
             // Anchored on the whole string, so one hex number with an optional 0x prefix and
             // nothing else matches.
-            return Regex.IsMatch(test, @"\A\b(0[xX])?[0-9a-fA-F]+\b\Z");
+            return Regex.IsMatch(text, @"\A\b(0[xX])?[0-9a-fA-F]+\b\Z");
         }
         public static string ExtractYoutubeId(string url)
         {
-            string Id = "";
+            string videoId = "";
             // new Uri throws on a relative or malformed url. Returns "" when parsing fails and
             // null when there is no "v" parameter.
             var query = ParseQueryString(new Uri(url));
             if (query != null)
             {
-                query.TryGetValue("v", out Id);
+                query.TryGetValue("v", out videoId);
             }
-            return Id;
+            return videoId;
         }
 
         /// <summary>
@@ -255,13 +255,13 @@ namespace TalvoMex.Core
             deviceInfo.OSType = CrossDeviceInfo.Current.Platform.ToString();
             deviceInfo.DeviceModel = CrossDeviceInfo.Current.Model;
             deviceInfo.OSVersion = CrossDeviceInfo.Current.Version;
-            var s = Resolver.CurrentResolver.Resolve<IKeyDataService>();
+            var keyDataService = Resolver.CurrentResolver.Resolve<IKeyDataService>();
             // Username is filled only when a user is saved under "CurrentUser".
-            var h = s.Find<UserDto>("CurrentUser");
+            var currentUser = keyDataService.Find<UserDto>("CurrentUser");
             deviceInfo.AppVersion = CrossVersionTracking.Current.CurrentVersion;
-            if (h != null)
+            if (currentUser != null)
             {
-                deviceInfo.Username = h.PhoneNo;
+                deviceInfo.Username = currentUser.PhoneNo;
             }
             // Idiom read failures are ignored so device info is still returned with DeviceType
             // left unset.
