@@ -53,15 +53,14 @@ namespace TalvoMex.Core
         /// </summary>
         public static string EncodeEmoji(string comment)
         {
-            string result = comment;
             string finalVal = string.Empty;
             try
             {
                 int codePoint = 0;
                 List<StringBuilder> builder = new List<StringBuilder>();
-                for (int index = 0; index < result.Length; index++)
+                for (int index = 0; index < comment.Length; index++)
                 {
-                    char current = result[index];
+                    char current = comment[index];
                     // Letters, digits and whitespace pass through without the space padding added
                     // below.
                     if (Char.IsLetterOrDigit(current) || Char.IsWhiteSpace(current))
@@ -71,7 +70,7 @@ namespace TalvoMex.Core
                     else
                     {
                         // An unpaired surrogate has no code point of its own and is kept as it is.
-                        codePoint = Char.IsSurrogate(current) && !Char.IsSurrogatePair(result, index) ? current : Char.ConvertToUtf32(result, index);
+                        codePoint = Char.IsSurrogate(current) && !Char.IsSurrogatePair(comment, index) ? current : Char.ConvertToUtf32(comment, index);
                         var hex = codePoint.ToString("X");
                         int hexToInt = Int32.Parse(
                           hex,
@@ -118,7 +117,7 @@ namespace TalvoMex.Core
 
                     // A character above U+FFFF takes two UTF-16 chars; skipping the low surrogate
                     // stops it being read again as a separate char.
-                    index += Char.IsSurrogatePair(result, index) ? 1 : 0;
+                    index += Char.IsSurrogatePair(comment, index) ? 1 : 0;
                 }
                 finalVal = string.Join("", builder);
             }
@@ -234,14 +233,13 @@ namespace TalvoMex.Core
         {
             try
             {
-                var q =
+                return
                     uri.Query.Substring(uri.Query.IndexOf('?') + 1)
                         .Split('&')
                         .Select(o => o.Split('='))
                         .Where(items => items.Count() == 2).ToDictionary(
                             pair => Uri.UnescapeDataString(pair[0]),
                             pair => Uri.UnescapeDataString(pair[1]));
-                return q;
             }
             catch (Exception e)
             {
