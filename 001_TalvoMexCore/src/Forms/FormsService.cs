@@ -253,7 +253,7 @@ namespace TalvoMex.Core.Forms
                 var tenantId = search.TenantId.ToString();
                 var categoryRealm = realm.All<CategoryRealm>().Where(x => x.TenantId == tenantId).ToList();
                 // Category names are the language texts with object type 0.
-                var languageObjectType = 0;
+                var languageObjectType = (int)LanguageObjectType.Category;
                 var langId = search.LanguageId.ToString();
                 var langTexts = realm.All<LanguageText>().Where(x => x.ObjectType == languageObjectType && x.LanguageId == langId).ToList();
 
