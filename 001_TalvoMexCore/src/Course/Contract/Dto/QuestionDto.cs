@@ -69,7 +69,7 @@ namespace TalvoMex.Core.Course.Contract.Dto
                     if (SubQuestions == null || SubQuestions.Count == 0)
                         return true;
 
-                    bool isTrue = true;
+                    bool isValid = true;
                     foreach (var subQues in SubQuestions)
                     {
                         if (subQues.Type == QuestionType.RHSComment || subQues.Options == null || subQues.Options.Count == 0)
@@ -77,12 +77,12 @@ namespace TalvoMex.Core.Course.Contract.Dto
 
                         if (!subQues.Options.Any(x => x.IsSelected))
                         {
-                            isTrue = false;
+                            isValid = false;
                             break;
                         }
                     }
 
-                    return isTrue;
+                    return isValid;
                 }
 
                 // The first sub-question acts as a selector. Only the sub-questions mapped from
@@ -92,7 +92,7 @@ namespace TalvoMex.Core.Course.Contract.Dto
                     if (SubQuestions == null || SubQuestions.Count == 0)
                         return true;
 
-                    bool isTrue = true;
+                    bool isValid = true;
                     // Assumes the first sub-question has a non-null Options list.
                     var selectedOption = SubQuestions.First().Options.FirstOrDefault(x => x.IsSelected);
                     if (selectedOption == null)
@@ -120,7 +120,7 @@ namespace TalvoMex.Core.Course.Contract.Dto
                                         var values = subQues.Value.Split(strSep, System.StringSplitOptions.RemoveEmptyEntries).ToList();
                                         if (values.Count < val)
                                         {
-                                            isTrue = false;
+                                            isValid = false;
                                             break;
                                         }
                                     }
@@ -130,7 +130,7 @@ namespace TalvoMex.Core.Course.Contract.Dto
                                     // An empty value fails only if a minimum count is set.
                                     if (subQues.MinimumSelection > 0)
                                     {
-                                        isTrue = false;
+                                        isValid = false;
                                         break;
                                     }
                                 }
@@ -139,7 +139,7 @@ namespace TalvoMex.Core.Course.Contract.Dto
                             {
                                 if (string.IsNullOrEmpty(subQues.Value))
                                 {
-                                    isTrue = false;
+                                    isValid = false;
                                     break;
                                 }
                             }
@@ -149,7 +149,7 @@ namespace TalvoMex.Core.Course.Contract.Dto
                                 // a ranking is answered by its ranks instead.
                                 if (subQues.Type != QuestionType.RankingDropdown && !subQues.Options.Any(x => x.IsSelected))
                                 {
-                                    isTrue = false;
+                                    isValid = false;
                                     break;
                                 }
 
@@ -157,12 +157,12 @@ namespace TalvoMex.Core.Course.Contract.Dto
                                 // in Value when it is selected.
                                 if (subQues.IsListWithOptions)
                                 {
-                                    var selectedOpt = subQues.Options.Last();
-                                    if (selectedOpt.IsSelected)
+                                    var lastOption = subQues.Options.Last();
+                                    if (lastOption.IsSelected)
                                     {
                                         if (string.IsNullOrEmpty(subQues.Value))
                                         {
-                                            isTrue = false;
+                                            isValid = false;
                                             break;
                                         }
                                     }
@@ -175,7 +175,7 @@ namespace TalvoMex.Core.Course.Contract.Dto
                                     var selCount = subQues.Options.Count(x => x.IsSelected);
                                     if (selCount < subQues.MinimumSelection)
                                     {
-                                        isTrue = false;
+                                        isValid = false;
                                         break;
                                     }
                                 }
@@ -183,7 +183,7 @@ namespace TalvoMex.Core.Course.Contract.Dto
                         }
                     }
 
-                    return isTrue;
+                    return isValid;
                 }
 
                 // Options.Last() needs at least one option; a null list passes but an empty list
@@ -193,8 +193,8 @@ namespace TalvoMex.Core.Course.Contract.Dto
                     if (Options == null)
                         return true;
 
-                    var selectedOption = Options.Last();
-                    if (selectedOption.IsSelected)
+                    var lastOption = Options.Last();
+                    if (lastOption.IsSelected)
                     {
                         if (string.IsNullOrEmpty(Value))
                             return false;
@@ -217,8 +217,8 @@ namespace TalvoMex.Core.Course.Contract.Dto
                     if (temp)
                         return false;
 
-                    var nums2 = Options.Select(x => x.SOrder.Value).ToList();
-                    if (nums2.GroupBy(n => n).Any(c => c.Count() > 1))
+                    var ranks = Options.Select(x => x.SOrder.Value).ToList();
+                    if (ranks.GroupBy(n => n).Any(c => c.Count() > 1))
                         return false;
                     else
                         return true;
@@ -301,8 +301,8 @@ namespace TalvoMex.Core.Course.Contract.Dto
                         return false;
                     else
                     {
-                        var name = VellavoHelper.GetQuestionValues(temp);
-                        if (!name.Any())
+                        var values = VellavoHelper.GetQuestionValues(temp);
+                        if (!values.Any())
                             return false;
 
                         return true;
