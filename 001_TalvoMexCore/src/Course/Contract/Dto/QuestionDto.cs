@@ -213,8 +213,7 @@ namespace TalvoMex.Core.Course.Contract.Dto
                 // and 1,2,3 pass. Options must not be null here.
                 if (Type == QuestionType.RankingDropdown)
                 {
-                    var temp = Options.Any(x => !x.SOrder.HasValue);
-                    if (temp)
+                    if (Options.Any(x => !x.SOrder.HasValue))
                         return false;
 
                     var ranks = Options.Select(x => x.SOrder.Value).ToList();
@@ -296,12 +295,11 @@ namespace TalvoMex.Core.Course.Contract.Dto
                 // The stored value must parse into at least one entry.
                 if (Type == QuestionType.MultipleNameNumberText)
                 {
-                    var temp = Value;
-                    if (string.IsNullOrEmpty(temp))
+                    if (string.IsNullOrEmpty(Value))
                         return false;
                     else
                     {
-                        var values = VellavoHelper.GetQuestionValues(temp);
+                        var values = VellavoHelper.GetQuestionValues(Value);
                         if (!values.Any())
                             return false;
 
