@@ -13,27 +13,27 @@ namespace TalvoMex.Core.ExceptionHandling
             // Entry order follows the policy list, with the catch-all Exception entry last;
             // network failures and AggregateException get the network handler, others the generic
             // one.
-            var handlers = new List<IExceptionHandler>{
+            var networkHandlers = new List<IExceptionHandler>{
                 new LoggingHandler(),
                 new NetworkErrorHandler()
             };
 
-            var handlers2 = new List<IExceptionHandler>{
+            var genericHandlers = new List<IExceptionHandler>{
                 new LoggingHandler(),
                 new GenericErrorHandler()
             };
 
             var entries = new List<ExceptionPolicyEntry> {
                 new ExceptionPolicyEntry(typeof(Calnetro.Core.CommonBusiness.Contract.GeoLocationException), PostHandlingAction.None, new IExceptionHandler[]{ new Calnetro.Core.ExceptionHandling.GeoLocationErrorHandler() }),
-                new ExceptionPolicyEntry(typeof(AggregateException), PostHandlingAction.None, handlers),
-                new ExceptionPolicyEntry(typeof(WebException), PostHandlingAction.NotifyRethrow, handlers),
-                new ExceptionPolicyEntry(typeof(Exception), PostHandlingAction.NotifyRethrow, handlers2)
+                new ExceptionPolicyEntry(typeof(AggregateException), PostHandlingAction.None, networkHandlers),
+                new ExceptionPolicyEntry(typeof(WebException), PostHandlingAction.NotifyRethrow, networkHandlers),
+                new ExceptionPolicyEntry(typeof(Exception), PostHandlingAction.NotifyRethrow, genericHandlers)
             };
 
-            var defins = new List<ExceptionPolicyDefinition>();
-            ExceptionPolicyDefinition defPol = new ExceptionPolicyDefinition("ExceptionPolicy", entries);
-            defins.Add(defPol);
-            ExceptionPolicy.SetExceptionManager(new ExceptionManager(defins), true);
+            var definitions = new List<ExceptionPolicyDefinition>();
+            ExceptionPolicyDefinition definition = new ExceptionPolicyDefinition("ExceptionPolicy", entries);
+            definitions.Add(definition);
+            ExceptionPolicy.SetExceptionManager(new ExceptionManager(definitions), true);
         }
     }
 }
