@@ -41,7 +41,7 @@ namespace TalvoMex.Core.Channel
             return Task.FromResult(new ActionResultDto { IsValid = false });
         }
 
-        Task<ActionResultDto> DoLocallyJoinChannel(TenantDto search)
+        Task<ActionResultDto> DoLocallyJoinChannel(TenantDto tenant)
         {
             return Task.FromResult(new ActionResultDto { IsValid = false });
         }

@@ -129,21 +129,21 @@ namespace TalvoMex.Core.Channel
         /// <summary>
         /// Takes the tenant itself rather than a search object, and it is sent as the request body.
         /// </summary>
-        public async Task<ActionResultDto> JoinChannel(TenantDto search)
+        public async Task<ActionResultDto> JoinChannel(TenantDto tenant)
         {
             if (await GetNetworkStatus(true))
             {
-                return await DoRemotelyJoinChannel(search);
+                return await DoRemotelyJoinChannel(tenant);
             }
             else
             {
-                return await DoLocallyJoinChannel(search);
+                return await DoLocallyJoinChannel(tenant);
             }
         }
 
-        async Task<ActionResultDto> DoRemotelyJoinChannel(TenantDto search)
+        async Task<ActionResultDto> DoRemotelyJoinChannel(TenantDto tenant)
         {
-            var result = await JsonClient.RequestAsync<ActionResultDto>(search, "Channel.JoinChannel", Method.Post, ContentType.Json);
+            var result = await JsonClient.RequestAsync<ActionResultDto>(tenant, "Channel.JoinChannel", Method.Post, ContentType.Json);
             if (result.HttpStatusCode == System.Net.HttpStatusCode.OK)
             {
                 return result.Data;

@@ -156,9 +156,9 @@ namespace TalvoMex.Core.Security
                 throw new JsonClientException(result.TextData, result.HttpStatusCode);
         }
 
-        public async Task<RoleSearchResultDto> GetRoleList(RoleSearchDto group)
+        public async Task<RoleSearchResultDto> GetRoleList(RoleSearchDto search)
         {
-            Result<RoleSearchResultDto> result = await base.JsonClient.RequestAsync<RoleSearchResultDto>(group, "User.GetRoleList", Method.POST, ContentType.JSON);
+            Result<RoleSearchResultDto> result = await base.JsonClient.RequestAsync<RoleSearchResultDto>(search, "User.GetRoleList", Method.POST, ContentType.JSON);
             if (result.HttpStatusCode == System.Net.HttpStatusCode.OK)
                 return result.Data;
             else
@@ -316,12 +316,12 @@ namespace TalvoMex.Core.Security
         }
 
         /// <summary>
-        /// Takes a RoleSearchDto although the parameter is named user. The permissions come back
-        /// wrapped in ActionResultDto, so application-level failure is reported in that wrapper.
+        /// The permissions come back wrapped in ActionResultDto, so application-level failure is
+        /// reported in that wrapper.
         /// </summary>
-        public async Task<ActionResultDto<UserPermissionDto>> GetUserTenantPermissions(RoleSearchDto user)
+        public async Task<ActionResultDto<UserPermissionDto>> GetUserTenantPermissions(RoleSearchDto search)
         {
-            Result<ActionResultDto<UserPermissionDto>> result = await base.JsonClient.RequestAsync<ActionResultDto<UserPermissionDto>>(user, "User.GetUserTenantPermissions", Method.POST, ContentType.JSON);
+            Result<ActionResultDto<UserPermissionDto>> result = await base.JsonClient.RequestAsync<ActionResultDto<UserPermissionDto>>(search, "User.GetUserTenantPermissions", Method.POST, ContentType.JSON);
             if (result.HttpStatusCode == System.Net.HttpStatusCode.OK)
                 return result.Data;
             else
@@ -337,9 +337,9 @@ namespace TalvoMex.Core.Security
                 throw new JsonClientException(result.TextData, result.HttpStatusCode);
         }
 
-        public async Task<UserSearchResultDto> GetUsersForApproval(TenantDto search)
+        public async Task<UserSearchResultDto> GetUsersForApproval(TenantDto tenant)
         {
-            Result<UserSearchResultDto> result = await base.JsonClient.RequestAsync<UserSearchResultDto>(search, "User.GetUsersForApproval", Method.POST, ContentType.JSON);
+            Result<UserSearchResultDto> result = await base.JsonClient.RequestAsync<UserSearchResultDto>(tenant, "User.GetUsersForApproval", Method.POST, ContentType.JSON);
             if (result.HttpStatusCode == System.Net.HttpStatusCode.OK)
                 return result.Data;
             else

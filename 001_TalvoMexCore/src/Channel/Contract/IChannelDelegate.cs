@@ -19,7 +19,7 @@ namespace TalvoMex.Core.Channel.Contract
 
         Task<ActionResultDto> LeaveChannel(TenantSearchDto search);
 
-        Task<ActionResultDto> JoinChannel(TenantDto search);
+        Task<ActionResultDto> JoinChannel(TenantDto tenant);
 
         Task<TenantTypeResultDto> GetTenantTypes();
 

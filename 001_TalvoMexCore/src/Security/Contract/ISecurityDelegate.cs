@@ -36,7 +36,7 @@ namespace TalvoMex.Core.Security.Contract
 
         Task<ActionResultDto> UpdateGroup(GroupDto group);
 
-        Task<RoleSearchResultDto> GetRoleList(RoleSearchDto group);
+        Task<RoleSearchResultDto> GetRoleList(RoleSearchDto search);
 
         Task<ActionResultDto> UpdateRole(RoleDto role);
 
@@ -66,11 +66,11 @@ namespace TalvoMex.Core.Security.Contract
 
         Task<RoleSearchResultDto> GetUserRoles(RoleSearchDto search);
 
-        Task<ActionResultDto<UserPermissionDto>> GetUserTenantPermissions(RoleSearchDto user);
+        Task<ActionResultDto<UserPermissionDto>> GetUserTenantPermissions(RoleSearchDto search);
 
         Task<NotificationActionResultDto> InsertNotifications(NotificationDto entry);
 
-        Task<UserSearchResultDto> GetUsersForApproval(TenantDto search);
+        Task<UserSearchResultDto> GetUsersForApproval(TenantDto tenant);
 
         Task<ActionResultDto<VersionDto>> CheckAppVersion(Calnetro.Core.CommonBusiness.Contract.Dto.AlneliaDeviceInfoDto device);
 
