@@ -23,9 +23,9 @@ namespace TalvoMex.Core.Security.Dao
             using (var ts = new DBTransactionScope())
             {
                
-                var obj = GetConnection().Find<User>(entity.Id);
+                var existing = GetConnection().Find<User>(entity.Id);
                 ts.Complete();
-                return Equals(obj, null);
+                return Equals(existing, null);
             }
         }
 
@@ -108,8 +108,8 @@ namespace TalvoMex.Core.Security.Dao
                     // Each child is followed by its own children before the final sort reorders
                     // them.
                     p2pUsers.Add(submerchant);
-                    var users1 = users.Where(x => x.ParentId == submerchant.Id).ToList();
-                    foreach (var user in users1)
+                    var submerchantUsers = users.Where(x => x.ParentId == submerchant.Id).ToList();
+                    foreach (var user in submerchantUsers)
                     {
                         p2pUsers.Add(user);
                     }
