@@ -66,9 +66,6 @@ namespace TalvoMex.Core.Security.Dao
         /// <param name="username">The username.</param>
         public List<User> Search(Guid? uid, string email, string username)
         {
-            // Copied into locals so the query expressions capture plain strings.
-            var emailUser = email;
-            var usernameUser = username;
             using (var ts = new DBTransactionScope())
             {
                 var query = GetConnection().Table<User>();
@@ -78,8 +75,8 @@ namespace TalvoMex.Core.Security.Dao
                     var id = uid.Value.ToString();
                     query = query.Where(x => x.Id == id);
                 }
-                if(!string.IsNullOrEmpty(emailUser)) query = query.Where(x => x.Email.ToLower() == emailUser.ToLower());
-                if (!string.IsNullOrEmpty(usernameUser)) query = query.Where(x => x.Username.ToLower() == usernameUser.ToLower());
+                if(!string.IsNullOrEmpty(email)) query = query.Where(x => x.Email.ToLower() == email.ToLower());
+                if (!string.IsNullOrEmpty(username)) query = query.Where(x => x.Username.ToLower() == username.ToLower());
                 ts.Complete();
 
                 // The query only runs here, on enumeration.
