@@ -26,8 +26,8 @@ namespace TalvoMex.Core.Security
         
         public ActionResultDto<UserDto> GetUser(UserSearchDto search)
         {
-            Realm _realm = Realm.GetInstance(_realmConfiguration);
-            ActionResultDto<UserDto> _result = new ActionResultDto<UserDto>();
+            Realm realm = Realm.GetInstance(_realmConfiguration);
+            ActionResultDto<UserDto> result = new ActionResultDto<UserDto>();
             try
             {
                 // A null search or UserName throws here and is swallowed, leaving IsValid at its
@@ -35,26 +35,26 @@ namespace TalvoMex.Core.Security
                 var phoneNo = search.UserName.ToString();
                 // SingleOrDefault throws if two stored users share this phone number; the empty
                 // catch below then returns an invalid result.
-                var user = _realm.All<UserRealm>().SingleOrDefault(x => x.UserName == phoneNo);
+                var user = realm.All<UserRealm>().SingleOrDefault(x => x.UserName == phoneNo);
                 if (user != null)
                 {
                     var userVal = JsonConvert.DeserializeObject<UserDto>(user.Value);
-                    _result.Data = userVal;
-                    _result.IsValid = true;
+                    result.Data = userVal;
+                    result.IsValid = true;
                 }
                 else
                 {
-                    _result.IsValid = false;
+                    result.IsValid = false;
                 }
             }
             catch (Exception)
             { }
-            return _result;
+            return result;
         }
 
         public ActionResultDto SaveUser(UserDto user)
         {
-            ActionResultDto _result = new ActionResultDto();
+            ActionResultDto result = new ActionResultDto();
             try
             {
                 var realm = Realm.GetInstance(_realmConfiguration);
@@ -73,14 +73,14 @@ namespace TalvoMex.Core.Security
                     // saving twice keeps one copy.
                     realm.Add(realmUser, update: true);
                 });
-                _result.IsValid = true;
+                result.IsValid = true;
             }
             catch(Exception ex)
             {
                 ExceptionHandler.HandleException(ex, null, true);
             }
 
-            return _result;
+            return result;
         }
     }
 }
