@@ -366,16 +366,16 @@ namespace TalvoMex.Core.Forms
                 var submittedForms = realm.All<AssessmentEntryRealm>().Where(x => x.CategoryId == categoryId && x.UserId == userId && x.IsIncomplete == false).ToList();
                 if (submittedForms.Any())
                 {
-                    foreach (var newAssessment in submittedForms)
+                    foreach (var submittedForm in submittedForms)
                     {
-                        var submittedAssessment = JsonConvert.DeserializeObject<AssessmentCompleteDto>(newAssessment.Value);
+                        var submittedAssessment = JsonConvert.DeserializeObject<AssessmentCompleteDto>(submittedForm.Value);
                         var id = 0;
                         // A non-numeric entry id leaves the id at 0.
-                        Int32.TryParse(newAssessment.Id, out id);
+                        Int32.TryParse(submittedForm.Id, out id);
                         submittedAssessment.Id = id;
                         // The sync flag comes from the Realm row, not from the JSON, because sync
                         // changes the row.
-                        submittedAssessment.IsSynced = newAssessment.IsSynced;
+                        submittedAssessment.IsSynced = submittedForm.IsSynced;
                         var assessmentId = submittedAssessment.Assessment.Id.ToString() + "||" + search.LanguageId.ToString();
                         var savedAssessment = realm.Find<AssessmentRealm>(assessmentId);
                         // Entries whose form is no longer stored in the search language are left

@@ -44,10 +44,10 @@ namespace TalvoMex.Core.Course.Contract.Dto
 
                     if (group != null && group.Questions != null && group.Questions.Count > 0)
                     {
-                        var roll = group.Questions.FirstOrDefault(x => x.Id == 1);
-                        if (roll != null)
+                        var institutionName = group.Questions.FirstOrDefault(x => x.Id == 1);
+                        if (institutionName != null)
                         {
-                            return "RHS - " + roll.Value ;
+                            return "RHS - " + institutionName.Value ;
                         }
                     }
                 }
