@@ -473,9 +473,7 @@ namespace TalvoMex.Core.Forms
 
             // Integer division truncates. For example, 3 of 4 gives 75, and 2 of 3 gives 66, not
             // 67.
-            var completedPercentage = ((validatedCount * 100) / mandatoryCount);
-
-            complete.CompletedPercentage = completedPercentage;
+            complete.CompletedPercentage = ((validatedCount * 100) / mandatoryCount);
         }
 
         #endregion
