@@ -49,11 +49,11 @@ namespace TalvoMex.Core.ViewModels.Login
 
             Language = SelectedLanguage;
             Languages = VellavoHelper.GetAppLanguages();
-            var ll = KeyDataService.Find<Language>(SelectedLanguageKey);
-            if (ll != null)
+            var savedLanguage = KeyDataService.Find<Language>(SelectedLanguageKey);
+            if (savedLanguage != null)
             {
-                this.Languages.First(x => x.Id == ll.Id).Selected = true;
-                this.Language = ll;
+                this.Languages.First(x => x.Id == savedLanguage.Id).Selected = true;
+                this.Language = savedLanguage;
             }
 
             else
@@ -131,9 +131,9 @@ namespace TalvoMex.Core.ViewModels.Login
             });
             try
             {
-                var phoneno = new UserSearchDto();
-                phoneno.UserName = PhoneNumber;
-                var result = await this.SecurityDelegate.ValidatePhoneNo(phoneno);
+                var userSearch = new UserSearchDto();
+                userSearch.UserName = PhoneNumber;
+                var result = await this.SecurityDelegate.ValidatePhoneNo(userSearch);
                 if (result != null && result.IsValid)
                 {
                     User = result.Data;
@@ -210,10 +210,10 @@ namespace TalvoMex.Core.ViewModels.Login
 
         public void DoSelectLanguageCommand(int position)
         {
-            var l = Languages.ElementAt(position);
+            var language = Languages.ElementAt(position);
             Languages.ForEach(x => x.Selected = false);
-            l.Selected = true;
-            Language = l;
+            language.Selected = true;
+            Language = language;
         }
 
 
