@@ -145,7 +145,7 @@ namespace TalvoMex.Core.ViewModels.Home
             {
                 // The hash is upper-cased here, while SignUpViewModel sends ComputeHash output
                 // unchanged.
-                var newHarshPass = CryptoProvider.ComputeHash(NewPassword).ToUpper(); 
+                var newPasswordHash = CryptoProvider.ComputeHash(NewPassword).ToUpper(); 
                 UserDto user = new UserDto();
 
                 // In the ForgotPass case the session phone user is updated, and in every other
@@ -160,7 +160,7 @@ namespace TalvoMex.Core.ViewModels.Home
 
                 }
                 // This changes the cached User or CurrentUser object itself, not a copy.
-                user.PasswordHash = newHarshPass;
+                user.PasswordHash = newPasswordHash;
 
 
                 var result = await SecurityDelegate.UpdatePassword(user);

@@ -167,8 +167,8 @@ namespace TalvoMex.Core.ViewModels.Login
             try
             {
                 // Compared in lower case on both sides, as with the PIN.
-                var pinhash = CryptoProvider.ComputeHash(Password).ToLower();
-                if (User.PasswordHash != null && User.PasswordHash.ToLower().Equals(pinhash))
+                var passwordHash = CryptoProvider.ComputeHash(Password).ToLower();
+                if (User.PasswordHash != null && User.PasswordHash.ToLower().Equals(passwordHash))
                 {
                     // Login history is written on its own task without awaiting, so navigation
                     // does not wait for it and its failures are not caught here.
