@@ -65,7 +65,6 @@ namespace TalvoMex.Core.ViewModels.Login
             FormsDelegate = formsDelegate;
             this.SecurityDelegate = securityDelegate;
             this.UserService = userService;
-            this.Prompt = prompt;
         }
 
         /// <summary>

@@ -44,9 +44,6 @@ namespace TalvoMex.Core.ViewModels.Login
             SecurityDelegate = securityDelegate;
             UserService = userService;
 
-            Builder = builder;
-            Prompt = prompt;
-
             Language = SelectedLanguage;
             Languages = VellavoHelper.GetAppLanguages();
             var savedLanguage = KeyDataService.Find<Language>(SelectedLanguageKey);
