@@ -73,7 +73,7 @@ namespace TalvoMex.Core.ViewModels.Home
             // comingFrom and forgotPasswordCase are passed as navigation parameters for
             // ChangePasswordViewModel to read. The PIN page uses the same comingFrom with a
             // different forgotPasswordCase value.
-            ShowViewModel<ChangePasswordViewModel>(new { comingFrom = 2, forgotPasswordCase = 3 });
+            ShowViewModel<ChangePasswordViewModel>(new { comingFrom = (int)ComingFrom.SettingsPage, forgotPasswordCase = 3 });
         }
 
 		private MvxCommand _changePinCommand;
@@ -90,7 +90,7 @@ namespace TalvoMex.Core.ViewModels.Home
 		{
 			// This matches the password command's comingFrom value, and forgotPasswordCase is 4 here
 			// instead of 3.
-			ShowViewModel<ChangePinViewModel>(new { comingFrom = 2, forgotPasswordCase = 4 });
+			ShowViewModel<ChangePinViewModel>(new { comingFrom = (int)ComingFrom.SettingsPage, forgotPasswordCase = 4 });
 		}
     }
 }
