@@ -494,13 +494,13 @@ namespace TalvoMex.Core.ViewModels.Common
         /// </summary>
         public async Task CreateLoginHistory(int userId)
 		{
-			LoginDto management = new LoginDto();
-			management.User = new UserDto
+			LoginDto loginDto = new LoginDto();
+			loginDto.User = new UserDto
 			{
 				Id = userId
 			};
-			management.DeviceInfo = VellavoHelper.GetDeviceInfo();
-			await SecurityDelegate.CreateLoginHistory(management);
+			loginDto.DeviceInfo = VellavoHelper.GetDeviceInfo();
+			await SecurityDelegate.CreateLoginHistory(loginDto);
 		}
 
 		public static IMvxMainThreadDispatcher MainThreadDispatcher => Calnetro.Core.Core.Resolver.CurrentResolver.Resolve<IMvxMainThreadDispatcher>();
