@@ -31,7 +31,7 @@ namespace TalvoMex.Core.ViewModels.Home
         private List<NavigationDto> _navigationOptions;
         private List<TenantDto> _tenants;
         private bool _hasProfileUpdated;
-        private bool _connectivityChanged;
+        private bool _connectionStatus;
         #region Public Properties
         public List<NavigationDto> NavigationOptions
         {
@@ -125,10 +125,10 @@ namespace TalvoMex.Core.ViewModels.Home
 
         public bool ConnectionStatus
         {
-            get { return _connectivityChanged; }
+            get { return _connectionStatus; }
             set
             {
-                _connectivityChanged = value;
+                _connectionStatus = value;
                 RaisePropertyChanged(() => ConnectionStatus);
             }
         }
