@@ -139,8 +139,8 @@ namespace TalvoMex.Core.ViewModels.Forms
                     continue;
                 }
 
-                var selectedSubQues = mappings.FirstOrDefault(x => x.QuestionId == subQues.Id);
-                if (selectedSubQues == null)
+                var mapping = mappings.FirstOrDefault(x => x.QuestionId == subQues.Id);
+                if (mapping == null)
                 {
                     subQues.IsVisible = false;
                     ClearQuestionData(subQues);
@@ -149,7 +149,7 @@ namespace TalvoMex.Core.ViewModels.Forms
                 subQues.IsVisible = true;
                 // The mapping can raise the minimum required selection for this sub-question, and
                 // the completion count then uses it.
-                subQues.MinimumSelection = selectedSubQues.MinimumSelection;
+                subQues.MinimumSelection = mapping.MinimumSelection;
             }
 
             // The parent title is published as the updated question, so the view redraws the whole
@@ -864,8 +864,8 @@ namespace TalvoMex.Core.ViewModels.Forms
                                     {
                                         continue;
                                     }
-                                    var individualQues = subQues.Value.Split(new string[] { "||" }, StringSplitOptions.RemoveEmptyEntries).ToList();
-                                    if (individualQues.Count >= subQues.MinimumSelection)
+                                    var entries = subQues.Value.Split(new string[] { "||" }, StringSplitOptions.RemoveEmptyEntries).ToList();
+                                    if (entries.Count >= subQues.MinimumSelection)
                                         continue;
 
                                     isComplete = false;
@@ -927,8 +927,8 @@ namespace TalvoMex.Core.ViewModels.Forms
                         }
                         else
                         {
-                            var individualQues = ques.Value.Split(new string[] { "||" }, StringSplitOptions.RemoveEmptyEntries).ToList();
-                            if (individualQues.Count >= ques.MinimumSelection)
+                            var entries = ques.Value.Split(new string[] { "||" }, StringSplitOptions.RemoveEmptyEntries).ToList();
+                            if (entries.Count >= ques.MinimumSelection)
                                 count = count + 1;
                         }
                     }
