@@ -158,15 +158,15 @@ namespace TalvoMex.Core.ViewModels.RHS
 
 		public void Init(string assessmentId, string categoryId, string entryId, bool isEdit)
 		{
-			var assessmenstCategories = Session.Get<List<AssessmentDto>>("Assessments");
-			if (assessmenstCategories != null)
+			var assessments = Session.Get<List<AssessmentDto>>("Assessments");
+			if (assessments != null)
 			{
-				Assessments = assessmenstCategories;
+				Assessments = assessments;
 			}
-			int assessmntId;
+			int assessmentNo;
 			// An unparsable id leaves 0.
-			int.TryParse(assessmentId, out assessmntId);
-			CurrentAssessmentId = assessmntId;
+			int.TryParse(assessmentId, out assessmentNo);
+			CurrentAssessmentId = assessmentNo;
 
 			int catId;
 			int.TryParse(categoryId, out catId);
@@ -176,9 +176,9 @@ namespace TalvoMex.Core.ViewModels.RHS
 			// entry.
 			if (!string.IsNullOrEmpty(entryId))
 			{
-				int entrId;
-				int.TryParse(entryId, out entrId);
-				AssessmentEntryId = entrId;
+				int entryNo;
+				int.TryParse(entryId, out entryNo);
+				AssessmentEntryId = entryNo;
 			}
 			IsEdit = isEdit;
 		}
@@ -545,13 +545,13 @@ namespace TalvoMex.Core.ViewModels.RHS
 
 			// This finds every question whose constraints depend on the changed question and
 			// re-evaluates only those. ChangedQuestions lets the view refresh just those rows.
-			List<int> dfields = Questions.Where(x => x.Constraints != null).SelectMany(x => x.Constraints).Where(x => x.DependentOnQuestionId == question.Id).Select(x => x.QuestionId).Distinct().ToList();
-			var uQuestions = Questions.Where(x => dfields.Contains(x.Id)).ToList();
-			foreach (var uQu in uQuestions)
+			List<int> depQuesIds = Questions.Where(x => x.Constraints != null).SelectMany(x => x.Constraints).Where(x => x.DependentOnQuestionId == question.Id).Select(x => x.QuestionId).Distinct().ToList();
+			var updatedQuestions = Questions.Where(x => depQuesIds.Contains(x.Id)).ToList();
+			foreach (var ques in updatedQuestions)
 			{
-				uQu.IsVisible = ConstraintEvaluator.EvaluateVisiblity(uQu, this.Questions);
+				ques.IsVisible = ConstraintEvaluator.EvaluateVisiblity(ques, this.Questions);
 			}
-			this.ChangedQuestions = uQuestions;
+			this.ChangedQuestions = updatedQuestions;
 		}
 
 		public bool HasPreviousGroup
@@ -612,8 +612,8 @@ namespace TalvoMex.Core.ViewModels.RHS
 			if (!this.HasPreviousGroup)
 				return;
 
-			var catgIndex = this.CurrentAssessment.Groups.IndexOf(this.CurrentGroup) - 1;
-			this.CurrentGroup = this.CurrentAssessment.Groups[catgIndex];
+			var groupIndex = this.CurrentAssessment.Groups.IndexOf(this.CurrentGroup) - 1;
+			this.CurrentGroup = this.CurrentAssessment.Groups[groupIndex];
 
 		}
 
@@ -635,8 +635,8 @@ namespace TalvoMex.Core.ViewModels.RHS
 
 			if (this.HasNextGroup)
 			{
-				var catgIndex = this.CurrentAssessment.Groups.IndexOf(this.CurrentGroup) + 1;
-				this.CurrentGroup = this.CurrentAssessment.Groups[catgIndex];
+				var groupIndex = this.CurrentAssessment.Groups.IndexOf(this.CurrentGroup) + 1;
+				this.CurrentGroup = this.CurrentAssessment.Groups[groupIndex];
 			}
 			else
 			{
@@ -813,16 +813,16 @@ namespace TalvoMex.Core.ViewModels.RHS
 			var sum = new RHSScoreDto();
 			// Only groups that produced scores are summed, so a score group with no RHS questions
 			// adds nothing to the entry totals.
-			var singleAssessmentGroup = rhsGroups.Where(x => x.RHSScores != null).ToList();
-			sum.MaxExternalScore = singleAssessmentGroup.Sum(x => x.RHSScores.MaxExternalScore);
-			sum.TotalExternalScore = singleAssessmentGroup.Sum(x => x.RHSScores.TotalExternalScore);
-			sum.MaxFlaggedExternalScore = singleAssessmentGroup.Sum(x => x.RHSScores.MaxFlaggedExternalScore);
-			sum.FlaggedExternalScore = singleAssessmentGroup.Sum(x => x.RHSScores.FlaggedExternalScore);
+			var scoredGroups = rhsGroups.Where(x => x.RHSScores != null).ToList();
+			sum.MaxExternalScore = scoredGroups.Sum(x => x.RHSScores.MaxExternalScore);
+			sum.TotalExternalScore = scoredGroups.Sum(x => x.RHSScores.TotalExternalScore);
+			sum.MaxFlaggedExternalScore = scoredGroups.Sum(x => x.RHSScores.MaxFlaggedExternalScore);
+			sum.FlaggedExternalScore = scoredGroups.Sum(x => x.RHSScores.FlaggedExternalScore);
 
-			sum.MaxInternalScore = singleAssessmentGroup.Sum(x => x.RHSScores.MaxInternalScore);
-			sum.TotalInternalScore = singleAssessmentGroup.Sum(x => x.RHSScores.TotalInternalScore);
-			sum.MaxFlaggedInternalScore = singleAssessmentGroup.Sum(x => x.RHSScores.MaxFlaggedInternalScore);
-			sum.FlaggedInternalScore = singleAssessmentGroup.Sum(x => x.RHSScores.FlaggedInternalScore);
+			sum.MaxInternalScore = scoredGroups.Sum(x => x.RHSScores.MaxInternalScore);
+			sum.TotalInternalScore = scoredGroups.Sum(x => x.RHSScores.TotalInternalScore);
+			sum.MaxFlaggedInternalScore = scoredGroups.Sum(x => x.RHSScores.MaxFlaggedInternalScore);
+			sum.FlaggedInternalScore = scoredGroups.Sum(x => x.RHSScores.FlaggedInternalScore);
 
 			this.AssessmentComplete.RHSEntry.RHSScores = sum;
 		}
