@@ -39,8 +39,7 @@ namespace TalvoMex.Core.ViewModels.Common
 		public string CreateDirectory(string directoryName, string folderName, string fileName, byte[] fileData = null,
 			string root = "Content")
 		{
-			var path = String.Empty;
-			return path;
+			return String.Empty;
 		}
 
 		public IMvxFileStore FileStore { get; set; }

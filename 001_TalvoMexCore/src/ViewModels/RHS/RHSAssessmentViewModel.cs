@@ -686,9 +686,8 @@ namespace TalvoMex.Core.ViewModels.RHS
 				{
 					if (!question.IsValidated)
 					{
-						var que = question;
 						this.CurrentGroup = group;
-						this.IncompleteQuestion = que;
+						this.IncompleteQuestion = question;
 						return;
 					}
 				}

@@ -37,7 +37,6 @@ namespace TalvoMex.Core.ViewModels.RHS
         {
             get
             {
-                AssessmentDto currentAssessment = CurrentAssessment;
                 return false;
             }
         }
