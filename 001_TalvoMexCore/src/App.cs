@@ -56,7 +56,7 @@ namespace TalvoMex.Core
 
 
             // Constructing Schema registers version 1 with the migrator; it must precede DoIt.
-            Schema schema = new Schema();
+            new Schema();
             Migrator.Instance.DoIt();
 
 
