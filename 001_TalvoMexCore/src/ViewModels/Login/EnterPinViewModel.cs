@@ -127,8 +127,8 @@ namespace TalvoMex.Core.ViewModels.Login
 
                 var userSearch = new UserSearchDto();
                 userSearch.UserName = User.PhoneNo;
-                var user = UserService.GetUser(userSearch);
-                if (user.IsValid)
+                var storedUser = UserService.GetUser(userSearch);
+                if (storedUser.IsValid)
                 {
                     ShowViewModel<HomeViewModel>();
                 }

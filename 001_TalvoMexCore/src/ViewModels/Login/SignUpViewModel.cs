@@ -358,15 +358,15 @@ namespace TalvoMex.Core.ViewModels.Login
                 // before Update is called.
                 User.PasswordHash = !string.IsNullOrEmpty(User.Password) ? cryptoProvider.ComputeHash(User.Password) : null;
                 Password = null;
-                var newUser = await SecurityDelegate.Update(User);
+                var result = await SecurityDelegate.Update(User);
 
                 // The email check comes before IsValid, so a duplicate email shows only this
                 // alert.
-                if (!newUser.IsValidEmail)
+                if (!result.IsValidEmail)
                 {
                     Prompt.Alert("Email Already Exists", null, "Validation Error");
                 }
-                else if (newUser.IsValid)
+                else if (result.IsValid)
                 {
                     Prompt.Alert("Sign up successfull!", () =>
                     {
