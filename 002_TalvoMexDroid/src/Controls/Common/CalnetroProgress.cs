@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
-using Android.Content;
 using Android.Support.V7.App;
 using AndroidHUD;
 using TalvoMex.Droid.Utilities;
@@ -64,17 +63,17 @@ namespace TalvoMex.Droid.Controls.Common
 
 						if (string.IsNullOrEmpty(message.Message))
 						{
-							AndHUD.Shared.Show((Context)Helper.CurrentActivity, TextSource.GetText("msgLoading"), -1, message.MaskType);
+							AndHUD.Shared.Show(Helper.CurrentActivity, TextSource.GetText("msgLoading"), -1, message.MaskType);
 						}
 						else
 						{
 							switch (message.MessageType)
 							{
 								case MessageType.Activity:
-									AndHUD.Shared.Show((Context)Helper.CurrentActivity, message.Message, -1, message.MaskType);
+									AndHUD.Shared.Show(Helper.CurrentActivity, message.Message, -1, message.MaskType);
 									break;
 								case MessageType.Alert:
-									AlertDialog.Builder builder = new AlertDialog.Builder((Context)Helper.CurrentActivity);
+									AlertDialog.Builder builder = new AlertDialog.Builder(Helper.CurrentActivity);
 									builder.SetMessage(message.Message);
 									builder.SetPositiveButton("OK", (sender, args) => { });
 									builder.Show();
@@ -83,10 +82,10 @@ namespace TalvoMex.Droid.Controls.Common
 									ShowCount--;
 									break;
 								case MessageType.Success:
-									AndHUD.Shared.ShowSuccessWithStatus((Context)Helper.CurrentActivity, message.Message, AndroidHUD.MaskType.Black, Timeout);
+									AndHUD.Shared.ShowSuccessWithStatus(Helper.CurrentActivity, message.Message, AndroidHUD.MaskType.Black, Timeout);
 									// Dismisses after two seconds no matter what Timeout is set
 									// to.
-									Task.Delay(2000).ContinueWith(task => AndHUD.Shared.Dismiss((Context)Helper.CurrentActivity));
+									Task.Delay(2000).ContinueWith(task => AndHUD.Shared.Dismiss(Helper.CurrentActivity));
 									ShowCount--;
 									break;
 								case MessageType.Toast:
@@ -95,11 +94,11 @@ namespace TalvoMex.Droid.Controls.Common
 									break;
 								case MessageType.Error:
 									// No end message may follow, so the error closes itself after Timeout.
-									AndHUD.Shared.Show((Context)Helper.CurrentActivity, message.Message, -1, message.MaskType, Timeout);
+									AndHUD.Shared.Show(Helper.CurrentActivity, message.Message, -1, message.MaskType, Timeout);
 									ShowCount--;
 									break;
 								default:
-									AndHUD.Shared.Show((Context)Helper.CurrentActivity, TextSource.GetText("msgLoading"), -1, message.MaskType);
+									AndHUD.Shared.Show(Helper.CurrentActivity, TextSource.GetText("msgLoading"), -1, message.MaskType);
 									break;
 							}
 						}
@@ -123,16 +122,16 @@ namespace TalvoMex.Droid.Controls.Common
 						switch (message.MessageType)
 						{
 							case MessageType.Alert:
-								AlertDialog.Builder builder = new AlertDialog.Builder((Context)Helper.CurrentActivity);
+								AlertDialog.Builder builder = new AlertDialog.Builder(Helper.CurrentActivity);
 								builder.SetMessage(message.Message);
 								builder.SetPositiveButton("OK", (sender, args) => { });
 								builder.Show();
 								break;
 							case MessageType.Success:
-								AndHUD.Shared.ShowSuccessWithStatus((Context)Helper.CurrentActivity, message.Message, AndroidHUD.MaskType.Black, Timeout);
+								AndHUD.Shared.ShowSuccessWithStatus(Helper.CurrentActivity, message.Message, AndroidHUD.MaskType.Black, Timeout);
 								break;
 							case MessageType.Toast:
-								AndHUD.Shared.ShowToast((Context)Helper.CurrentActivity, message.Message, AndroidHUD.MaskType.Black, Timeout, true);
+								AndHUD.Shared.ShowToast(Helper.CurrentActivity, message.Message, AndroidHUD.MaskType.Black, Timeout, true);
 								break;
 							default:
 								break;
@@ -154,7 +153,7 @@ namespace TalvoMex.Droid.Controls.Common
 				{
 					var message = !string.IsNullOrEmpty(_lastMessage.Message) ? _lastMessage.Message : TextSource.GetText("msgLoading");
 
-					AndHUD.Shared.Show((Context)Helper.CurrentActivity, message, -1,
+					AndHUD.Shared.Show(Helper.CurrentActivity, message, -1,
 						_lastMessage.MaskType);
 				}
 			}
