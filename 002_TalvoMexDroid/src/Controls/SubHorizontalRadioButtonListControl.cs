@@ -49,7 +49,7 @@ namespace TalvoMex.Droid.Controls
             LayoutParameters = new LayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent) { Gravity = GravityFlags.Left, BottomMargin = Helper.ConvertDpToPx(10) };
 
             Label = new TextView(context);
-            Label.TextSize = (float)(Helper.IsTabletDevice() ? 20 : 16);
+            Label.TextSize = Helper.IsTabletDevice() ? 20 : 16;
             Label.SetTextColor(Resources.GetColor(Resource.Color.colorPrimary));
             Label.LayoutParameters = new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent) { RightMargin = Helper.ConvertDpToPx(10), Gravity = GravityFlags.CenterVertical };
 
@@ -112,7 +112,7 @@ namespace TalvoMex.Droid.Controls
                     rb.Clickable = true;
                 }
 
-                rb.TextSize = (float)(Helper.IsTabletDevice() ? 18 : 14);
+                rb.TextSize = Helper.IsTabletDevice() ? 18 : 14;
                 // The Tag holds the option's index in Question.Options. _buttonList is built in
                 // that same order.
                 rb.Tag = iCount;
