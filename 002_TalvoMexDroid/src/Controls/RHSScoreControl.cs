@@ -528,9 +528,9 @@ namespace TalvoMex.Droid.Controls
 		{
 			base.PopulateControl();
 
-			// -1 and -2 are MatchParent and WrapContent. The base incomplete banner gets its
-			// margins here because it is placed at the end of this control's content.
-			_llIncomplete.LayoutParameters = new LinearLayout.LayoutParams(-1, -2) { 
+			// The base incomplete banner gets its margins here because it is placed at the end of
+			// this control's content.
+			_llIncomplete.LayoutParameters = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.WrapContent) { 
 				TopMargin = Helper.IsTabletDevice()?Helper.dpToPx(0):Helper.dpToPx(0), 
 				BottomMargin = Helper.IsTabletDevice()? Helper.dpToPx(10):Helper.dpToPx(15),
 				MarginStart = Helper.IsTabletDevice()? Helper.dpToPx(10):Helper.dpToPx(15)};

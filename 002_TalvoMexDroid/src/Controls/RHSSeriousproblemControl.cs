@@ -18,16 +18,16 @@ namespace TalvoMex.Droid.Controls
 
         public RHSSeriousProblemControl(Context context, QuestionDto question) : base(context)
         {
-            // -2 is WrapContent, so the dash takes only its own width and the label gets the rest
-            // of the row.
-            _txt = new TextView(context) { LayoutParameters = new LayoutParams(-2, -2) { MarginEnd = Helper.IsTabletDevice() ? Helper.ConvertDpToPx(8) : Helper.ConvertDpToPx(5) } };
+            // WrapContent lets the dash take only its own width, so the label gets the rest of the
+            // row.
+            _txt = new TextView(context) { LayoutParameters = new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent) { MarginEnd = Helper.IsTabletDevice() ? Helper.ConvertDpToPx(8) : Helper.ConvertDpToPx(5) } };
             _txt.Text = "-";
             _txt.Typeface = Helper.GetCustomBoldFont();
             _txt.SetTextColor(ContextCompat.GetColorStateList(context, Droid.Resource.Color.primary));
 
-            // -1 with Weight 1 lets the label fill the remaining width and wrap its text instead
-            // of pushing the dash out of the row.
-            _txtQuestion = new TextView(context) { LayoutParameters = new LayoutParams(-1, -2) { MarginEnd = Helper.IsTabletDevice() ? Helper.ConvertDpToPx(8) : Helper.ConvertDpToPx(5), BottomMargin = Helper.IsTabletDevice() ? Helper.ConvertDpToPx(8) : Helper.ConvertDpToPx(5), Weight = 1 } };
+            // MatchParent with Weight 1 lets the label fill the remaining width and wrap its text
+            // instead of pushing the dash out of the row.
+            _txtQuestion = new TextView(context) { LayoutParameters = new LayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent) { MarginEnd = Helper.IsTabletDevice() ? Helper.ConvertDpToPx(8) : Helper.ConvertDpToPx(5), BottomMargin = Helper.IsTabletDevice() ? Helper.ConvertDpToPx(8) : Helper.ConvertDpToPx(5), Weight = 1 } };
             _txtQuestion.Text = question.Label;
             _txtQuestion.Typeface = Helper.GetCustomBoldFont();
             _txtQuestion.SetTextColor(ContextCompat.GetColorStateList(context, Droid.Resource.Color.primary));
