@@ -34,16 +34,16 @@ namespace TalvoMex.Droid.Controls
             // A new view is inflated for each call and convertView is ignored, so no recycled row
             // is reused.
             View customView = ((LayoutInflater)Context.GetSystemService(Context.LayoutInflaterService)).Inflate(Resource.Layout.CustomSpinnerItem, null);
-            TextView textView = customView.FindViewById<TextView>(Resource.Id.txtSpnHint);
-            TextView textView1 = customView.FindViewById<TextView>(Resource.Id.txtSpnSelection);
+            TextView txtHint = customView.FindViewById<TextView>(Resource.Id.txtSpnHint);
+            TextView txtSelection = customView.FindViewById<TextView>(Resource.Id.txtSpnSelection);
 
             // The hint text view in the item layout is always hidden; only the selection text
             // shows the option.
-            textView.Visibility = ViewStates.Gone;
+            txtHint.Visibility = ViewStates.Gone;
 
-            textView1.Text = GetItem(position).OptionText;
+            txtSelection.Text = GetItem(position).OptionText;
 
-            textView1.Typeface = Helper.GetCustomRegularFont();
+            txtSelection.Typeface = Helper.GetCustomRegularFont();
 
             return customView;
         }
