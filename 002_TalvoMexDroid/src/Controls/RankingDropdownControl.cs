@@ -143,14 +143,14 @@ namespace TalvoMex.Droid.Controls
                 return;
             }
 
-            // get droworder
-            var droworder = (int)spinner.Tag;
+            // get row index
+            var rowIndex = (int)spinner.Tag;
 
-            // get number
-            var number = spinner.SelectedItemPosition;
+            // get option index
+            var optionIndex = spinner.SelectedItemPosition;
 
             // set order of the selected item
-            Question.Options[number].SOrder = droworder + 1;
+            Question.Options[optionIndex].SOrder = rowIndex + 1;
 
             // let listeners know that answer is changed
             Resolver.CurrentResolver.Resolve<MvvmCross.Plugins.Messenger.IMvxMessenger>().Publish(new QuestionUpdatedMessage(this, Question));
