@@ -149,8 +149,8 @@ namespace TalvoMex.Droid.Controls
                 Question.Value = string.Empty;
                 // Rebuilt from every field on each keystroke, skipping empty ones, so a blank
                 // field 2 between "x" and "y" is saved as "x||y" and reloads as fields 1 and 2.
-                var cityNames = _textFieldList.Where(x => !String.IsNullOrEmpty(x.Text)).Select(x => x.Text).ToList();
-                Question.Value = String.Join("||", cityNames);        
+                var filledTexts = _textFieldList.Where(x => !String.IsNullOrEmpty(x.Text)).Select(x => x.Text).ToList();
+                Question.Value = String.Join("||", filledTexts);        
             };
 
             txtComment.FocusChange += (sender, e) =>
