@@ -265,14 +265,14 @@ namespace TalvoMex.Droid.Controls
             // The scan starts at index 1, so the first entry is always kept. When an empty entry
             // is removed, both the index and the bound are stepped back so the next item is not
             // skipped.
-            for (int index = Controls.Count, i = 1; i < index; i++)
+            for (int count = Controls.Count, i = 1; i < count; i++)
             {
                 var item = Controls[i];
                 if(string.IsNullOrEmpty(item._txtName.Text) && string.IsNullOrEmpty(item._txtPhone.Text))
                 {
                     Controls.Remove(item);
                     _llTextFields.RemoveView(item);
-                    index--;
+                    count--;
                     i--;
                 }
             }
