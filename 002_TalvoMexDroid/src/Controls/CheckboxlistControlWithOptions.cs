@@ -27,27 +27,27 @@ namespace TalvoMex.Droid.Controls
     /// </summary>
     public class CheckboxlistControlWithOptions : FormBaseControl
     {
-        private EditText _etOptions;
+        private EditText _etOthers;
         private List<CheckBox> _buttonList = new List<CheckBox>();
 
         public CheckboxlistControlWithOptions(Context context, QuestionDto question, bool isReview = false) : base(context, question, isReview)
         {
             // The field is created once and re-added to the layout on every rebuild, so its
             // listeners stay attached across updates.
-            _etOptions = new EditText(context);
+            _etOthers = new EditText(context);
 
             LinearLayout.LayoutParams lp = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.WrapContent);
 
-            _etOptions.LayoutParameters = lp;
-            _etOptions.TextSize = Helper.IsTabletDevice() ? 18 : 16;
-            _etOptions.Gravity = GravityFlags.Top;
-            _etOptions.SetSingleLine(true);
-            _etOptions.InputType = InputTypes.ClassText | InputTypes.TextVariationFilter;
-            _etOptions.ImeOptions = ImeAction.Done;
+            _etOthers.LayoutParameters = lp;
+            _etOthers.TextSize = Helper.IsTabletDevice() ? 18 : 16;
+            _etOthers.Gravity = GravityFlags.Top;
+            _etOthers.SetSingleLine(true);
+            _etOthers.InputType = InputTypes.ClassText | InputTypes.TextVariationFilter;
+            _etOthers.ImeOptions = ImeAction.Done;
 
-            _etOptions.TextChanged += OthersText_TextChanged;
-            _etOptions.EditorAction += OthersText_EditorAction;
-            _etOptions.FocusChange += OthersText_FocusChange;
+            _etOthers.TextChanged += OthersText_TextChanged;
+            _etOthers.EditorAction += OthersText_EditorAction;
+            _etOthers.FocusChange += OthersText_FocusChange;
 
             PopulateControl();
         }
@@ -62,8 +62,8 @@ namespace TalvoMex.Droid.Controls
         {
             if (e.ActionId == ImeAction.Done)
             {
-                Helper.HideKeyboard(_etOptions);
-                _etOptions.ClearFocus();
+                Helper.HideKeyboard(_etOthers);
+                _etOthers.ClearFocus();
             }
         }
 
@@ -75,7 +75,7 @@ namespace TalvoMex.Droid.Controls
             {
                 // For example, if the option is "Other" and the typed text is "Peer", Value is
                 // "Other|||Peer".
-                Question.Value = Question.Options.Last().OptionText + "|||" + _etOptions.Text;
+                Question.Value = Question.Options.Last().OptionText + "|||" + _etOthers.Text;
             }
         }
 
@@ -92,14 +92,14 @@ namespace TalvoMex.Droid.Controls
 
             if (string.IsNullOrEmpty(Question.Value))
             {
-                _etOptions.Text = string.Empty;
-                _etOptions.Visibility = IsReview ? ViewStates.Gone : ViewStates.Visible;
+                _etOthers.Text = string.Empty;
+                _etOthers.Visibility = IsReview ? ViewStates.Gone : ViewStates.Visible;
             }
             else
             {
                 // The saved text after the first "|||" is restored into the field, so text that
                 // itself contains '|' comes back whole.
-                _etOptions.Text = Question.Value.Split(new[] { "|||" }, 2, System.StringSplitOptions.None).ElementAtOrDefault(1) ?? string.Empty;
+                _etOthers.Text = Question.Value.Split(new[] { "|||" }, 2, System.StringSplitOptions.None).ElementAtOrDefault(1) ?? string.Empty;
             }
 
             for (int i = 0; i < Question.Options.Count; i++)
@@ -121,7 +121,7 @@ namespace TalvoMex.Droid.Controls
                 // The free-text field is placed right under the last option.
                 if (i == Question.Options.Count - 1)
                 {
-                    _llInternalControls.AddView(_etOptions);
+                    _llInternalControls.AddView(_etOthers);
                 }
 
                 if (IsReview)
@@ -185,7 +185,7 @@ namespace TalvoMex.Droid.Controls
                         // Unticking "other" clears both the typed text and the stored Value.
                         if (pos == Question.Options.Count - 1)
                         {
-                            _etOptions.Text = string.Empty;
+                            _etOthers.Text = string.Empty;
                             Question.Value = string.Empty;
                         }
                     }
@@ -196,7 +196,7 @@ namespace TalvoMex.Droid.Controls
                         {
                             // Ticking "other" moves focus to the text field so the learner can
                             // type straight away.
-                            _etOptions.RequestFocus();
+                            _etOthers.RequestFocus();
                         }
                     }
                     Resolver.CurrentResolver.Resolve<IMvxMessenger>().Publish(new QuestionUpdatedMessage(this, Question));
@@ -206,12 +206,12 @@ namespace TalvoMex.Droid.Controls
                 // depends only on IsReview.
                 if (IsReview)
                 {
-                    _etOptions.Enabled = false;
-                    _etOptions.SetTextColor(Color.Black);
+                    _etOthers.Enabled = false;
+                    _etOthers.SetTextColor(Color.Black);
                 }
                 else
                 {
-                    _etOptions.Enabled = true;
+                    _etOthers.Enabled = true;
                 }
             }
 

@@ -25,24 +25,24 @@ namespace TalvoMex.Droid.Controls
     /// </summary>
     public class RadioButtonListControlWithOptions : FormBaseControl, View.IOnTouchListener
     {
-        private EditText _etOptions;
+        private EditText _etOthers;
         private List<RadioButton> _buttonList = new List<RadioButton>();
 
         public RadioButtonListControlWithOptions(Context context, QuestionDto question, bool isReview = false) : base(context, question, isReview)
         {
-            _etOptions = new EditText(context);
-            _etOptions.LayoutParameters = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, Helper.ConvertDpToPx(60));
-            _etOptions.TextSize = Helper.IsTabletDevice() ? 18 : 14;
-            _etOptions.Gravity = GravityFlags.Top;
-            _etOptions.ImeOptions = Android.Views.InputMethods.ImeAction.Done;
-            _etOptions.SetBackgroundResource(Resource.Drawable.border);
+            _etOthers = new EditText(context);
+            _etOthers.LayoutParameters = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, Helper.ConvertDpToPx(60));
+            _etOthers.TextSize = Helper.IsTabletDevice() ? 18 : 14;
+            _etOthers.Gravity = GravityFlags.Top;
+            _etOthers.ImeOptions = Android.Views.InputMethods.ImeAction.Done;
+            _etOthers.SetBackgroundResource(Resource.Drawable.border);
             // Typing saves straight into Question.Value, but the change is announced only when the
             // box loses focus or a radio is clicked.
-            _etOptions.TextChanged += OthersText_TextChanged;
-            _etOptions.EditorAction += OthersText_EditorAction;
-            _etOptions.FocusChange += OthersText_FocusChange;
-            _etOptions.SetOnTouchListener(this);
-            _etOptions.MovementMethod = ScrollingMovementMethod.Instance;
+            _etOthers.TextChanged += OthersText_TextChanged;
+            _etOthers.EditorAction += OthersText_EditorAction;
+            _etOthers.FocusChange += OthersText_FocusChange;
+            _etOthers.SetOnTouchListener(this);
+            _etOthers.MovementMethod = ScrollingMovementMethod.Instance;
             PopulateControl();
         }
 
@@ -56,8 +56,8 @@ namespace TalvoMex.Droid.Controls
         {
             if (e.ActionId == Android.Views.InputMethods.ImeAction.Done)
             {
-                Helper.HideKeyboard(_etOptions);
-                _etOptions.ClearFocus();
+                Helper.HideKeyboard(_etOthers);
+                _etOthers.ClearFocus();
             }
         }
 
@@ -70,7 +70,7 @@ namespace TalvoMex.Droid.Controls
             // Last() throws on an empty option list; the text box is visible only when a last
             // option exists and is selected.
             if (Question.Options.Last().IsSelected)
-                Question.Value = _etOptions.Text;
+                Question.Value = _etOthers.Text;
         }
 
         /// <summary>
@@ -90,9 +90,9 @@ namespace TalvoMex.Droid.Controls
 
             // An empty value leaves the box blank so the hint shows.
             if (string.IsNullOrEmpty(Question.Value))
-                _etOptions.Text = null;
+                _etOthers.Text = null;
             else
-                _etOptions.Text = Question.Value;
+                _etOthers.Text = Question.Value;
 
             for (int i = 0; i < Question.Options.Count; i++)
             {
@@ -147,7 +147,7 @@ namespace TalvoMex.Droid.Controls
                         }
                     }
                     radio.Clickable = false;
-                    _etOptions.Focusable = false;
+                    _etOthers.Focusable = false;
                 }
                 else
                 {
@@ -167,7 +167,7 @@ namespace TalvoMex.Droid.Controls
                 // input.
                 if (i == Question.Options.Count - 1)
                 {
-                    _llInternalControls.AddView(_etOptions);
+                    _llInternalControls.AddView(_etOthers);
                 }
                 // Only the first selected option is checked, so duplicates in the data still give
                 // one checked radio.
@@ -220,13 +220,13 @@ namespace TalvoMex.Droid.Controls
                     // so a stale "other" text is not kept.
                     if ((int)isChecked.Tag != Question.Options.Count - 1)
                     {
-                        _etOptions.Text = string.Empty;
+                        _etOthers.Text = string.Empty;
                         Question.Value = string.Empty;
-                        _etOptions.Visibility = ViewStates.Gone;
+                        _etOthers.Visibility = ViewStates.Gone;
                     }
                     else
                     {
-                        _etOptions.Visibility = ViewStates.Visible;
+                        _etOthers.Visibility = ViewStates.Visible;
                     }
                 };
             }
@@ -236,18 +236,18 @@ namespace TalvoMex.Droid.Controls
             if (Question.Options != null && Question.Options.Count > 0)
             {
                 var lastItem = Question.Options.Last();
-                _etOptions.Visibility = lastItem.IsSelected ? ViewStates.Visible : ViewStates.Gone;
+                _etOthers.Visibility = lastItem.IsSelected ? ViewStates.Visible : ViewStates.Gone;
             }
 
             if (IsReview)
             {
-                _etOptions.Enabled = false;
-                _etOptions.SetTextColor(Color.Black);
+                _etOthers.Enabled = false;
+                _etOthers.SetTextColor(Color.Black);
             }
             else
             {
-                _etOptions.Hint = Question.Hint ?? TextSource.GetText("msgcomments");
-                _etOptions.Enabled = true;
+                _etOthers.Hint = Question.Hint ?? TextSource.GetText("msgcomments");
+                _etOthers.Enabled = true;
             }
         }
 
@@ -264,7 +264,7 @@ namespace TalvoMex.Droid.Controls
         public bool OnTouch(View v, MotionEvent e)
         {
             v.Parent.RequestDisallowInterceptTouchEvent(true);
-            _etOptions.SetTextIsSelectable(true);
+            _etOthers.SetTextIsSelectable(true);
             return false;
         }
     }

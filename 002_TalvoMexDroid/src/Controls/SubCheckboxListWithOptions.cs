@@ -28,7 +28,7 @@ namespace TalvoMex.Droid.Controls
         QuestionDto Question;
         List<CheckBox> _buttonList = new List<CheckBox>();
         TextView Label;
-        EditText _etOptions;
+        EditText _etOthers;
         bool _isReview;
         LinearLayout _llContent;
 
@@ -56,17 +56,17 @@ namespace TalvoMex.Droid.Controls
             _llContent.Orientation = Orientation.Vertical;
             this.AddView(_llContent);
 
-            _etOptions = new EditText(context);
-            _etOptions.LayoutParameters = new LayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent);
-            _etOptions.TextSize = Helper.IsTabletDevice() ? 18 : 14;
-            _etOptions.Gravity = GravityFlags.Top;
-            _etOptions.SetSingleLine(true);
-            _etOptions.InputType = InputTypes.ClassText | InputTypes.TextVariationFilter;
-            _etOptions.ImeOptions = ImeAction.Done;
+            _etOthers = new EditText(context);
+            _etOthers.LayoutParameters = new LayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent);
+            _etOthers.TextSize = Helper.IsTabletDevice() ? 18 : 14;
+            _etOthers.Gravity = GravityFlags.Top;
+            _etOthers.SetSingleLine(true);
+            _etOthers.InputType = InputTypes.ClassText | InputTypes.TextVariationFilter;
+            _etOthers.ImeOptions = ImeAction.Done;
 
-            _etOptions.TextChanged += OthersText_TextChanged;
-            _etOptions.EditorAction += OthersText_EditorAction;
-            _etOptions.FocusChange += OthersText_FocusChange;
+            _etOthers.TextChanged += OthersText_TextChanged;
+            _etOthers.EditorAction += OthersText_EditorAction;
+            _etOthers.FocusChange += OthersText_FocusChange;
 
             PopulateControl();
         }
@@ -81,8 +81,8 @@ namespace TalvoMex.Droid.Controls
         {
             if (e.ActionId == ImeAction.Done)
             {
-                Helper.HideKeyboard(_etOptions);
-                _etOptions.ClearFocus();
+                Helper.HideKeyboard(_etOthers);
+                _etOthers.ClearFocus();
             }
         }
 
@@ -91,7 +91,7 @@ namespace TalvoMex.Droid.Controls
             // Typed text is kept only while the last ("other") option is ticked.
             if (!_isReview && Question.Options != null && Question.Options.Count > 0 && Question.Options.Last().IsSelected)
             {
-                Question.Value = Question.Options.Last().OptionText + "|||" + _etOptions.Text;
+                Question.Value = Question.Options.Last().OptionText + "|||" + _etOthers.Text;
             }
         }
 
@@ -101,7 +101,7 @@ namespace TalvoMex.Droid.Controls
             Label.Visibility = string.IsNullOrEmpty(Question.Label) ? ViewStates.Gone : ViewStates.Visible;
 
             // The saved text after the first "|||" goes back into the field.
-            _etOptions.Text = string.IsNullOrEmpty(Question.Value) ? string.Empty : Question.Value.Split(new[] { "|||" }, 2, StringSplitOptions.None).ElementAtOrDefault(1) ?? string.Empty;
+            _etOthers.Text = string.IsNullOrEmpty(Question.Value) ? string.Empty : Question.Value.Split(new[] { "|||" }, 2, StringSplitOptions.None).ElementAtOrDefault(1) ?? string.Empty;
 
             if (Question.Options == null || Question.Options.Count == 0)
                 return;
@@ -123,7 +123,7 @@ namespace TalvoMex.Droid.Controls
                 // The free-text field sits right under the last option.
                 if (i == Question.Options.Count - 1)
                 {
-                    _llContent.AddView(_etOptions);
+                    _llContent.AddView(_etOthers);
                 }
 
                 // Review colouring as in SubCheckboxListControl.
@@ -172,11 +172,11 @@ namespace TalvoMex.Droid.Controls
                     {
                         if (btn.Checked)
                         {
-                            _etOptions.RequestFocus();
+                            _etOthers.RequestFocus();
                         }
                         else
                         {
-                            _etOptions.Text = string.Empty;
+                            _etOthers.Text = string.Empty;
                             Question.Value = string.Empty;
                         }
                     }
@@ -186,13 +186,13 @@ namespace TalvoMex.Droid.Controls
 
             if (_isReview)
             {
-                _etOptions.Enabled = false;
-                _etOptions.SetTextColor(Color.Black);
-                _etOptions.Visibility = string.IsNullOrEmpty(Question.Value) ? ViewStates.Gone : ViewStates.Visible;
+                _etOthers.Enabled = false;
+                _etOthers.SetTextColor(Color.Black);
+                _etOthers.Visibility = string.IsNullOrEmpty(Question.Value) ? ViewStates.Gone : ViewStates.Visible;
             }
             else
             {
-                _etOptions.Enabled = true;
+                _etOthers.Enabled = true;
             }
         }
 
