@@ -106,18 +106,18 @@ namespace TalvoMex.Droid.Controls
             {
                 var option = Question.Options.ElementAt(i);
 
-                var radioButton = LmsViewHelper.CreateCheckBox(Context, option.OptionText);
-                radioButton.Tag = i;
+                var checkbox = LmsViewHelper.CreateCheckBox(Context, option.OptionText);
+                checkbox.Tag = i;
 
-                radioButton.TextSize = Helper.IsTabletDevice() ? 18 : 14;
+                checkbox.TextSize = Helper.IsTabletDevice() ? 18 : 14;
 
-                radioButton.LayoutParameters = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.WrapContent);
+                checkbox.LayoutParameters = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.WrapContent);
 
                 if ((int)Android.OS.Build.VERSION.SdkInt > 21)
-                    radioButton.ButtonTintList = ContextCompat.GetColorStateList(_context, Resource.Color.colorAccent);
+                    checkbox.ButtonTintList = ContextCompat.GetColorStateList(_context, Resource.Color.colorAccent);
 
-                _buttonList.Add(radioButton);
-                _llInternalControls.AddView(radioButton);
+                _buttonList.Add(checkbox);
+                _llInternalControls.AddView(checkbox);
                 // The free-text field is placed right under the last option.
                 if (i == Question.Options.Count - 1)
                 {
@@ -130,38 +130,38 @@ namespace TalvoMex.Droid.Controls
                     {
                         if (Question.IsSurveyQuestion)
                         {
-                            radioButton.SetTextColor(Resources.GetColor(Resource.Color.cwf_black));
-                            radioButton.Typeface = Helper.GetCustomBoldFont();
+                            checkbox.SetTextColor(Resources.GetColor(Resource.Color.cwf_black));
+                            checkbox.Typeface = Helper.GetCustomBoldFont();
                         }
                         else if (option.IsAnswer)
                         {
-                            radioButton.SetTextColor(Resources.GetColor(Resource.Color.review_item_selected));
+                            checkbox.SetTextColor(Resources.GetColor(Resource.Color.review_item_selected));
                         }
                         else
                         {
-                            radioButton.SetTextColor(Resources.GetColor(Resource.Color.review_item_default_two));
+                            checkbox.SetTextColor(Resources.GetColor(Resource.Color.review_item_default_two));
                         }
                     }
                     else
                     {
                         if (Question.IsSurveyQuestion)
                         {
-                            radioButton.SetTextColor(Resources.GetColor(Resource.Color.cwf_black));
+                            checkbox.SetTextColor(Resources.GetColor(Resource.Color.cwf_black));
                         }
                         else if (option.IsAnswer)
                         {
-                            radioButton.SetTextColor(Resources.GetColor(Resource.Color.review_item_selected));
+                            checkbox.SetTextColor(Resources.GetColor(Resource.Color.review_item_selected));
                         }
                         else
                         {
-                            radioButton.SetTextColor(Resources.GetColor(Resource.Color.cwf_black));
+                            checkbox.SetTextColor(Resources.GetColor(Resource.Color.cwf_black));
                         }
                     }
-                    radioButton.Clickable = false;
+                    checkbox.Clickable = false;
                 }
                 else
                 {
-                    radioButton.Clickable = true;
+                    checkbox.Clickable = true;
                 }
 
                 // The saved selection is applied before CheckedChange is attached, so restoring it
@@ -171,7 +171,7 @@ namespace TalvoMex.Droid.Controls
                     _buttonList[i].Checked = true;
                 }
 
-                radioButton.CheckedChange += (sender, e) =>
+                checkbox.CheckedChange += (sender, e) =>
                 {
                     if (IsReview)
                         return;
