@@ -187,17 +187,17 @@ namespace TalvoMex.Droid.Controls
                     if (IsReview)
                         return;
 
-                    var isChecked = sender as RadioButton;
-                    if (isChecked == null || !isChecked.Checked)
+                    var checkedRadio = sender as RadioButton;
+                    if (checkedRadio == null || !checkedRadio.Checked)
                         return;
 
-                    if (isChecked.Checked)
+                    if (checkedRadio.Checked)
                     {
-                        foreach (RadioButton cb in _buttonList)
+                        foreach (RadioButton button in _buttonList)
                         {
-                            if (cb != isChecked && cb.Checked)
+                            if (button != checkedRadio && button.Checked)
                             {
-                                cb.Checked = false;
+                                button.Checked = false;
                                 break;
                             }
                         }
@@ -210,7 +210,7 @@ namespace TalvoMex.Droid.Controls
 
                     // The selected option is found by its text, so if two options have the same
                     // text the first one gets marked.
-                    var op = Question.Options.FirstOrDefault(x => x.OptionText == isChecked.Text);
+                    var op = Question.Options.FirstOrDefault(x => x.OptionText == checkedRadio.Text);
                     if (op != null)
                     {
                         op.IsSelected = true;
@@ -218,7 +218,7 @@ namespace TalvoMex.Droid.Controls
 
                     // Picking any option but the last clears both the text and the stored value,
                     // so a stale "other" text is not kept.
-                    if ((int)isChecked.Tag != Question.Options.Count - 1)
+                    if ((int)checkedRadio.Tag != Question.Options.Count - 1)
                     {
                         _etOthers.Text = string.Empty;
                         Question.Value = string.Empty;
