@@ -400,7 +400,7 @@ namespace TalvoMex.Droid.Controls
             {
                 var maxLength = Question.Media.Length;
                 // The recorded length is converted from seconds to milliseconds for the seek call.
-                int tempProgressMax = maxLength * 1000;
+                int maxLengthMs = maxLength * 1000;
                 // maxLength equals Length, so time becomes progress in seconds. For example,
                 // progress 42 sets time to 42, so playback counting continues from there.
                 time = (int)((maxLength / (float)Question.Media.Length * progress));
@@ -410,7 +410,7 @@ namespace TalvoMex.Droid.Controls
                 // The seek position is milliseconds per seekbar step times progress. For example,
                 // with Length 90 and progress 30, this is 1000 × 30 = 30000 ms. If Length were 0,
                 // the integer cast of the division would make the value undefined.
-                _recordingClickListener.SeekAudio(((int)((float)tempProgressMax / Question.Media.Length) * progress));
+                _recordingClickListener.SeekAudio(((int)((float)maxLengthMs / Question.Media.Length) * progress));
             }
         }
 
