@@ -12,10 +12,10 @@ namespace TalvoMex.Droid.Converters
         {
             var timeStr = string.Empty;
             // Input is treated as UTC; a value already local would be shifted again.
-            var dateTimeUtc = value.ToLocalTime();
+            var localTime = value.ToLocalTime();
 
             // A future date gives a negative span, which falls into the seconds branch.
-            TimeSpan span = DateTime.Now.Subtract(dateTimeUtc);
+            TimeSpan span = DateTime.Now.Subtract(localTime);
             if (span <= TimeSpan.FromSeconds(60))
                 timeStr = string.Format("{0} seconds ago", span.Seconds);
 
