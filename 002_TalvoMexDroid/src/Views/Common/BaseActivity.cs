@@ -37,7 +37,7 @@ namespace TalvoMex.Droid.Views.Common
             }
         }
 
-        protected bool ii = true;
+        protected bool isFirstResume = true;
 
         public BaseActivity()
         {

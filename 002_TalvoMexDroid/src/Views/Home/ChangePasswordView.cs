@@ -13,14 +13,14 @@ namespace TalvoMex.Droid.Views.Home
     public class ChangePasswordView : BaseActivity<Core.ViewModels.Home.ChangePasswordViewModel>
     {
         /// <summary>
-        /// Clears the ii flag each time the screen returns to the foreground.
+        /// Clears the isFirstResume flag each time the screen returns to the foreground.
         /// </summary>
         protected override void OnResume()
         {
             base.OnResume();
-            if (ii)
+            if (isFirstResume)
             {
-                ii = false;
+                isFirstResume = false;
             }
         }
 

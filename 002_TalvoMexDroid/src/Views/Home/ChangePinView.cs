@@ -24,14 +24,14 @@ namespace TalvoMex.Droid.Views.Home
         }
 
         /// <summary>
-        /// Clears the ii flag each time the screen resumes.
+        /// Clears the isFirstResume flag each time the screen resumes.
         /// </summary>
         protected override void OnResume()
         {
             base.OnResume();
-            if (ii)
+            if (isFirstResume)
             {
-                ii = false;
+                isFirstResume = false;
             }
         }
 
