@@ -17,7 +17,7 @@ namespace TalvoMex.Droid.Views.Home
         /// Pinview calls this once the PIN is entered: the value is copied into the view model, whose
         /// DoneCommand saves it.
         /// </summary>
-        public void OnDataEntered(Pinview pinview, bool p1)
+        public void OnDataEntered(Pinview pinview, bool fromUser)
         {
             ViewModel.Pin = pinview.Value;
             ViewModel.DoneCommand.Execute(null);

@@ -95,10 +95,10 @@ namespace TalvoMex.Droid.Views.Home
         }
 
         /// <summary>
-        /// Pinview calls this once the entry is complete. The full value goes to DoneCommand and p1
-        /// is ignored.
+        /// Pinview calls this once the entry is complete. The full value goes to DoneCommand and
+        /// fromUser is ignored.
         /// </summary>
-        public void OnDataEntered(Pinview pinview, bool p1)
+        public void OnDataEntered(Pinview pinview, bool fromUser)
         {
             ViewModel.DoneCommand.Execute(pinview.Value);
         }

@@ -29,7 +29,7 @@ namespace TalvoMex.Droid.Views.Login
             _txtForgot.Click += (sender, e) => ViewModel.ForgotPasswordCommand.Execute(null);
         }
 
-        public void OnDataEntered(Pinview pinview, bool p1)
+        public void OnDataEntered(Pinview pinview, bool fromUser)
         {
             ViewModel.Pin = pinview.Value;
         }

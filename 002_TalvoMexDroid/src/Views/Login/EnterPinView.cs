@@ -27,7 +27,7 @@ namespace TalvoMex.Droid.Views.Login
             _btnNext.Click += (sender, e) => ViewModel.NextCommand.Execute(null);
         }
 
-        public void OnDataEntered(Pinview pinview, bool p1)
+        public void OnDataEntered(Pinview pinview, bool fromUser)
         {
             ViewModel.Pin = pinview.Value;
         }
