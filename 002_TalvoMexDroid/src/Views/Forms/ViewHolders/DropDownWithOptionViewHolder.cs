@@ -24,15 +24,15 @@ namespace TalvoMex.Droid.Views.Forms.ViewHolders
         /// Updating instead of rebuilding keeps a reused row from stacking a second control in the
         /// container.
         /// </summary>
-        public override void ConfigureViewHolder(QuestionDto obj)
+        public override void ConfigureViewHolder(QuestionDto question)
         {
             if (_control != null)
             {
-                _control.Update(obj);
+                _control.Update(question);
                 return;
             }
 
-            _control = new DropDownControlWithOptions(base.ItemView.Context, obj, _isReview);
+            _control = new DropDownControlWithOptions(base.ItemView.Context, question, _isReview);
             _llContainer.AddView(_control);
         }
     }

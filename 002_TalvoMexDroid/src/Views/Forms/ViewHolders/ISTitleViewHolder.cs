@@ -25,14 +25,14 @@ namespace TalvoMex.Droid.Views.Forms.ViewHolders
         /// Reused holders update their control, so the container only ever gets one child from this
         /// method.
         /// </summary>
-        public override void ConfigureViewHolder(QuestionDto obj)
+        public override void ConfigureViewHolder(QuestionDto question)
         {
             if (_control != null)
             {
-                _control.Update(obj);
+                _control.Update(question);
                 return;
             }
-            _control = new ISTitleControl(base.ItemView.Context, obj, _isReview);
+            _control = new ISTitleControl(base.ItemView.Context, question, _isReview);
             _llContainer.AddView(_control);
         }
     }

@@ -23,14 +23,14 @@ namespace TalvoMex.Droid.Views.Forms.ViewHolders
         /// <summary>
         /// Only the first bind adds the control; later binds hand the new question to it.
         /// </summary>
-        public override void ConfigureViewHolder(QuestionDto obj)
+        public override void ConfigureViewHolder(QuestionDto question)
         {
             if (_control != null)
             {
-                _control.Update(obj);
+                _control.Update(question);
                 return;
             }
-            _control = new PhysicalInfrastuctureControl(base.ItemView.Context, obj, _isReview);
+            _control = new PhysicalInfrastuctureControl(base.ItemView.Context, question, _isReview);
             _llContainer.AddView(_control);
         }
     }

@@ -22,14 +22,14 @@ namespace TalvoMex.Droid.Views.Forms.ViewHolders
         /// <summary>
         /// Later binds update the existing control instead of adding another child.
         /// </summary>
-        public override void ConfigureViewHolder(QuestionDto obj)
+        public override void ConfigureViewHolder(QuestionDto question)
         {
             if (_control != null)
             {
-                _control.Update(obj);
+                _control.Update(question);
                 return;
             }
-            _control = new RHSTitleControl(base.ItemView.Context, obj, _isReview);
+            _control = new RHSTitleControl(base.ItemView.Context, question, _isReview);
             _llContainer.AddView(_control);
         }
     }

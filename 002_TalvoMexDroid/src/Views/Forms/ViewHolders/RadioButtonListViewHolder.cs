@@ -21,15 +21,15 @@ namespace TalvoMex.Droid.Views.Forms.ViewHolders
         /// <summary>
         /// Later binds update the existing control rather than adding another child.
         /// </summary>
-        public override void ConfigureViewHolder(QuestionDto obj)
+        public override void ConfigureViewHolder(QuestionDto question)
         {
             if (_control != null)
             {
-                _control.Update(obj);
+                _control.Update(question);
                 return;
             }
 
-            _control = new RadioButtonListControl(base.ItemView.Context, obj, _isReview);
+            _control = new RadioButtonListControl(base.ItemView.Context, question, _isReview);
             _llContainer.AddView(_control);
         }
     }

@@ -23,14 +23,14 @@ namespace TalvoMex.Droid.Views.Forms.ViewHolders
         /// <summary>
         /// Only the first bind adds the control; later binds update it, so one child per container.
         /// </summary>
-        public override void ConfigureViewHolder(QuestionDto obj)
+        public override void ConfigureViewHolder(QuestionDto question)
         {
             if (_control != null)
             {
-                _control.Update(obj);
+                _control.Update(question);
                 return;
             }
-            _control = new RadioButtonListControlWithOptions(base.ItemView.Context, obj, _isReview);
+            _control = new RadioButtonListControlWithOptions(base.ItemView.Context, question, _isReview);
             _llContainer.AddView(_control);
         }
     }

@@ -23,14 +23,14 @@ namespace TalvoMex.Droid.Views.Forms.ViewHolders
         /// <summary>
         /// Reused holders update their control rather than adding another to the container.
         /// </summary>
-        public override void ConfigureViewHolder(QuestionDto obj)
+        public override void ConfigureViewHolder(QuestionDto question)
         {
             if (_control != null)
             {
-                _control.Update(obj);
+                _control.Update(question);
                 return;
             }
-            _control = new RankingDropdownControl(base.ItemView.Context, obj, _isReview);
+            _control = new RankingDropdownControl(base.ItemView.Context, question, _isReview);
             _llContainer.AddView(_control);
         }
     }

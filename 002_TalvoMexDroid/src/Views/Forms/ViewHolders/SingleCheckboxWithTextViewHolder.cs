@@ -22,14 +22,14 @@ namespace TalvoMex.Droid.Views.Forms.ViewHolders
         /// <summary>
         /// Reused holders update their control so the container never holds a duplicate.
         /// </summary>
-        public override void ConfigureViewHolder(QuestionDto obj)
+        public override void ConfigureViewHolder(QuestionDto question)
         {
             if (_control != null)
             {
-                _control.Update(obj);
+                _control.Update(question);
                 return;
             }
-            _control = new SingleCheckboxWithTextControl(base.ItemView.Context, obj, _isReview);
+            _control = new SingleCheckboxWithTextControl(base.ItemView.Context, question, _isReview);
             _llContainer.AddView(_control);
         }
     }

@@ -23,15 +23,15 @@ namespace TalvoMex.Droid.Views.Forms.ViewHolders
         /// <summary>
         /// The first bind creates and adds the control; later binds update it, keeping one child.
         /// </summary>
-        public override void ConfigureViewHolder(QuestionDto obj)
+        public override void ConfigureViewHolder(QuestionDto question)
         {
 
             if (_control != null)
             {
-                _control.Update(obj);
+                _control.Update(question);
                 return;
             }
-            _control = new TimeControl(base.ItemView.Context, obj, _isReview);
+            _control = new TimeControl(base.ItemView.Context, question, _isReview);
             _llContainer.AddView(_control);
         }
     }

@@ -24,14 +24,14 @@ namespace TalvoMex.Droid.Views.Forms.ViewHolders
         /// Only the first bind adds the control; later binds update it so reused rows never
         /// duplicate.
         /// </summary>
-        public override void ConfigureViewHolder(QuestionDto obj)
+        public override void ConfigureViewHolder(QuestionDto question)
         {
             if (_control != null)
             {
-                _control.Update(obj);
+                _control.Update(question);
                 return;
             }
-            _control = new TitleControl(base.ItemView.Context, obj, _isReview);
+            _control = new TitleControl(base.ItemView.Context, question, _isReview);
             _llContainer.AddView(_control);
         }
     }
