@@ -51,13 +51,13 @@ namespace TalvoMex.Droid.Views
 
         public static CheckBox CreateCheckbox(Context context, string text)
         {
-            CheckBox radio = new CheckBox(context)
+            CheckBox checkBox = new CheckBox(context)
             {
                 LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent,
                       ViewGroup.LayoutParams.WrapContent)
             };
-            radio.SetText(text, TextView.BufferType.Normal);
-            return radio;
+            checkBox.SetText(text, TextView.BufferType.Normal);
+            return checkBox;
         }
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace TalvoMex.Droid.Views
             try
             {
                 UnicodeEncoding unicodeEncoding = new UnicodeEncoding();
-                int charCount = 0;
+                int codePoint = 0;
 
                 var codes = new List<StringBuilder>();
 
@@ -87,12 +87,12 @@ namespace TalvoMex.Droid.Views
                     {
                         // Combines the pair into one code point; throws on a lone surrogate, which
                         // the catch turns into an empty result.
-                        charCount = char.ConvertToUtf32(converted, i);
+                        codePoint = char.ConvertToUtf32(converted, i);
 
                         byte[] hexBytes = Encoding.Unicode.GetBytes(converted);
                         char[] unicodeChars = Encoding.Unicode.GetChars(hexBytes);
 
-                        var hexCode = charCount.ToString("X");
+                        var hexCode = codePoint.ToString("X");
 
                         StringBuilder hexChars = new StringBuilder().AppendFormat(" 0x{0:X}", hexCode);
                         var currentCode = codes.LastOrDefault();
