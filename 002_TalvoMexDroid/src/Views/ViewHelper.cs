@@ -66,19 +66,17 @@ namespace TalvoMex.Droid.Views
         /// </summary>
         public static string EncodeEmoji(string comment)
         {
-            String converted = comment;
             String result = string.Empty;
             try
             {
-                UnicodeEncoding unicodeEncoding = new UnicodeEncoding();
                 int codePoint = 0;
 
                 var codes = new List<StringBuilder>();
 
                 // Steps two chars over a surrogate pair so one emoji yields one code, not two.
-                for (var i = 0; i < converted.Length; i += char.IsSurrogatePair(converted, i) ? 2 : 1)
+                for (var i = 0; i < comment.Length; i += char.IsSurrogatePair(comment, i) ? 2 : 1)
                 {
-                    var c = converted[i];
+                    var c = comment[i];
                     if (char.IsLetterOrDigit(c) || char.IsWhiteSpace(c))
                     {
                         codes.Add(new StringBuilder(c.ToString()));
@@ -87,10 +85,7 @@ namespace TalvoMex.Droid.Views
                     {
                         // Combines the pair into one code point; throws on a lone surrogate, which
                         // the catch turns into an empty result.
-                        codePoint = char.ConvertToUtf32(converted, i);
-
-                        byte[] hexBytes = Encoding.Unicode.GetBytes(converted);
-                        char[] unicodeChars = Encoding.Unicode.GetChars(hexBytes);
+                        codePoint = char.ConvertToUtf32(comment, i);
 
                         var hexCode = codePoint.ToString("X");
 
