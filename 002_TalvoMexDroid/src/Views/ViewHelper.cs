@@ -32,7 +32,7 @@ namespace TalvoMex.Droid.Views
             {
                 LayoutParameters = horizontal
                 ? new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, width)
-                : (ViewGroup.LayoutParams)(new LinearLayout.LayoutParams(width, ViewGroup.LayoutParams.MatchParent))
+                : new LinearLayout.LayoutParams(width, ViewGroup.LayoutParams.MatchParent)
             };
             view.SetBackgroundColor(Color.Gray);
             return view;
