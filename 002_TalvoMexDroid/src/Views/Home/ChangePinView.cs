@@ -51,10 +51,7 @@ namespace TalvoMex.Droid.Views.Home
 
         private Android.Support.V7.Widget.Toolbar _toolbar;
         private TextView _toolbarTitle, _txtVerifyYourSelf, _txtForgotPassword, _txtInCorrectPassword, _txtUserId;
-        /// <summary>
-        /// Only _llVerified is assigned in GetReferences. llVerified is never set.
-        /// </summary>
-        LinearLayout llVerified, _llEnterNewPin, _llVerified;
+        LinearLayout _llEnterNewPin, _llVerified;
         private ImageView _ivNext;
         private Pinview _pinView;
         private Android.Support.Design.Widget.TextInputLayout _txtPasswordToggle;
