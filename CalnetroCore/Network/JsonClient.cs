@@ -23,28 +23,11 @@ namespace Calnetro.Core.Network
         Json = JSON
     }
 
-    /// <summary>An HTTP status that compares both with its number and with HttpStatusCode.</summary>
-    public struct StatusCode
-    {
-        readonly int _value;
-
-        public StatusCode(int value)
-        {
-            _value = value;
-        }
-
-        public static implicit operator HttpStatusCode(StatusCode code) => (HttpStatusCode)code._value;
-        public static implicit operator int(StatusCode code) => code._value;
-        public static bool operator ==(StatusCode code, HttpStatusCode other) => code._value == (int)other;
-        public static bool operator !=(StatusCode code, HttpStatusCode other) => code._value != (int)other;
-        public override string ToString() => _value.ToString();
-    }
-
     public class Result<T>
     {
         public T Data { get; set; }
         public string TextData { get; set; }
-        public StatusCode HttpStatusCode { get; set; }
+        public HttpStatusCode HttpStatusCode { get; set; }
     }
 
     public class JsonClientException : Exception
@@ -101,7 +84,7 @@ namespace Calnetro.Core.Network
             var result = new Result<T>
             {
                 TextData = await response.Content.ReadAsStringAsync().ConfigureAwait(false),
-                HttpStatusCode = new StatusCode((int)response.StatusCode)
+                HttpStatusCode = response.StatusCode
             };
             if (response.IsSuccessStatusCode)
                 result.Data = JsonConvert.DeserializeObject<T>(result.TextData);
